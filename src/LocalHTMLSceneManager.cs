@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class LocalHTMLSceneManager : MonoBehaviour {
+	public string fileName;
+	public string htmlText;
+
+	public void LoadFromFile () {
+		UniWebView webView = CreateWebView ();
+
+		// fileName is resolved relative to StreamingAssets.
+		webView.url = UniWebViewHelper.streamingAssetURLForPath(fileName);
+		webView.Load ();
+		webView.Show (false, UniWebViewTransitionEdge.None, 0.4f,null);
+	}
+
+	public void LoadFromText () {
+		UniWebView webView = CreateWebView ();
+
+		webView.LoadHTMLString (htmlText, null);
+		webView.Show (false, UniWebViewTransitionEdge.None, 0.4f,null);
+	}
+
+	/// <summary>
+	/// Reuses an existing "WebView" object but always adds a new UniWebView component to it, so
+	/// each load adds another component.
+	/// </summary>
+	UniWebView CreateWebView() {
+		var webViewObject = GameObject.Find ("WebView");
+		if (webViewObject == null) {
+			webViewObject = new GameObject ("WebView");
+		}
+		var webView = webViewObject.AddComponent<UniWebView> ();
+		webView.toolBarShow = true;
+
+		return webView;
+	}
+}

@@ -1,0 +1,297 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Soldevio.Resource;
+namespace Soldevio.Core
+{
+    /// <summary>
+    /// Singleton pool of model instances keyed by full resource path; each path maps to every
+    /// instance ever created for it, free or in use.
+    /// </summary>
+    public class NNhhGameModelPool : NNhhSingleton<NNhhGameModelPool>
+    {
+        /// <summary>
+        /// Per-pool-type settings: a path format with one {0} slot for the model url, plus flags
+        /// and a count.
+        /// </summary>
+        public class NNggPoolTypeVo
+        {
+            public string oOppstrPath;
+            public bool oOppbContain;
+            public bool oOppbContainAnim;
+            public bool oOppbCharacter;
+            public bool oOppbEffectReset;
+            public int oOppintCount;
+            public NNggPoolTypeVo(string path, bool anim, bool character, bool effect = false, bool contain = true, int count = 0)
+            {
+                oOppstrPath = path;
+                oOppbContainAnim = anim;
+                oOppbCharacter = character;
+                oOppbEffectReset = effect;
+                oOppbContain = contain;
+                oOppintCount = count;
+            }
+        }
+        /// <summary>
+        /// Filled once by the static constructor; keys are _enmPoolType values cast to int.
+        /// </summary>
+        private static Dictionary<int, NNggPoolTypeVo> oOppm_dicPoolType;
+        /// <summary>
+        /// Key is the formatted path from FFeeGetPath, not the raw model url, so the same url under
+        /// two pool types gives two separate pools.
+        /// </summary>
+        private Dictionary<string, List<NNhhGameModelItem>> oOppm_pooledObjects;
+        private Dictionary<string, List<NNhhGameModelItem>> oOppm_pooledObjects2;
+        public static float fltAutoClearTime = 10f;
+        public Dictionary<int, List<string>> oOppdicLiveAcross = new Dictionary<int, List<string>>();
+        public NNhhGameModelPool()
+        {
+            oOppm_pooledObjects = new Dictionary<string, List<NNhhGameModelItem>>();
+        }
+        static NNhhGameModelPool()
+        {
+            Dictionary<int, NNggPoolTypeVo> dic = new Dictionary<int, NNggPoolTypeVo>();
+            // Example: url "hero" with SPRITE becomes "Prefabs/Sprite/hero".
+            dic.Add((int)_enmPoolType.SPRITE, new NNggPoolTypeVo("Prefabs/Sprite/{0}", true, true));
+            dic.Add((int)_enmPoolType.EFFECT, new NNggPoolTypeVo("Prefabs/Effect/{0}", true, false, true));
+            dic.Add((int)_enmPoolType.PREFAB, new NNggPoolTypeVo("Prefabs/{0}", true, false, true));
+            // EPREFAB passes the url through unchanged, so callers give the full path.
+            dic.Add((int)_enmPoolType.EPREFAB, new NNggPoolTypeVo("{0}",true,true));
+            oOppm_dicPoolType = dic;
+        }
+
+        /// <summary>
+        /// Throws KeyNotFoundException for a type not registered in the static constructor, unlike
+        /// FFeeGetPath.
+        /// </summary>
+        public static NNggPoolTypeVo FFeeGetPoolType(int itemPoolType)
+        {
+            return oOppm_dicPoolType[itemPoolType];
+        }
+
+        /// <summary>
+        /// An unregistered pool type falls back to the raw url as the path.
+        /// </summary>
+        public static string FFeeGetPath(string modelUrl, int itemPoolType)
+        {
+            string path = modelUrl;
+            if (oOppm_dicPoolType.ContainsKey(itemPoolType))
+            {
+                path = string.Format(oOppm_dicPoolType[itemPoolType].oOppstrPath,modelUrl);
+            }
+            return path;
+        }
+
+        /// <summary>
+        /// Side effect: creates an empty pool entry for the path, which DestroyAll will then clear
+        /// unless the path is kept alive.
+        /// </summary>
+        public bool HaveSeed(string modelUrl,int itemPoolType)
+        {
+            List<NNhhGameModelItem> pool = null;
+            string path = FFeeGetPath(modelUrl, itemPoolType);
+            if (!this.oOppm_pooledObjects.TryGetValue(path, out pool))
+            {
+                pool = new List<NNhhGameModelItem>();
+                this.oOppm_pooledObjects.Add(path, pool);
+            }
+            return 0 < pool.Count;
+        }
+        //创建种子
+        public void SeedModel(string modelUrl, int itemPoolType, GetSeedFinish callBack)
+        {
+            if (HaveSeed(modelUrl, itemPoolType))
+            {
+                callBack(true);
+            }
+            else
+            {
+                GetModel(modelUrl, itemPoolType, delegate(NNhhGameModelItem modeItem)
+                {
+                    modeItem.FFeeRelease();
+                    callBack(true);
+                });
+            }
+        }
+
+        //获得模型
+        public bool GetModel(string modelUrl, int itemPoolType, GetModeFinish callBack, int intMaxPool = 0)
+        {
+            if (modelUrl == null)
+            {
+                Debug.Log("Path is null modelUrl=" + modelUrl + " itemPoolType=" + itemPoolType);
+                return false;
+            }
+            string path = FFeeGetPath(modelUrl,itemPoolType);
+            List<NNhhGameModelItem> pool = null;
+            if (!this.oOppm_pooledObjects.TryGetValue(path, out pool))
+            {
+                pool = new List<NNhhGameModelItem>();
+                this.oOppm_pooledObjects.Add(path, pool);
+            }
+            // intMaxPool counts instances in use, not free ones; 0 or less means no limit.
+            // Example: limit 3 with 3 handed out gives false and no callback.
+            if (0 < intMaxPool)
+            {
+                int num = 0;
+                for (int i = 0; i < pool.Count; i++)
+                {
+                    if (!pool[i].freeInPool)
+                    {
+                        num++;
+                    }
+                }
+                if (num >= intMaxPool)
+                {
+                    return false;
+                }
+            }
+            NNhhGameModelItem result = null;
+            // Reuses the first free instance before loading anything; the callback then runs at
+            // once, inside this call.
+            for (int i = 0, iLength = pool.Count; i < iLength; ++i)
+            {
+                if (pool[i].freeInPool)
+                {
+                    result = pool[i];
+                    result.gameObject.SetActive(true);
+                    result.freeInPool = false;
+                    callBack(result);
+                    return true;
+                }
+            }
+            NNhhResourceManager.Instance.Load(path, (obj, param) =>
+            {
+                if (null == obj)
+                {
+                    Debug.LogError("Not Find Obj: " + path);
+                    callBack(null);
+                }
+                else
+                {
+                    if (null == obj)
+                    {
+                        callBack(null);
+                    }
+                    else
+                    {
+                        NNhhGameModelItem modelObject = FFeeInstantiateGameObject(obj as GameObject,modelUrl ,itemPoolType);
+                        // New instances join the pool already marked in use; they become reusable
+                        // only through FreeModel.
+                        pool.Add(modelObject);
+                        callBack(modelObject);
+                    }
+                }
+            }, null, true);
+            return true;
+        }
+
+        //释放
+        public void FreeModel(NNhhGameModelItem model)
+        {
+            if (!model.freeInPool) {
+                model.freeInPool = true;
+                model.gameObject.SetActive(false);
+                model.gameObject.transform.position = Vector3.zero;
+                model.gameObject.transform.rotation = Quaternion.identity;
+            }
+        }
+        //释放
+        public void DestroyModel(NNhhGameModelItem model)
+        {
+            List<NNhhGameModelItem> pool = null;
+            string modelUrl = model.modelUrl;
+            int itemPoolType = model.itemPoolType;
+            if (this.oOppm_pooledObjects.TryGetValue(FFeeGetPath(modelUrl,itemPoolType), out pool))
+            {
+                if (null != model.gameObject)
+                {
+                    {
+                        GameObject.Destroy(model.gameObject);
+                    }
+                }
+                pool.Remove(model);
+                // Unloads the path once for each destroyed instance, matching one Load per
+                // instance.
+                this.UnLoad(modelUrl, itemPoolType);
+            }
+        }
+
+        public void UnLoad(string modelUrl, int itemPoolType)
+        {
+            NNhhResourceManager.Instance.Unload(FFeeGetPath(modelUrl, itemPoolType), true, false);
+        }
+
+        //清理所有没有使用的
+        public void DestroyAll(int intIconId = -1)
+        {
+            List<string> dicTempLive = new List<string>();
+            if (this.oOppdicLiveAcross.ContainsKey(intIconId))
+            {
+                if (this.oOppdicLiveAcross[intIconId] != null)
+                {
+                    dicTempLive = this.oOppdicLiveAcross[intIconId];
+                }
+            }
+            string sPath;
+            Dictionary<string, GameObject> dic = new Dictionary<string, GameObject>();
+            Dictionary<string, GameObject> dicOldData = new Dictionary<string, GameObject>();
+            Dictionary<string, List<NNhhGameModelItem>> dicDestry = new Dictionary<string, List<NNhhGameModelItem>>();
+            Dictionary<string, List<NNhhGameModelItem>> pooledObjects2 = new Dictionary<string, List<NNhhGameModelItem>>();
+            for (int i = 0, iLength = dicTempLive.Count; i < iLength; ++i)
+            {
+                sPath = dicTempLive[i];
+                // Cache runs for every live path, even one with no pool yet.
+                NNhhResourceManager.Instance.Cache(sPath);
+                if (this.oOppm_pooledObjects.ContainsKey(sPath))
+                {
+                    pooledObjects2.Add(sPath, this.oOppm_pooledObjects[sPath]);
+                }
+            }
+            foreach (KeyValuePair<string, List<NNhhGameModelItem>> kv in this.oOppm_pooledObjects)
+            {
+                if (!pooledObjects2.ContainsKey(kv.Key))
+                {
+                    dicDestry.Add(kv.Key, kv.Value);
+                }
+            }
+
+            foreach (KeyValuePair<string, List<NNhhGameModelItem>> kv in dicDestry)
+            {
+                List<NNhhGameModelItem> tempItems = kv.Value;
+                foreach (NNhhGameModelItem model in tempItems)
+                {
+                    if (null != model && null != model.gameObject)
+                    {
+                        {
+                            GameObject.Destroy(model.gameObject);
+                        }
+                    }
+                }
+                tempItems.Clear();
+            }
+
+            dicDestry.Clear();
+            // Swapping in the kept dictionary drops every other key; items still held by callers
+            // from cleared pools point at destroyed objects.
+            this.oOppm_pooledObjects = pooledObjects2;
+        }
+
+        private NNhhGameModelItem FFeeInstantiateGameObject(GameObject prefabObj, string modelUrl, int poolType)
+        {
+            NNggPoolTypeVo vo = FFeeGetPoolType(poolType);
+            
+            // Instances are parented under the layer manager's ModelRoot.
+            GameObject obj = NGUITools.AddChild(NNhhSingleton<NNhhLayerManager>.Instance.ModelRoot, prefabObj);//模型类
+            NNhhGameModelItem modeItem = NNhhUnityUtils.CheckComponent<NNhhGameModelItem>(obj);
+            modeItem.gameObject.SetActive(true);
+            modeItem.itemPoolType = poolType;
+            modeItem.modelUrl = modelUrl;
+            modeItem.freeInPool = false;
+            modeItem.modelPool = this;
+            return modeItem;
+        }
+
+        public delegate void GetModeFinish(NNhhGameModelItem modeItem);
+        public delegate void GetSeedFinish(bool bSucess);
+    }
+}

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Soldevio.Resource;
+namespace Soldevio.Core
+{
+    /// <summary>
+    /// Sound pool keyed by the raw sound url. Each list holds only free items, so an item is out of
+    /// the list while in use.
+    /// </summary>
+    public class NNhhGameSoundPool : NNhhSingleton<NNhhGameSoundPool>
+    {
+        public Dictionary<int, List<string>> oOppmdicLiveAcross = new Dictionary<int, List<string>>();
+        private Dictionary<string, List<NNhhSoundResItem>> oOppm_pooledObjects = new Dictionary<string, List<NNhhSoundResItem>>();
+        private Dictionary<string, List<int>> oOppObjs = new Dictionary<string, List<int>>();
+        public NNhhGameSoundPool()
+        {
+
+        }
+
+        /// <summary>
+        /// Destroys every pooled, free sound object whatever intId is, then caches the live paths
+        /// listed for intId. Items in use are not touched.
+        /// </summary>
+        public void FFeeClearAllPool(int intId)
+        {
+            foreach (KeyValuePair<string, List<NNhhSoundResItem>> kv in this.oOppm_pooledObjects)
+            {
+                for (int i = 0, iLength = kv.Value.Count; i < iLength; ++i)
+                {
+                    UnityEngine.GameObject.Destroy(kv.Value[i].gameObject);
+                }
+            }
+            this.oOppm_pooledObjects.Clear();
+
+            List<string> dicTempLive = new List<string>();
+            if (this.oOppmdicLiveAcross.ContainsKey(intId))
+            {
+                if (this.oOppmdicLiveAcross[intId] != null)
+                {
+                    dicTempLive = this.oOppmdicLiveAcross[intId];
+                }
+            }
+            Dictionary<string, AudioClip> oldClips = new Dictionary<string, AudioClip>();
+            for (int i = 0, iLength = dicTempLive.Count; i < iLength; ++i)
+            {
+                NNhhResourceManager.Instance.Cache(dicTempLive[i]);
+            }
+        }
+        //释放池中的声音
+        public void FFeeClearPool(string soundName)
+        {
+            // The pool key is soundName, but the resource path carries the "Sound/" prefix.
+            string path = "Sound/" + soundName;
+            if (this.oOppm_pooledObjects.ContainsKey(soundName))
+            {
+                List<NNhhSoundResItem> pool = this.oOppm_pooledObjects[soundName];
+                for (int i = 0, iLength = pool.Count; i < iLength; ++i)
+                {
+                    UnityEngine.GameObject.Destroy(pool[i].gameObject);
+                 
+                    // One unload per destroyed item, balancing one load per created item.
+                    NNhhResourceManager.Instance.Unload(path, true, false);
+                }
+
+                this.oOppm_pooledObjects.Remove(soundName);
+            }
+        }
+        //获取声音
+        public NNhhSoundResItem FFeeGetSound(string soundUrl, oOppGetSoundFinish callBack, bool isLoop=false, bool isDontDestroy = true)
+        {
+            List<NNhhSoundResItem> pool = null;
+            if (!this.oOppm_pooledObjects.TryGetValue(soundUrl, out pool))
+            {
+                pool = new List<NNhhSoundResItem>();
+                this.oOppm_pooledObjects.Add(soundUrl, pool);
+            }
+            NNhhSoundResItem result = null;
+            if (0 < pool.Count)
+            {
+                // Takes a free item out of the list; FFeeFreeSound adds it back.
+                result = pool[0];
+               pool.RemoveAt(0);
+            }
+            else
+            {
+                result = new NNhhSoundResItem(soundUrl);
+                result.soundPool = this;
+                result.freeInPool = false;
+                result.isDontDestroy = isDontDestroy;
+            }
+            if(result.hasLoadAudio)
+            {
+                result.gameObject.SetActive(true);
+                result.freeInPool = false;
+                if(null!=callBack)callBack(result,isLoop);
+            }else{
+                string path ="Sound/" + soundUrl;
+                // Load may call back inside this call or later. load=1 marks a synchronous failure
+                // or destroy seen before Load returned, so the item is freed after Load returns.
+                // load=2 means Load has returned, so a later callback frees the item itself.
+                int load = 0;
+                NNhhResourceManager.Instance.Load(path, (obj, parms) =>
+                {
+                    // The item was destroyed while loading: the callback is not run and the item
+                    // is freed.
+                    if (result.hasDestroy)
+                    {
+                        if(2 == load)
+                        {
+                            result.Free(true);
+                        }
+                        else
+                        {
+                            load = 1;
+                        }
+
+
+                    }
+                    else
+                    {
+                        if (null == obj)
+                        {
+                            Debug.LogError("Not Find Sound ==="+parms+" Exists:"+System.IO.File.Exists(NNhhResourcePath.FFeeGetDecompressFilePath(path.ToLower()))+", location:"+NNhhUpdateManager.Instance.FFeeGetResLocation(path.ToLower()));
+                            if (2 == load)
+                            {
+                                result.Free(true);
+                            }
+                            else
+                            {
+                                load = 1;
+                            }
+                        }
+                        else
+                        {
+                            result.SetAudioClip(obj as AudioClip);
+                            if(null!=callBack)callBack(result,isLoop);
+                        }
+                    }
+                }, null, true);
+
+
+                if (1 == load)
+                {
+                    result.Free(true);
+                }
+
+                load = 2;
+            }
+            return result;
+        }
+        //释放
+        public void FFeeFreeSound(NNhhSoundResItem soundObject)
+        {
+            // Skipping already-free items stops one item being added to its pool twice.
+            if(soundObject.freeInPool) return;
+
+            soundObject.StopSound();
+            List<NNhhSoundResItem> pool=null;
+            // If the url's pool was cleared in the meantime, the item stays as it is and is
+            // neither pooled nor hidden.
+            if (this.oOppm_pooledObjects.TryGetValue(soundObject.soundUrl, out pool))
+            {
+                pool.Add(soundObject);
+                soundObject.freeInPool = true;
+                soundObject.gameObject.SetActive(false);
+            }
+        }
+        //删除
+        public void FFeeDestroySound(NNhhSoundResItem soundObject)
+        {
+            UnityEngine.GameObject.Destroy(soundObject.gameObject);
+            // Uses the same "Sound/" prefix that FFeeGetSound loads from.
+            NNhhResourceManager.Instance.Unload(string.Format("Sound/{0}", soundObject.soundUrl), true, false);
+        }
+
+        public delegate void oOppGetSoundFinish(NNhhSoundResItem soundItem, bool isLoop);
+    }
+}
