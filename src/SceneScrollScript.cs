@@ -1,0 +1,4 @@
+public class SceneScrollScript
+{
+    public delegate void OnMoved(float fltOffset);
+}

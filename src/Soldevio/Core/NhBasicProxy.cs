@@ -1,0 +1,38 @@
+namespace Soldevio.Core
+{
+    /// <summary>
+    /// A named module that NhAppFacde registers and removes.
+    /// </summary>
+    public class NhBasicProxy
+    {
+        private string m_strName;
+
+        public NhBasicProxy(string strName)
+        {
+            m_strName = strName;
+        }
+
+        public string proxyName
+        {
+            get { return m_strName; }
+        }
+
+        protected virtual void OnRegister()
+        {
+        }
+
+        protected virtual void OnUnRegister()
+        {
+        }
+
+        internal void FFeeRegister()
+        {
+            OnRegister();
+        }
+
+        internal void FFeeUnRegister()
+        {
+            OnUnRegister();
+        }
+    }
+}

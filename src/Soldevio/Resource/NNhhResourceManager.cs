@@ -1,0 +1,174 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Soldevio.Configs;
+using Soldevio.Core;
+
+namespace Soldevio.Resource
+{
+    /// <summary>
+    /// Loads assets from Resources (isDebug) or from counted asset bundles, mapping names through
+    /// localrespathconfig and mergeconfig and loading the bundles they depend on first.
+    /// </summary>
+    public class NNhhResourceManager : NNhhSingleton<NNhhResourceManager>
+    {
+        public static bool isForceUnLoad = false;
+        public static bool isDebug = false;
+
+        private Dictionary<string, NNhhAssetBundleLoader> m_dicLoader = new Dictionary<string, NNhhAssetBundleLoader>();
+        private HashSet<string> m_setCache = new HashSet<string>();
+        private bool m_isConfigLoaded;
+        private ResDependeceConfig m_dependConfig;
+        private MergeResConfigB m_mergeConfig;
+        private RelfectionResConfig m_relfectionConfig;
+
+        public void Load(string strPath, ResourceCallback call, object parms, bool isSync)
+        {
+            if (isDebug)
+            {
+                call(Resources.Load(strPath), parms);
+                return;
+            }
+            string strAsset;
+            string strBundle = FFeeGetBundle(strPath, out strAsset);
+            NNhhAssetBundleLoader loader = new NNhhABFileLoader(strBundle, isSync);
+            loader.arrDependence = null == m_dependConfig ? new string[0] : m_dependConfig.GetAllDependence(strBundle);
+            foreach (string strDepend in loader.arrDependence)
+            {
+                LoadLoader(new NNhhABFileLoader(strDepend, isSync), null, isSync);
+            }
+            LoadLoader(loader, inner => call(inner.FFeeLoadAsset<Object>(strAsset, true), parms), isSync);
+        }
+
+        /// <summary>
+        /// Starts a loader once per path and counts one use; call runs once it is loaded. Returns
+        /// the loader the manager holds for the path.
+        /// </summary>
+        public NNhhAssetBundleLoader LoadLoader(NNhhAssetBundleLoader loader, NNhhAssetBundleLoader.OnLoaderLoaded call, bool isSync)
+        {
+            NNhhAssetBundleLoader holder;
+            if (!m_dicLoader.TryGetValue(loader.strPath, out holder))
+            {
+                holder = loader;
+                m_dicLoader[loader.strPath] = loader;
+                NNhhUpdateManager.Instance.StartCoroutine(FFeeRunLoader(loader));
+            }
+            holder.intRefCount++;
+            if (null != call)
+            {
+                holder.listRequest.Add(new NhLoaderRequestVo(holder.strPath, call, null));
+                FFeeCallRequest(holder);
+            }
+            return holder;
+        }
+
+        private IEnumerator FFeeRunLoader(NNhhAssetBundleLoader loader)
+        {
+            yield return loader.FFeeLoad();
+            loader.isDone = true;
+            FFeeCallRequest(loader);
+        }
+
+        private void FFeeCallRequest(NNhhAssetBundleLoader loader)
+        {
+            while (loader.isDone && 0 < loader.listRequest.Count)
+            {
+                NhLoaderRequestVo request = loader.listRequest[0];
+                loader.listRequest.RemoveAt(0);
+                request.onLoaderCall(loader);
+            }
+        }
+
+        /// <summary>
+        /// Releases one use of the path's bundle and of those it depends on; a bundle that nothing
+        /// uses is unloaded, unless it is cached.
+        /// </summary>
+        public void Unload(string strPath, bool isForce, bool isAll)
+        {
+            NNhhAssetBundleLoader loader;
+            if (!m_dicLoader.TryGetValue(strPath, out loader))
+            {
+                string strAsset;
+                if (isDebug || !m_dicLoader.TryGetValue(FFeeGetBundle(strPath, out strAsset), out loader))
+                {
+                    return;
+                }
+            }
+            loader.intRefCount--;
+            foreach (string strDepend in loader.arrDependence)
+            {
+                Unload(strDepend, isForce, isAll);
+            }
+            if (0 >= loader.intRefCount && !m_setCache.Contains(loader.strPath))
+            {
+                FFeeRemove(loader);
+            }
+        }
+
+        /// <summary>
+        /// Keeps the path's bundle through the next clear-up.
+        /// </summary>
+        public void Cache(string strPath)
+        {
+            string strAsset;
+            m_setCache.Add(isDebug ? strPath : FFeeGetBundle(strPath, out strAsset));
+        }
+
+        /// <summary>
+        /// Unloads the bundles that nothing uses; with isForceUnLoad, once, the cached ones too.
+        /// </summary>
+        public void UnloadUnusedAssets()
+        {
+            foreach (NNhhAssetBundleLoader loader in m_dicLoader.Values.ToArray())
+            {
+                if (0 >= loader.intRefCount && (isForceUnLoad || !m_setCache.Contains(loader.strPath)))
+                {
+                    FFeeRemove(loader);
+                }
+            }
+            if (isForceUnLoad)
+            {
+                m_setCache.Clear();
+                isForceUnLoad = false;
+            }
+            Resources.UnloadUnusedAssets();
+        }
+
+        public bool FFeeIsLoaded(string strPath)
+        {
+            return m_dicLoader.ContainsKey(strPath);
+        }
+
+        private void FFeeRemove(NNhhAssetBundleLoader loader)
+        {
+            m_dicLoader.Remove(loader.strPath);
+            loader.FFeeUnload();
+        }
+
+        private string FFeeGetBundle(string strPath, out string strAsset)
+        {
+            if (!m_isConfigLoaded)
+            {
+                m_isConfigLoaded = true;
+                m_dependConfig = NNhhResConfigs.FFeeRead<ResDependeceConfig>(UpdateFileDef.manifestFileName);
+                m_mergeConfig = NNhhResConfigs.FFeeRead<MergeResConfigB>(UpdateFileDef.mergeConfigName);
+                m_relfectionConfig = NNhhResConfigs.FFeeRead<RelfectionResConfig>(UpdateFileDef.localrespathconfigName);
+            }
+            string strName = strPath.ToLower();
+            string strReal;
+            if (null != m_relfectionConfig && m_relfectionConfig.dicRealRes.TryGetValue(strName, out strReal))
+            {
+                strName = strReal.ToLower();
+            }
+            MergeBundleConfigBVo merge;
+            if (null != m_mergeConfig && m_mergeConfig.dicMerge.TryGetValue(strName, out merge))
+            {
+                strAsset = merge.strAssetName;
+                return merge.strBundle;
+            }
+            strAsset = strName.Substring(strName.LastIndexOf('/') + 1);
+            return strName;
+        }
+    }
+}

@@ -1,0 +1,240 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using Soldevio.Core;
+using Soldevio.ModelData;
+
+namespace Soldevio.Resource
+{
+    /// <summary>
+    /// Brings the resources up to date: copies the package's Lua on its first run, asks the CDN for
+    /// its version and asset list, and downloads what changed into the local path.
+    /// </summary>
+    public class NNhhUpdateManager : MonoBehaviour
+    {
+        private static NNhhUpdateManager m_instance;
+
+        public UpdateStateMVo updateStateMvo = new UpdateStateMVo();
+
+        public NNhhAssetListData assetListData = new NNhhAssetListData();
+
+        private string[] m_arrLocalVersion;
+
+        public static NNhhUpdateManager Instance
+        {
+            get
+            {
+                if (null == m_instance)
+                {
+                    GameObject go = new GameObject("NNhhUpdateManager");
+                    DontDestroyOnLoad(go);
+                    m_instance = go.AddComponent<NNhhUpdateManager>();
+                }
+                return m_instance;
+            }
+        }
+
+        public int FFeeGetResLocation(string strName)
+        {
+            return assetListData.FFeeGetLocation(strName);
+        }
+
+        public IEnumerator FFeeLoad(Action onFinish)
+        {
+            UpdateStateMVo mvo = updateStateMvo;
+            mvo.m_updateState = UpdateState.Connecting;
+
+            WWW w = new WWW(NNhhResourcePath.FFeeGetStreamWwwPath(UpdateFileDef.versionFileName));
+            yield return w;
+            string[] arrAppVersion = FFeeLines(w.text);
+            w = new WWW(NNhhResourcePath.FFeeGetStreamWwwPath(UpdateFileDef.resAssetListName));
+            yield return w;
+            assetListData.dicPackage = NNhhAssetListData.FFeeRead(w.bytes);
+            NNhhWaitForCopyLua.Instance = new NNhhWaitForCopyLua(assetListData.dicPackage.Values);
+            UpdateParmsData.strAppVersion = arrAppVersion[0];
+
+            string strLocalVersion = NNhhResourcePath.FFeeGetDecompressFilePath(UpdateFileDef.versionFileName);
+            m_arrLocalVersion = File.Exists(strLocalVersion) ? FFeeLines(File.ReadAllText(strLocalVersion)) : null;
+            if (null == m_arrLocalVersion || m_arrLocalVersion[0] != arrAppVersion[0])
+            {
+                // The package's first run: its Lua is copied out and its list becomes the local one.
+                mvo.m_currentUncompressSize = 0;
+                mvo.m_totalUncompressSize = NNhhWaitForCopyLua.Instance.listLua.Sum(info => info.size);
+                if (!FFeeHasFreeSpace(mvo.m_totalUncompressSize))
+                {
+                    mvo.m_updateState = UpdateState.NoFreeSpace;
+                    yield break;
+                }
+                if (0 < mvo.m_totalUncompressSize)
+                {
+                    mvo.m_updateState = UpdateState.Uncompress;
+                    yield return NNhhWaitForCopyLua.Instance.FFeeCopy(mvo);
+                }
+                assetListData.dicLocal = NNhhAssetListData.FFeeRead(null);
+                foreach (UpdateFileInfo info in assetListData.dicPackage.Values)
+                {
+                    assetListData.dicLocal[info.name] = NNhhAssetListData.FFeeClone(info, info.isLua);
+                }
+                m_arrLocalVersion = arrAppVersion;
+                FFeeSaveLocal(true);
+            }
+            else
+            {
+                string strLocalList = NNhhResourcePath.FFeeGetDecompressFilePath(UpdateFileDef.resAssetListName);
+                assetListData.dicLocal = NNhhAssetListData.FFeeRead(File.Exists(strLocalList) ? File.ReadAllBytes(strLocalList) : null);
+            }
+
+            if (UpdateParmsData.isUpdate)
+            {
+                mvo.m_updateState = UpdateState.CheckUpdate;
+                w = new WWW(NNhhResourcePath.oOppstrCdnHttp);
+                yield return w;
+                if (!FFeeCheckWww(w))
+                {
+                    yield break;
+                }
+                JsonData jd = JsonMapper.ToObject(w.text);
+                NNhhResourcePath.FFeeSetCdnPath((string)jd[0], (string)jd[1]);
+                NNhhResourcePath.FFeeSetLoadAppUrl((string)jd[2], (string)jd[3]);
+
+                w = new WWW(NNhhResourcePath.FFeeGetServerFilePath(UpdateFileDef.versionFileName));
+                yield return w;
+                if (!FFeeCheckWww(w))
+                {
+                    yield break;
+                }
+                string[] arrServerVersion = FFeeLines(w.text);
+                if (arrServerVersion[0] != arrAppVersion[0])
+                {
+                    // A new package: the view's alert offers it, and the update goes no further.
+                    UpdateParmsData.strAppVersion = arrServerVersion[0];
+                    mvo.m_updateState = UpdateState.StartDownApp;
+                    yield break;
+                }
+
+                if (arrServerVersion[1] != m_arrLocalVersion[1])
+                {
+                    bool isOk = false;
+                    yield return FFeeLoadServerList(b => isOk = b);
+                    if (!isOk)
+                    {
+                        yield break;
+                    }
+                    List<UpdateFileInfo> listDown = assetListData.FFeeGetChanged(info => !info.isDynRes && !info.issDownBackground);
+                    mvo.m_currentUpdateCount = 0;
+                    mvo.m_totalUpdateCount = listDown.Count;
+                    mvo.m_currentUpdateSize = 0;
+                    mvo.m_totalUpdateSize = listDown.Sum(info => info.size);
+                    if (!FFeeHasFreeSpace(mvo.m_totalUpdateSize))
+                    {
+                        mvo.m_updateState = UpdateState.NoFreeSpace;
+                        yield break;
+                    }
+                    mvo.m_updateState = UpdateState.Updating;
+                    foreach (UpdateFileInfo info in listDown)
+                    {
+                        yield return FFeeDownFile(info, b => isOk = b);
+                        if (!isOk)
+                        {
+                            yield break;
+                        }
+                        mvo.m_currentUpdateCount++;
+                        mvo.m_currentUpdateSize += info.size;
+                    }
+                    assetListData.FFeeTakeServerList();
+                    m_arrLocalVersion = arrServerVersion;
+                    FFeeSaveLocal(true);
+                }
+            }
+
+            UpdateParmsData.version = m_arrLocalVersion[1];
+            mvo.m_updateState = UpdateState.End;
+            onFinish();
+        }
+
+        /// <summary>
+        /// Fetches the server's asset list; onEnd tells whether it came.
+        /// </summary>
+        public IEnumerator FFeeLoadServerList(Action<bool> onEnd)
+        {
+            WWW w = new WWW(NNhhResourcePath.FFeeGetServerFilePath(UpdateFileDef.resAssetListName));
+            yield return w;
+            bool isOk = FFeeCheckWww(w);
+            if (isOk)
+            {
+                assetListData.dicServer = NNhhAssetListData.FFeeRead(w.bytes);
+            }
+            onEnd(isOk);
+        }
+
+        /// <summary>
+        /// Downloads one file of the server's list into the local path and marks it local there;
+        /// onEnd tells whether it came whole.
+        /// </summary>
+        public IEnumerator FFeeDownFile(UpdateFileInfo info, Action<bool> onEnd)
+        {
+            WWW w = new WWW(NNhhResourcePath.FFeeGetServerFilePath(info.name, info.md5));
+            yield return w;
+            if (!FFeeCheckWww(w))
+            {
+                onEnd(false);
+                yield break;
+            }
+            if (info.wantCompareMd5 && NNhhUpdateUtils.GetMD5(w.bytes) != info.md5)
+            {
+                Debug.LogError("down file md5 error:" + w.url);
+                onEnd(false);
+                yield break;
+            }
+            FFeeWriteLocal(info.name, w.bytes);
+            assetListData.dicLocal[info.name] = NNhhAssetListData.FFeeClone(info, true);
+            FFeeSaveLocal(false);
+            onEnd(true);
+        }
+
+        public static void FFeeWriteLocal(string strName, byte[] arrData)
+        {
+            string strPath = NNhhResourcePath.FFeeGetDecompressFilePath(strName);
+            Directory.CreateDirectory(Path.GetDirectoryName(strPath));
+            File.WriteAllBytes(strPath, arrData);
+        }
+
+        private void FFeeSaveLocal(bool isVersion)
+        {
+            FFeeWriteLocal(UpdateFileDef.resAssetListName, NNhhAssetListData.FFeeWrite(assetListData.dicLocal.Values));
+            if (isVersion)
+            {
+                FFeeWriteLocal(UpdateFileDef.versionFileName, System.Text.Encoding.UTF8.GetBytes(string.Join("\n", m_arrLocalVersion)));
+            }
+        }
+
+        private static bool FFeeCheckWww(WWW w)
+        {
+            if (!string.IsNullOrEmpty(w.error))
+            {
+                Debug.LogError("load fail:" + w.url + " " + w.error);
+                return false;
+            }
+            return true;
+        }
+
+        private static string[] FFeeLines(string strText)
+        {
+            return strText.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).Concat(new string[] { string.Empty, string.Empty }).ToArray();
+        }
+
+        /// <summary>
+        /// Whether the disk of the local path has room for size bytes.
+        /// </summary>
+        private static bool FFeeHasFreeSpace(long size)
+        {
+            string strPath = Path.GetFullPath(NNhhResourcePath.oOpplocalFilePath);
+            DriveInfo drive = DriveInfo.GetDrives().Where(d => strPath.StartsWith(d.RootDirectory.FullName)).OrderBy(d => d.RootDirectory.FullName.Length).LastOrDefault();
+            return null == drive || size < drive.AvailableFreeSpace;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Collections;
+using UnityEngine;
+
+namespace Soldevio.Resource
+{
+    /// <summary>
+    /// An image loaded through WWW from a URL.
+    /// </summary>
+    public class NhABWwwLoader : NNhhAssetBundleLoader
+    {
+        public Texture2D texture;
+
+        public NhABWwwLoader(string strUrl, bool isTexture, bool isSync) : base(strUrl)
+        {
+        }
+
+        public override IEnumerator FFeeLoad()
+        {
+            WWW w = new WWW(strPath);
+            yield return w;
+            if (!string.IsNullOrEmpty(w.error))
+            {
+                Debug.LogError("load texture fail:" + strPath + " " + w.error);
+            }
+            else
+            {
+                texture = w.texture;
+            }
+            w.Dispose();
+        }
+
+        public override void FFeeUnload()
+        {
+            Object.Destroy(texture);
+            texture = null;
+            base.FFeeUnload();
+        }
+    }
+}

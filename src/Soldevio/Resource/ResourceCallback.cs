@@ -1,0 +1,4 @@
+namespace Soldevio.Resource
+{
+    public delegate void ResourceCallback(UnityEngine.Object obj, object parms);
+}
