@@ -135,7 +135,18 @@ public class UILabel : UIWidget
 {
     public delegate string ModifierFunc(string s);
 
-    public string text;
+    string m_text;
+
+    /// <summary>A new text is logged, as a player would see it.</summary>
+    public string text
+    {
+        get { return m_text; }
+        set
+        {
+            if (value != m_text) Debug.Log("[UILabel " + name + "] " + value);
+            m_text = value;
+        }
+    }
 }
 
 public class UIButton : MonoBehaviour

@@ -1,0 +1,54 @@
+using Soldevio.Core;
+using Soldevio.Resource;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void BootSendsTheEncryptedRequestStoresTheListAndShowsConnecting()
+    {
+        using World w = new World();
+        w.Boot(isUpdate: false);
+        Assert.True(w.Frames(() => NNhhResourcePath.strCdnListUrl != string.Empty));
+        Assert.True(w.Server.listRequests.TryDequeue(out string request));
+        Assert.Equal("[\"android\",\"1.0.0\\n1.0.0\\n\",\"4\",\"4\",\"4\"]", request);
+        Assert.Equal(w.Server.root + "/cdnlist?platform=android&channel=4", NNhhResourcePath.oOppstrCdnHttp);
+        Assert.Equal(w.Server.root + "/whitelist", NNhhResourcePath.oOppstrWhiteListHttp);
+        Assert.Equal(w.Server.root + "/list.php", PlayerPrefs.GetString("strRequestInfoUrl"));
+        Assert.True(w.Logged("[UILabel BarLabel] " + AppDefConfig.Instance.strTipsLink));
+        Assert.Equal(RuntimePlatform.Android, Application.platform);
+        Assert.NotNull(GameObject.Find("Main Camera").GetComponent<NNhhActionMono>());
+    }
+
+    [Fact]
+    public void ListServerDownIsRetriedEverySecondUntilItAnswers()
+    {
+        using World w = new World();
+        AppDefConfig config = w.Boot(listUrl: "http://127.0.0.1:1/list.php");
+        Assert.True(w.Frames(() => w.Logged("RequestHttpInfo fail")));
+        Assert.Equal(string.Empty, NNhhResourcePath.strCdnListUrl);
+        config.strRequestHttpLan = w.Server.root + "/list.php";
+        Assert.True(w.Frames(() => NNhhResourcePath.strCdnListUrl != string.Empty));
+    }
+
+    [Fact]
+    public void AnAnswerThatIsNotTheListIsLogged()
+    {
+        using World w = new World();
+        NNhhResourcePath.strRequestListInfo = "{\"a\":1}";
+        Assert.True(w.Logged("back RequestHttpInfo parms error:{\"a\":1}"));
+    }
+
+    [Fact]
+    public void WanNetworkTypeSendsToTheWanUrl()
+    {
+        using World w = new World();
+        AppDefConfig config = w.Boot(listUrl: "http://127.0.0.1:1/list.php");
+        config.strRequestHttpWan = "http://wan/list.php";
+        UpdateParmsData.SetNetworkType("wan");
+        Assert.Equal("http://wan/list.php", NNhhResourcePath.strRequestHttp);
+        UpdateParmsData.SetNetworkType("lan");
+        Assert.Equal("http://127.0.0.1:1/list.php", NNhhResourcePath.strRequestHttp);
+    }
+}

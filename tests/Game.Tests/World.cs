@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Soldevio.Core;
+using Soldevio.Resource;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh engine world for one test: the example's package, a new local folder, the scene reset
+/// and the project's singletons and statics cleared; optionally a list server and CDN stand-in
+/// serving a copy of the example's CDN folder.
+/// </summary>
+public sealed class World : IDisposable
+{
+    public static readonly string Example = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../example"));
+    public readonly string Temp = Directory.CreateTempSubdirectory("game-test").FullName;
+    public readonly List<string> Logs = new List<string>();
+    GameServer m_server;
+
+    public World()
+    {
+        PlayerLoop.Reset();
+        Assembly game = typeof(NNhhUnityUtils).Assembly;
+        foreach (Type t in game.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(NNhhSingleton<>)))
+        {
+            t.BaseType.GetField("oOppm_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+        foreach (Type t in new[] { typeof(NNhhLayerManager), typeof(NNhhUIModelManager) })
+        {
+            typeof(NNhhSingleton<>).MakeGenericType(t).GetField("oOppm_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+        typeof(ChoiceAppInfoView).GetField("m_intStep", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+        NNhhUnityUtils.bQuitApp = false;
+        NNhhResourceManager.isDebug = NNhhResourceManager.isForceUnLoad = false;
+        NNhhResourcePath.strCdnListUrl = string.Empty;
+        ApplicationStart.isDebugApp = false;
+        Application.platform = RuntimePlatform.Android;
+        Application.dataPath = Path.Combine(Example, "Assets");
+        Application.streamingAssetsPath = Path.Combine(Example, "Assets/StreamingAssets");
+        Application.persistentDataPath = Path.Combine(Temp, "Persistent");
+        Application.openedURLs.Clear();
+        Application.isQuitRequested = false;
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type) { lock (Logs) Logs.Add(condition); }
+
+    public bool Logged(string text) { lock (Logs) return Logs.Any(l => l.Contains(text)); }
+
+    /// <summary>The stand-in serving a copy of the example's CDN folder, at Cdn.</summary>
+    public GameServer Server
+    {
+        get
+        {
+            if (m_server == null)
+            {
+                foreach (string f in Directory.GetFiles(Path.Combine(Example, "CDN"), "*", SearchOption.AllDirectories))
+                {
+                    string to = Path.Combine(Cdn, Path.GetRelativePath(Path.Combine(Example, "CDN"), f));
+                    Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.Copy(f, to);
+                }
+                m_server = new GameServer(Cdn);
+            }
+            return m_server;
+        }
+    }
+
+    public string Cdn { get { return Path.Combine(Temp, "CDN"); } }
+
+    /// <summary>The scene of the start: Main Camera with AppDefConfig and ApplicationStart, and LuaManager.</summary>
+    public AppDefConfig Boot(bool isUpdate = true, string listUrl = null)
+    {
+        GameObject camera = new GameObject("Main Camera");
+        AppDefConfig config = camera.AddComponent<AppDefConfig>();
+        config.strRequestHttpLan = listUrl ?? Server.root + "/list.php";
+        config.isUpdate = isUpdate;
+        new GameObject("LuaManager");
+        camera.AddComponent<ApplicationStart>();
+        return config;
+    }
+
+    /// <summary>Runs frames until done holds, for at most max frames.</summary>
+    public bool Frames(Func<bool> done, int max = 2000)
+    {
+        for (int i = 0; i < max; i++)
+        {
+            if (done()) return true;
+            PlayerLoop.RunFrame();
+            Thread.Sleep(1);
+        }
+        return done();
+    }
+
+    public void Frames(int count) { for (int i = 0; i < count; i++) PlayerLoop.RunFrame(); }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        PlayerLoop.Quit();
+        PlayerLoop.Reset();
+        if (m_server != null) m_server.Dispose();
+        Directory.Delete(Temp, true);
+    }
+}
