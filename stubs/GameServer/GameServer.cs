@@ -1,6 +1,7 @@
 // Stand-in for the game's list server and CDN, bound to 127.0.0.1 on a port the system picks.
 // POST /list.php answers the encrypted server list; GET /cdnlist the CDN list; GET /cdn/... the
-// files of the CDN folder, with each folder's assetlist computed from the files in it.
+// files of the CDN folder, with each folder's assetlist computed from the files in it (location
+// 0x08 for files under luabytes/, 0x20, downloaded in the background, for those under background/).
 using System;
 using System.IO;
 using System.Linq;
@@ -97,7 +98,7 @@ public class GameServer : IDisposable
                 name = n,
                 md5 = NNhhUpdateUtils.GetMD5(File.ReadAllBytes(Path.Combine(folder, n))),
                 size = new FileInfo(Path.Combine(folder, n)).Length,
-                location = n.StartsWith("luabytes/") ? 0x08 : 0,
+                location = n.StartsWith("luabytes/") ? 0x08 : n.StartsWith("background/") ? 0x20 : 0,
             }).ToList();
         MemoryStream ms = new MemoryStream();
         Serializer.Serialize(ms, list);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -40,8 +41,9 @@ public sealed class World : IDisposable
         NNhhResourcePath.strCdnListUrl = string.Empty;
         ApplicationStart.isDebugApp = false;
         Application.platform = RuntimePlatform.Android;
-        Application.dataPath = Path.Combine(Example, "Assets");
-        Application.streamingAssetsPath = Path.Combine(Example, "Assets/StreamingAssets");
+        Copy(Path.Combine(Example, "Assets"), Path.Combine(Temp, "Assets"));
+        Application.dataPath = Path.Combine(Temp, "Assets");
+        Application.streamingAssetsPath = Package;
         Application.persistentDataPath = Path.Combine(Temp, "Persistent");
         Application.openedURLs.Clear();
         Application.isQuitRequested = false;
@@ -59,19 +61,50 @@ public sealed class World : IDisposable
         {
             if (m_server == null)
             {
-                foreach (string f in Directory.GetFiles(Path.Combine(Example, "CDN"), "*", SearchOption.AllDirectories))
-                {
-                    string to = Path.Combine(Cdn, Path.GetRelativePath(Path.Combine(Example, "CDN"), f));
-                    Directory.CreateDirectory(Path.GetDirectoryName(to));
-                    File.Copy(f, to);
-                }
-                m_server = new GameServer(Cdn);
+                Copy(Path.Combine(Example, "CDN"), Path.Combine(Temp, "CDN"));
+                m_server = new GameServer(Path.Combine(Temp, "CDN"));
             }
             return m_server;
         }
     }
 
-    public string Cdn { get { return Path.Combine(Temp, "CDN"); } }
+    public string Cdn { get { return Path.Combine(Temp, Server == null ? null : "CDN"); } }
+
+    /// <summary>The package (streaming assets), a copy of the example's.</summary>
+    public string Package { get { return Path.Combine(Temp, "Assets/StreamingAssets"); } }
+
+    static void Copy(string from, string to)
+    {
+        foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(to, Path.GetRelativePath(from, f));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(f, target);
+        }
+    }
+
+    /// <summary>Writes an asset bundle (a zip of the given files) into the package's Android folder.</summary>
+    public void Bundle(string name, params string[] fileAndText)
+    {
+        string path = Path.Combine(Package, "Android", name);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
+        {
+            for (int i = 0; i < fileAndText.Length; i += 2)
+            {
+                using (StreamWriter sw = new StreamWriter(zip.CreateEntry(fileAndText[i]).Open())) sw.Write(fileAndText[i + 1]);
+            }
+        }
+    }
+
+    /// <summary>Writes a protobuf config (or list) into the package's Android folder.</summary>
+    public void Proto<T>(string name, T value)
+    {
+        using (FileStream fs = File.Create(Path.Combine(Package, "Android", name))) ProtoBuf.Serializer.Serialize(fs, value);
+    }
+
+    /// <summary>Clicks go, as NGUI's camera does.</summary>
+    public static void Click(GameObject go) { UICamera.Notify(go, "OnClick", null); }
 
     /// <summary>The scene of the start: Main Camera with AppDefConfig and ApplicationStart, and LuaManager.</summary>
     public AppDefConfig Boot(bool isUpdate = true, string listUrl = null)

@@ -163,8 +163,28 @@ namespace Soldevio.Core
 
       
 
+        /// <summary>
+        /// Releases the icons shown on UITextures, except the paths kept for intIconId, which are
+        /// cached instead.
+        /// </summary>
         public void FFeeDestroyAll(int intIconId = -1)
         {
+            List<string> listLive;
+            if (!this.oOppmdicIconLiveAcross.TryGetValue(intIconId, out listLive) || null == listLive)
+            {
+                listLive = new List<string>();
+            }
+            foreach (string strPath in listLive)
+            {
+                NNhhResourceManager.Instance.Cache(strPath);
+            }
+            foreach (NNhhAutoTexture autoTex in Object.FindObjectsOfType<NNhhAutoTexture>())
+            {
+                if (!listLive.Contains(autoTex.strName))
+                {
+                    autoTex.ReleaseRes();
+                }
+            }
         }
     }
 }

@@ -61,7 +61,8 @@ namespace Soldevio.ModelData
         }
 
         /// <summary>
-        /// The server's files that pass the filter and differ from the local list.
+        /// The server's files that pass the filter and are neither in the local path nor in the
+        /// package as the server has them.
         /// </summary>
         public List<UpdateFileInfo> FFeeGetChanged(Func<UpdateFileInfo, bool> filter)
         {
@@ -69,7 +70,10 @@ namespace Soldevio.ModelData
             foreach (UpdateFileInfo info in dicServer.Values)
             {
                 UpdateFileInfo local;
-                if (filter(info) && (!dicLocal.TryGetValue(info.name, out local) || local.md5 != info.md5))
+                UpdateFileInfo package;
+                bool isHave = dicLocal.TryGetValue(info.name, out local) && local.md5 == info.md5
+                    && (local.isInLocalPath || (dicPackage.TryGetValue(info.name, out package) && package.md5 == info.md5));
+                if (filter(info) && !isHave)
                 {
                     list.Add(info);
                 }

@@ -208,7 +208,7 @@ namespace Soldevio.Resource
             FFeeWriteLocal(UpdateFileDef.resAssetListName, NNhhAssetListData.FFeeWrite(assetListData.dicLocal.Values));
             if (isVersion)
             {
-                FFeeWriteLocal(UpdateFileDef.versionFileName, System.Text.Encoding.UTF8.GetBytes(string.Join("\n", m_arrLocalVersion)));
+                FFeeWriteLocal(UpdateFileDef.versionFileName, System.Text.Encoding.UTF8.GetBytes(m_arrLocalVersion[0] + "\n" + m_arrLocalVersion[1]));
             }
         }
 
