@@ -199,7 +199,8 @@ namespace UnityEngine
                 }
                 foreach (string comp in parts.Skip(1))
                 {
-                    Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(comp)).FirstOrDefault(t => t != null);
+                    Type type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => a.GetExportedTypes())
+                        .FirstOrDefault(t => (t.Name == comp || t.FullName == comp) && typeof(Component).IsAssignableFrom(t));
                     if (type == null) Debug.LogError("Unknown component " + comp + " in " + name);
                     else go.AddComponent(type);
                 }

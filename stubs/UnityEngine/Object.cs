@@ -279,8 +279,8 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 if (c.m_awoken && active && c.isEnabled) PlayerLoop.Send(c, "OnDisable");
                 if (c.m_awoken) PlayerLoop.Send(c, "OnDestroy");
-                c.m_destroyed = true;
             }
+            foreach (Component c in m_components) c.m_destroyed = true;
             transform.parent = null;
             m_destroyed = true;
             s_all.Remove(this);

@@ -1,0 +1,254 @@
+using System.Collections.Generic;
+using System.IO;
+using Soldevio.Core;
+using Soldevio.Resource;
+using UnityEngine;
+using Xunit;
+
+public class ResourceTests
+{
+    static string Enc(string s) { return NNhhUnityUtils.EncryptString(s); }
+
+    static void Resource(string path, string text)
+    {
+        string file = Path.Combine(Application.dataPath, "Resources", path);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, text);
+    }
+
+    [Fact]
+    public void BundlesAreMappedLoadedWithTheirDependenciesAndCounted()
+    {
+        using World w = new World();
+        w.Bundle("prefabs/effect/fx", "fx.prefab", ". NNhhSortBehavior\nmesh Renderer");
+        w.Bundle("common/mat", "mat.png", "");
+        w.Bundle("prefabs/heroes", "hero.prefab", ". UIWidget");
+        ResDependeceConfig depend = new ResDependeceConfig();
+        depend.dicResDependece[Enc("prefabs/effect/fx")] = new[] { Enc("common/mat") };
+        w.Proto("manifestconfig", depend);
+        MergeResConfigB merge = new MergeResConfigB();
+        merge.dicMerge["prefabs/sprite/hero"] = new MergeBundleConfigBVo { strBundle = "prefabs/heroes", strAssetName = "hero" };
+        w.Proto("mergeconfig", merge);
+        RelfectionResConfig reflection = new RelfectionResConfig();
+        reflection.dicRealRes["prefabs/effect/alias"] = "prefabs/effect/fx";
+        w.Proto("localrespathconfig", reflection);
+        NNhhResourceManager rm = NNhhResourceManager.Instance;
+
+        Object fx = null;
+        object got = null;
+        rm.Load("Prefabs/Effect/Alias", (o, p) => { fx = o; got = p; }, "parms", true);
+        Assert.Equal("fx", fx.name);
+        Assert.Equal("parms", got);
+        rm.Load("Prefabs/Effect/fx", (o, p) => { }, null, true);
+        NNhhAssetBundleLoader dep = rm.LoadLoader(new NNhhABFileLoader("common/mat", true), null, true);
+        Assert.Equal(3, dep.intRefCount);
+        Assert.NotNull(dep.FFeeLoadAsset<Texture2D>("mat", true));
+        rm.Unload("common/mat", true, false);
+        rm.Unload("Prefabs/Effect/fx", true, false);
+        Assert.True(fx);
+        Assert.Equal(1, dep.intRefCount);
+        rm.Unload("Prefabs/Effect/Alias", true, false);
+        Assert.False(fx);
+        Assert.Null(dep.assetBundle);
+
+        Object hero = null;
+        rm.Load("Prefabs/Sprite/Hero", (o, p) => hero = o, null, true);
+        Assert.Equal("hero", hero.name);
+        bool called = false;
+        rm.Load("none/such", (o, p) => { called = true; Assert.Null(o); }, null, true);
+        Assert.True(called);
+
+        rm.Cache("Prefabs/Sprite/Hero");
+        rm.Unload("Prefabs/Sprite/Hero", true, false);
+        rm.UnloadUnusedAssets();
+        Assert.True(hero);
+        NNhhResourceManager.isForceUnLoad = true;
+        rm.UnloadUnusedAssets();
+        Assert.False(hero);
+        Assert.False(NNhhResourceManager.isForceUnLoad);
+
+        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "prefabs"));
+        File.Copy(Path.Combine(w.Package, "Android/prefabs/heroes"), Path.Combine(Application.persistentDataPath, "prefabs/hero"));
+        NNhhUpdateManager.Instance.assetListData.dicLocal["prefabs/hero"] = new UpdateFileInfo { name = "prefabs/hero", location = 0x01 };
+        rm.Load("prefabs/hero", (o, p) => hero = o, null, true);
+        Assert.Equal("hero", hero.name);
+
+        NNhhGameModelItem item = null;
+        NNhhGameModelPool.Instance.GetModel("fx", (int)_enmPoolType.EFFECT, m => item = m);
+        Assert.True(item != null, string.Join("\n", w.Logs));
+        Assert.NotNull(item.GetComponent<NNhhSortBehavior>());
+    }
+
+    [Fact]
+    public void ModelsAreReusedLimitedAndDestroyedByThePool()
+    {
+        using World w = new World();
+        NNhhResourceManager.isDebug = true;
+        Resource("Prefabs/Effect/fx.prefab", ". Renderer\nchild");
+        Resource("Prefabs/keep.prefab", ".");
+        NNhhGameModelPool pool = NNhhGameModelPool.Instance;
+        int effect = (int)_enmPoolType.EFFECT;
+
+        Assert.False(pool.GetModel(null, effect, m => { }));
+        NNhhGameModelItem a = null;
+        Assert.True(pool.GetModel("fx", effect, m => a = m));
+        Assert.Equal("fx", a.modelUrl);
+        Assert.Same(NNhhLayerManager.Instance.ModelRoot.transform, a.transform.parent);
+        Assert.NotNull(a.transform.Find("child"));
+        bool called = false;
+        Assert.False(pool.GetModel("fx", effect, m => called = true, 1));
+        Assert.False(called);
+        a.FFeeRelease();
+        Assert.False(a.FFeeIsShow());
+        NNhhGameModelItem b = null;
+        Assert.True(pool.GetModel("fx", effect, m => b = m, 1));
+        Assert.Same(a, b);
+        Assert.True(b.FFeeIsShow());
+
+        NNhhGameModelItem missing = a;
+        pool.GetModel("none", effect, m => missing = m);
+        Assert.Null(missing);
+        Assert.True(w.Logged("Not Find Obj: Prefabs/Effect/none"));
+
+        bool seeded = false;
+        pool.SeedModel("keep", (int)_enmPoolType.PREFAB, ok => seeded = ok);
+        Assert.True(seeded);
+        Assert.True(pool.HaveSeed("keep", (int)_enmPoolType.PREFAB));
+        NNhhGameModelItem kept = null;
+        pool.GetModel("keep", (int)_enmPoolType.PREFAB, m => kept = m);
+
+        b.Destroy();
+        Assert.False(b);
+        pool.oOppdicLiveAcross[3] = new List<string> { "Prefabs/keep" };
+        pool.DestroyAll(3);
+        Assert.True(kept);
+        Assert.True(pool.HaveSeed("keep", (int)_enmPoolType.PREFAB));
+        Assert.False(pool.HaveSeed("fx", effect));
+    }
+
+    [Fact]
+    public void SoundsAreLoadedFreedToThePoolAndCleared()
+    {
+        using World w = new World();
+        NNhhResourceManager.isDebug = true;
+        byte[] wav = new byte[44 + 8];
+        System.BitConverter.GetBytes(16).CopyTo(wav, 28);
+        Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources/Sound"));
+        File.WriteAllBytes(Path.Combine(Application.dataPath, "Resources/Sound/click.wav"), wav);
+        NNhhGameSoundPool pool = NNhhGameSoundPool.Instance;
+
+        NNhhSoundResItem got = null;
+        NNhhSoundResItem item = pool.FFeeGetSound("click", (s, loop) => got = s);
+        Assert.Same(item, got);
+        Assert.True(item.hasLoadAudio);
+        Assert.Equal(0.5f, item.audioSource.clip.length);
+        item.audioSource.Play();
+        w.Frames(10);
+        NNhhSoundManager.Instance.Update(Time.time, Time.smoothDeltaTime);
+        Assert.False(item.freeInPool);
+        w.Frames(10);
+        NNhhSoundManager.Instance.Update(Time.time, Time.smoothDeltaTime);
+        Assert.True(item.freeInPool);
+        Assert.False(item.gameObject.activeSelf);
+        got = null;
+        Assert.Same(item, pool.FFeeGetSound("click", (s, loop) => got = s));
+        Assert.Same(item, got);
+
+        NNhhSoundResItem missing = pool.FFeeGetSound("none", (s, loop) => got = null);
+        Assert.True(missing.hasDestroy);
+        Assert.True(w.Logged("Not Find Sound"));
+        Assert.Same(item, got);
+
+        item.audioSource.Play();
+        pool.FFeeFreeSound(item);
+        Assert.False(item.audioSource.isPlaying);
+        NNhhSoundManager.Instance.ClearSoundAndMusic();
+        Assert.True(item.hasDestroy);
+    }
+
+    [Fact]
+    public void IconsFollowTheirUITextureAndAreReleased()
+    {
+        using World w = new World();
+        string a = "file://" + Path.Combine(w.Package, "icon_loading.jpg");
+        File.WriteAllBytes(Path.Combine(w.Package, "b.png"), new byte[0]);
+        string b = "file://" + Path.Combine(w.Package, "b.png");
+        NNhhIconModelPool pool = NNhhIconModelPool.Instance;
+        NNhhResourceManager rm = NNhhResourceManager.Instance;
+        UITexture tex = new GameObject("Icon").AddComponent<UITexture>();
+        UITexture other = new GameObject("Other").AddComponent<UITexture>();
+
+        pool.GetIconTexture2D(null, null);
+        Assert.True(w.Logged("uitexture is null:"));
+        pool.GetIconTexture2D(a, tex);
+        pool.GetIconTexture2D(b, tex);
+        Texture shown = null;
+        Assert.True(w.Frames(() => null != tex.mainTexture));
+        Assert.Equal("b", tex.mainTexture.name);
+        Assert.Equal(1, rm.LoadLoader(new NhABWwwLoader(a, true, false), null, true).intRefCount);
+        rm.Unload(a, true, false);
+
+        pool.GetIconTexture2D(b, tex, t => shown = t, true);
+        Assert.Same(tex.mainTexture, shown);
+        pool.GetIconTexture2D(a, other);
+        Assert.True(w.Frames(() => null != other.mainTexture));
+        pool.oOppmdicIconLiveAcross[1] = new List<string> { a };
+        pool.FFeeDestroyAll(1);
+        Assert.NotNull(other.mainTexture);
+        Assert.Null(tex.mainTexture);
+        Assert.Equal(1, tex.changeCount);
+        Object.Destroy(other.gameObject);
+        Assert.Equal(1, rm.LoadLoader(new NhABWwwLoader(a, true, false), null, true).intRefCount);
+
+        NNhhResourceManager.isDebug = true;
+        Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources/Icon"));
+        File.WriteAllBytes(Path.Combine(Application.dataPath, "Resources/Icon/c.png"), new byte[0]);
+        pool.GetIconTexture("Icon/c", tex, t => shown = t);
+        Assert.Equal("c", tex.mainTexture.name);
+        Assert.Same(tex.mainTexture, shown);
+        pool.GetIconTexture(null, tex);
+        Assert.Null(tex.mainTexture);
+    }
+
+    [Fact]
+    public void EffectsUnderAPanelAreClippedAndSortedOverIt()
+    {
+        using World w = new World();
+        bool loaded = false;
+        NNhhShaderManager.Instance.Init(() => loaded = true);
+        Assert.True(loaded);
+        GameObject root = new GameObject("Root");
+        root.AddComponent<UIRoot>().manualHeight = 100;
+        GameObject panelObj = new GameObject("Panel");
+        panelObj.transform.parent = root.transform;
+        UIPanel panel = panelObj.AddComponent<UIPanel>();
+        panel.finalClipRegion = new Vector4(0, 0, 200, 100);
+        UIDrawCall dc = new GameObject("DC").AddComponent<UIDrawCall>();
+        dc.renderQueue = 3000;
+        panel.drawCalls.Add(dc);
+        GameObject fx = new GameObject("fx");
+        fx.transform.parent = panelObj.transform;
+        Renderer r = fx.AddComponent<Renderer>();
+        Texture2D tex = new Texture2D();
+        r.sharedMaterial = new Material(null) { renderQueue = 2500 };
+        r.sharedMaterial.SetTexture("_MainTex", tex);
+
+        NNhhParticleClip.Set(fx);
+        w.Frames(2);
+        Assert.Equal("nx_clip", r.sharedMaterial.shader.name);
+        Assert.Equal(new Vector4(-2, -1, 2, 1), r.sharedMaterial.GetVector("_Area"));
+        Assert.Same(tex, r.sharedMaterial.GetTexture("_MainTex"));
+        panel.finalClipRegion = new Vector4(50, 0, 100, 100);
+        w.Frames(1);
+        Assert.Equal(new Vector4(0, -1, 2, 1), r.sharedMaterial.GetVector("_Area"));
+
+        NNhhSortBehavior sort = NNhhSortBehavior.Get(fx, fx);
+        Assert.Equal(3001, r.sharedMaterial.renderQueue);
+        UIWidget widget = panelObj.AddComponent<UIWidget>();
+        widget.drawCall = new GameObject("DC2").AddComponent<UIDrawCall>();
+        widget.drawCall.renderQueue = 3100;
+        sort.widget = widget;
+        w.Frames(1);
+        Assert.Equal(3101, r.sharedMaterial.renderQueue);
+    }
+}
