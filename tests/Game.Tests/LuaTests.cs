@@ -66,6 +66,9 @@ public class LuaTests
         g.GetOrNewTable("u").Set("k", "v");
         g.GetOrNewTable("t").GetOrNewTable(2).Set("k", 1);
         Run("Check", "assert(G.u.k == 'v' and G.t[2].k == 1)");
+        Run("Loop", "function Update(dt) Ticks = (Ticks or 0) + dt end function LateUpdate() Late = true end function FixedUpdate() Fixed = true end");
+        w.Frames(3);
+        Run("Looped", "assert(Ticks > 0.09 and Late and Fixed)");
         Manager.FFeeLuaGC();
         LuaFunction add = Manager.FFeeGetFunction("Add");
         Assert.Equal(3.0, add.LazyCall(1, 2)[0]);

@@ -135,11 +135,6 @@ namespace Soldevio.Resource
             Resources.UnloadUnusedAssets();
         }
 
-        public bool FFeeIsLoaded(string strPath)
-        {
-            return m_dicLoader.ContainsKey(strPath);
-        }
-
         private void FFeeRemove(NNhhAssetBundleLoader loader)
         {
             m_dicLoader.Remove(loader.strPath);
