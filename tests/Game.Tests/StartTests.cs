@@ -25,7 +25,12 @@ public class StartTests
     public void ListServerDownIsRetriedEverySecondUntilItAnswers()
     {
         using World w = new World();
+        Application.internetReachability = NetworkReachability.NotReachable;
         AppDefConfig config = w.Boot(listUrl: "http://127.0.0.1:1/list.php");
+        Assert.True(w.Frames(() => w.Logged("---network is disconnect---")));
+        w.Frames(60);
+        Assert.False(w.Logged("RequestHttpInfo fail"));
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Assert.True(w.Frames(() => w.Logged("RequestHttpInfo fail")));
         Assert.Equal(string.Empty, NNhhResourcePath.strCdnListUrl);
         config.strRequestHttpLan = w.Server.root + "/list.php";

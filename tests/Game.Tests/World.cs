@@ -45,6 +45,8 @@ public sealed class World : IDisposable
         Application.dataPath = Path.Combine(Temp, "Assets");
         Application.streamingAssetsPath = Package;
         Application.persistentDataPath = Path.Combine(Temp, "Persistent");
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        AppDefConfig.updateAppType = AppDefConfig.UpdateAppType.DownApp;
         Application.openedURLs.Clear();
         Application.isQuitRequested = false;
         Application.logMessageReceived += OnLog;
