@@ -240,7 +240,10 @@ namespace UnityEngine
                     if (postData != null) req.Content = new ByteArrayContent(postData);
                     using (HttpResponseMessage resp = await s_http.SendAsync(req, HttpCompletionOption.ResponseHeadersRead))
                     {
-                        if (resp.Content.Headers.ContentLength.HasValue) responseHeaders["CONTENT-LENGTH"] = resp.Content.Headers.ContentLength.ToString();
+                        if (resp.Content.Headers.ContentLength.HasValue)
+                        {
+                            responseHeaders = new Dictionary<string, string> { { "CONTENT-LENGTH", resp.Content.Headers.ContentLength.ToString() } };
+                        }
                         MemoryStream ms = new MemoryStream();
                         using (Stream s = await resp.Content.ReadAsStreamAsync())
                         {
