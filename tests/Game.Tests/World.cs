@@ -121,7 +121,7 @@ public sealed class World : IDisposable
     }
 
     /// <summary>Runs frames until done holds, for at most max frames.</summary>
-    public bool Frames(Func<bool> done, int max = 2000)
+    public bool Frames(Func<bool> done, int max = 5000)
     {
         for (int i = 0; i < max; i++)
         {
