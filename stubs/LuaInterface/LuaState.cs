@@ -77,8 +77,6 @@ function coroutine.wait(t) local co = coroutine.running()
             L.Pop(1);
         }
 
-        internal LuaState(Lua l) { L = l; }
-
         public void Start() { }
 
         static int ReadModule(IntPtr p)

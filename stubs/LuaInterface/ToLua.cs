@@ -206,17 +206,7 @@ return bit";
             return new LuaException(string.Format("bad argument #{0} ({1} expected, got {2})", pos, expected, l.TypeName(pos)));
         }
 
-        static LuaState StateOf(Lua l)
-        {
-            IntPtr main = l.MainThread.Handle;
-            LuaState state;
-            if (!s_states.TryGetValue(main, out state))
-            {
-                state = new LuaState(l.MainThread);
-                s_states[main] = state;
-            }
-            return state;
-        }
+        static LuaState StateOf(Lua l) { return s_states[l.MainThread.Handle]; }
 
         internal static void Push(Lua l, object o)
         {
