@@ -27,9 +27,13 @@ public static class NNhhUnityUtils
         return Convert.ToBase64String(FFeeXor(Encoding.UTF8.GetBytes(str)));
     }
 
+    /// <summary>
+    /// Text that is not in the encryption's Base64, such as an error page, is returned as it is.
+    /// </summary>
     public static string DecryptString(string str)
     {
-        return Encoding.UTF8.GetString(FFeeXor(Convert.FromBase64String(str.Trim())));
+        byte[] arrData = new byte[str.Length];
+        return Convert.TryFromBase64String(str.Trim(), arrData, out int intLength) ? Encoding.UTF8.GetString(FFeeXor(arrData.AsSpan(0, intLength).ToArray())) : str;
     }
 
     public static byte[] EncryptPostStringToArray(string str)

@@ -128,7 +128,7 @@ function IsWaited() return Waited end
     public void DelegateFactoryTurnsLuaFunctionsIntoEachSlotsDelegateType()
     {
         using World w = Start();
-        Run("Bridge", "Got = {} function Keep(...) Got[#Got + 1] = select('#', ...) return ... end function Long(s) return #s > 2 end");
+        Run("Bridge", "Got = {} function Keep(...) Got[#Got + 1] = select('#', ...) return ... end function Long(s) return #s > 2 end function Str() return 'ab' end function Num() return 65.7 end");
         LuaFunction keep = Manager.FFeeGetFunction("Keep");
         foreach (System.Reflection.FieldInfo f in typeof(DelegateFactory).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
         {
@@ -141,6 +141,9 @@ function IsWaited() return Waited end
         Predicate<string> longer = (Predicate<string>)DelegateFactory.CreateDelegate(typeof(Predicate<string>), Manager.FFeeGetFunction("Long"));
         Assert.True(longer("abc"));
         Assert.False(longer("ab"));
+        Assert.Equal(new byte[] { 97, 98 }, ((Localization.LoadFunction)DelegateFactory.CreateDelegate(typeof(Localization.LoadFunction), Manager.FFeeGetFunction("Str")))("p"));
+        Assert.Equal('A', ((UIInput.OnValidate)DelegateFactory.CreateDelegate(typeof(UIInput.OnValidate), Manager.FFeeGetFunction("Num")))("", 0, 'x'));
+        Assert.Equal(65, ((Func<int, int>)DelegateFactory.CreateDelegate(typeof(Func<int, int>), Manager.FFeeGetFunction("Num")))(0));
         Assert.Equal(new object[] { 0.0, 1.0, 1.0 }, new object[] { Manager.FFeeGetTable("Got")[1], Manager.FFeeGetTable("Got")[2], Manager.FFeeGetTable("Got")[3] });
     }
 

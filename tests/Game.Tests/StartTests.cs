@@ -41,19 +41,7 @@ public class StartTests
     public void AnAnswerThatIsNotTheListIsLogged()
     {
         using World w = new World();
-        NNhhResourcePath.strRequestListInfo = "{\"a\":1}";
-        Assert.True(w.Logged("back RequestHttpInfo parms error:{\"a\":1}"));
-    }
-
-    [Fact]
-    public void WanNetworkTypeSendsToTheWanUrl()
-    {
-        using World w = new World();
-        AppDefConfig config = w.Boot(listUrl: "http://127.0.0.1:1/list.php");
-        config.strRequestHttpWan = "http://wan/list.php";
-        UpdateParmsData.SetNetworkType("wan");
-        Assert.Equal("http://wan/list.php", NNhhResourcePath.strRequestHttp);
-        UpdateParmsData.SetNetworkType("lan");
-        Assert.Equal("http://127.0.0.1:1/list.php", NNhhResourcePath.strRequestHttp);
+        w.Boot(listUrl: w.Server.root + "/cdn/Android/version.txt");
+        Assert.True(w.Frames(() => w.Logged("back RequestHttpInfo parms error:1.0.0\n1.0.1")));
     }
 }

@@ -88,6 +88,27 @@ public class UpdateTests
     }
 
     [Fact]
+    public void TheFreeSpaceIsThatOfTheDiskTheLocalPathLiesUnder()
+    {
+        using World w = new World();
+        var list = NNhhAssetListData.FFeeRead(File.ReadAllBytes(Path.Combine(w.Package, "Android/assetlist"))).Values.ToList();
+        list.First(i => i.isLua).size = 2 << 20;
+        w.Proto("assetlist", list);
+        string disk = Directory.CreateDirectory(Application.persistentDataPath.Substring(0, Application.persistentDataPath.Length - 3)).FullName;
+        System.Diagnostics.Process.Start("mount", "-t tmpfs -o size=1m tmpfs " + disk).WaitForExit();
+        try
+        {
+            Assert.Contains(System.IO.DriveInfo.GetDrives(), d => d.RootDirectory.FullName == disk);
+            w.Boot(isUpdate: false);
+            Assert.True(w.Frames(() => State.m_updateState == UpdateState.End));
+        }
+        finally
+        {
+            System.Diagnostics.Process.Start("umount", disk).WaitForExit();
+        }
+    }
+
+    [Fact]
     public void AFileWithTheWrongMd5OrMissingOnTheCdnIsNotMarkedLocal()
     {
         using World w = new World();
@@ -139,5 +160,14 @@ public class UpdateTests
         NNhhLuaToCsInterface.Instance.StopSilentDown();
         w.Frames(60);
         Assert.Equal("a", Local("background/a.txt"));
+
+        File.WriteAllText(Path.Combine(w.Cdn, "Android/background/b.txt"), "b2");
+        NNhhLuaToCsInterface.Instance.StartSilentDown();
+        NNhhLuaToCsInterface.Instance.StopSilentDown();
+        NNhhLuaToCsInterface.Instance.StartSilentDown();
+        Assert.True(w.Frames(() => Local("background/a.txt") == "a2" && Local("background/b.txt") == "b2"));
+        w.Frames(60);
+        Assert.Equal(2, SilentDownManager.Instance.intCurNum);
+        Assert.Equal(2, SilentDownManager.Instance.intTotalNum);
     }
 }

@@ -233,7 +233,7 @@ namespace Soldevio.Resource
         private static bool FFeeHasFreeSpace(long size)
         {
             string strPath = Path.GetFullPath(NNhhResourcePath.oOpplocalFilePath);
-            DriveInfo drive = DriveInfo.GetDrives().Where(d => strPath.StartsWith(d.RootDirectory.FullName)).OrderBy(d => d.RootDirectory.FullName.Length).LastOrDefault();
+            DriveInfo drive = DriveInfo.GetDrives().Where(d => (strPath + Path.DirectorySeparatorChar).StartsWith(d.RootDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar)).OrderBy(d => d.RootDirectory.FullName.Length).LastOrDefault();
             return null == drive || size < drive.AvailableFreeSpace;
         }
     }

@@ -13,26 +13,27 @@ namespace Soldevio.Resource
         public int intCurNum;
         public int intTotalNum;
 
-        private bool m_isStop;
+        /// <summary>
+        /// The newest run; a stopped or replaced run ends before its next file.
+        /// </summary>
+        private int m_intRun;
 
         public void StartSilentDown(bool isAlwayGetDownList)
         {
-            m_isStop = false;
-            NNhhUpdateManager.Instance.StartCoroutine(FFeeDown(isAlwayGetDownList, null));
+            NNhhUpdateManager.Instance.StartCoroutine(FFeeDown(isAlwayGetDownList, null, ++m_intRun));
         }
 
         public void StopSilentDown()
         {
-            m_isStop = true;
+            m_intRun++;
         }
 
         public void DownFile(string[] files)
         {
-            m_isStop = false;
-            NNhhUpdateManager.Instance.StartCoroutine(FFeeDown(false, files));
+            NNhhUpdateManager.Instance.StartCoroutine(FFeeDown(false, files, ++m_intRun));
         }
 
-        private IEnumerator FFeeDown(bool isGetList, string[] files)
+        private IEnumerator FFeeDown(bool isGetList, string[] files, int intRun)
         {
             NNhhUpdateManager manager = NNhhUpdateManager.Instance;
             bool isOk = true;
@@ -40,7 +41,7 @@ namespace Soldevio.Resource
             {
                 yield return manager.FFeeLoadServerList(b => isOk = b);
             }
-            if (!isOk)
+            if (!isOk || intRun != m_intRun)
             {
                 yield break;
             }
@@ -51,11 +52,11 @@ namespace Soldevio.Resource
             intTotalNum = listDown.Count;
             foreach (UpdateFileInfo info in listDown)
             {
-                if (m_isStop)
+                yield return manager.FFeeDownFile(info, b => isOk = b);
+                if (intRun != m_intRun)
                 {
                     yield break;
                 }
-                yield return manager.FFeeDownFile(info, b => isOk = b);
                 if (isOk)
                 {
                     intCurNum++;
