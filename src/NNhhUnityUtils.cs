@@ -47,14 +47,10 @@ public static class NNhhUnityUtils
     }
 
     /// <summary>
-    /// The flag the list server knows the platform by; null asks for the running platform's.
+    /// The flag the list server knows the platform by: the running platform's.
     /// </summary>
     public static string GetPlatformFlag(string strPlatform)
     {
-        if (!string.IsNullOrEmpty(strPlatform))
-        {
-            return strPlatform;
-        }
         if (Application.platform == RuntimePlatform.Android)
         {
             return "android";

@@ -42,18 +42,7 @@ public class EventDelegate
 
 public class UIRect : MonoBehaviour
 {
-    UIRect m_parent;
-
-    public UIRect parent
-    {
-        get
-        {
-            if (m_parent == null && transform.parent != null) m_parent = transform.parent.GetComponentInParent<UIRect>();
-            return m_parent;
-        }
-    }
-
-    public void ParentHasChanged() { m_parent = null; }
+    public void ParentHasChanged() { }
 }
 
 public class UIWidget : UIRect
@@ -120,10 +109,9 @@ public class UITexture : UIWidget
     public Material material;
     public Shader shader;
     public int changeCount;
-    public bool isPixelPerfect;
 
     public void MarkAsChanged() { changeCount++; }
-    public void MakePixelPerfect() { isPixelPerfect = true; }
+    public void MakePixelPerfect() { }
 }
 
 public class UISprite : UIWidget
@@ -181,14 +169,12 @@ public class UIScrollView : MonoBehaviour
     public delegate void OnDragNotification();
 
     public UIWidget.Pivot contentPivot;
-    public bool boundsValid;
     public Vector2 dragAmount;
 
-    public void InvalidateBounds() { boundsValid = false; }
+    public void InvalidateBounds() { }
 
     public void SetDragAmount(float x, float y, bool updateScrollbars)
     {
-        boundsValid = true;
         dragAmount = new Vector2(x, y);
     }
 }

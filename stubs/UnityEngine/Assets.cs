@@ -111,7 +111,7 @@ namespace UnityEngine
             return LoadFromMemory(File.ReadAllBytes(path));
         }
 
-        public static AssetBundle LoadFromMemory(byte[] bytes)
+        static AssetBundle LoadFromMemory(byte[] bytes)
         {
             AssetBundle ab = new AssetBundle();
             using (ZipArchive zip = new ZipArchive(new MemoryStream(bytes)))

@@ -102,8 +102,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopAllCoroutines() { m_coroutines.Clear(); }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             m_invokeNames.Add(methodName);

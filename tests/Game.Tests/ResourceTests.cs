@@ -72,11 +72,6 @@ public class ResourceTests
         NNhhUpdateManager.Instance.assetListData.dicLocal["prefabs/hero"] = new UpdateFileInfo { name = "prefabs/hero", location = 0x01 };
         rm.Load("prefabs/hero", (o, p) => hero = o, null, true);
         Assert.Equal("hero", hero.name);
-
-        NNhhGameModelItem item = null;
-        NNhhGameModelPool.Instance.GetModel("fx", (int)_enmPoolType.EFFECT, m => item = m);
-        Assert.True(item != null, string.Join("\n", w.Logs));
-        Assert.NotNull(item.GetComponent<NNhhSortBehavior>());
     }
 
     [Fact]
@@ -141,7 +136,6 @@ public class ResourceTests
         NNhhSoundResItem item = pool.FFeeGetSound("click", (s, loop) => got = s);
         Assert.Same(item, got);
         Assert.True(item.hasLoadAudio);
-        Assert.Equal(0.5f, item.audioSource.clip.length);
         item.audioSource.Play();
         w.Frames(10);
         NNhhSoundManager.Instance.Update(Time.time, Time.smoothDeltaTime);

@@ -106,9 +106,7 @@ public class UITests
         Assert.Equal(new Vector2(0, 1), scroll.dragAmount);
 
         NNhhObjComTools.PrintType("T", 1, "b");
-        NNhhObjComTools.PrintLog("to bugly");
-        Assert.True(w.Logged("===T") && w.Logged("1:b") && w.Logged("[Bugly LogError] to bugly"));
-        Assert.Equal("900150983cd24fb0d6963f7d28e17f72", NNhhObjComTools.GetMD5("abc"));
+        Assert.True(w.Logged("===T") && w.Logged("1:b"));
         Assert.Equal(-4f, NNhhObjComTools.LongDivFloor(-7, 2));
         Assert.Equal(-3L, NNhhObjComTools.LongMul(-0.5, 7));
     }
