@@ -108,9 +108,8 @@ public class UITexture : UIWidget
     public Texture mainTexture;
     public Material material;
     public Shader shader;
-    public int changeCount;
 
-    public void MarkAsChanged() { changeCount++; }
+    public void MarkAsChanged() { }
     public void MakePixelPerfect() { }
 }
 

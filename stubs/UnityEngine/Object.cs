@@ -47,11 +47,6 @@ namespace UnityEngine
             if (go != null) go.m_dontDestroy = true;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return GameObject.s_all.Where(go => go.activeInHierarchy).SelectMany(go => go.m_components).OfType<T>().Where(c => !c.m_destroyed).ToArray();
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)(Object)GameObject.Clone((GameObject)(Object)original, null);

@@ -22,9 +22,11 @@ public class ResourceTests
         using World w = new World();
         w.Bundle("prefabs/effect/fx", "fx.prefab", ". NNhhSortBehavior\nmesh Renderer");
         w.Bundle("common/mat", "mat.png", "");
+        w.Bundle("common/tex", "tex.png", "");
         w.Bundle("prefabs/heroes", "hero.prefab", ". UIWidget");
         ResDependeceConfig depend = new ResDependeceConfig();
-        depend.dicResDependece[Enc("prefabs/effect/fx")] = new[] { Enc("common/mat") };
+        depend.dicResDependece[Enc("prefabs/effect/fx")] = new[] { Enc("common/mat"), Enc("common/tex") };
+        depend.dicResDependece[Enc("common/mat")] = new[] { Enc("common/tex") };
         w.Proto("manifestconfig", depend);
         MergeResConfigB merge = new MergeResConfigB();
         merge.dicMerge["prefabs/sprite/hero"] = new MergeBundleConfigBVo { strBundle = "prefabs/heroes", strAssetName = "hero" };
@@ -34,22 +36,31 @@ public class ResourceTests
         w.Proto("localrespathconfig", reflection);
         NNhhResourceManager rm = NNhhResourceManager.Instance;
 
-        Object fx = null;
+        Object fx = null, mat = null;
         object got = null;
         rm.Load("Prefabs/Effect/Alias", (o, p) => { fx = o; got = p; }, "parms", true);
         Assert.Equal("fx", fx.name);
         Assert.Equal("parms", got);
-        rm.Load("Prefabs/Effect/fx", (o, p) => { }, null, true);
-        NNhhAssetBundleLoader dep = rm.LoadLoader(new NNhhABFileLoader("common/mat", true), null, true);
-        Assert.Equal(3, dep.intRefCount);
-        Assert.NotNull(dep.FFeeLoadAsset<Texture2D>("mat", true));
-        rm.Unload("common/mat", true, false);
-        rm.Unload("Prefabs/Effect/fx", true, false);
-        Assert.True(fx);
-        Assert.Equal(1, dep.intRefCount);
+        rm.Load("Common/Mat", (o, p) => mat = o, null, true);
+        NNhhAssetBundleLoader tex = rm.LoadLoader(new NNhhABFileLoader("common/tex", true), null, true);
+        Assert.Equal(3, tex.intRefCount);
+        Assert.NotNull(tex.FFeeLoadAsset<Texture2D>("tex", true));
+        rm.Unload("common/tex", true, false);
+        rm.Unload("Common/Mat", true, false);
+        Assert.True(mat);
         rm.Unload("Prefabs/Effect/Alias", true, false);
         Assert.False(fx);
-        Assert.Null(dep.assetBundle);
+        Assert.False(mat);
+        Assert.Null(tex.assetBundle);
+
+        rm.Load("common/mat", (o, p) => mat = o, null, true);
+        rm.Load("prefabs/effect/fx", (o, p) => fx = o, null, true);
+        tex = rm.LoadLoader(new NNhhABFileLoader("common/tex", true), null, true);
+        rm.Unload("common/tex", true, false);
+        rm.Unload("prefabs/effect/fx", true, false);
+        Assert.Equal(1, tex.intRefCount);
+        rm.Unload("common/mat", true, false);
+        Assert.Null(tex.assetBundle);
 
         Object hero = null;
         rm.Load("Prefabs/Sprite/Hero", (o, p) => hero = o, null, true);
@@ -59,18 +70,79 @@ public class ResourceTests
         Assert.True(called);
 
         rm.Cache("Prefabs/Sprite/Hero");
-        rm.Unload("Prefabs/Sprite/Hero", true, false);
+        rm.Load("prefabs/effect/fx", (o, p) => fx = o, null, true);
         rm.UnloadUnusedAssets();
-        Assert.True(hero);
+        Assert.True(fx);
         NNhhResourceManager.isForceUnLoad = true;
         rm.UnloadUnusedAssets();
-        Assert.False(hero);
+        Assert.False(fx);
+        Assert.True(hero);
         Assert.False(NNhhResourceManager.isForceUnLoad);
+        rm.Unload("Prefabs/Sprite/Hero", true, false);
+        Assert.False(hero);
 
         Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "prefabs"));
         File.Copy(Path.Combine(w.Package, "Android/prefabs/heroes"), Path.Combine(Application.persistentDataPath, "prefabs/hero"));
         NNhhUpdateManager.Instance.assetListData.dicLocal["prefabs/hero"] = new UpdateFileInfo { name = "prefabs/hero", location = 0x01 };
         rm.Load("prefabs/hero", (o, p) => hero = o, null, true);
+        Assert.Equal("hero", hero.name);
+    }
+
+    /// <summary>Boots from the package's bundles (isDebugLoad off) to Main.lua's MainStart.</summary>
+    static void StartFromBundles(World w)
+    {
+        w.Boot().GetComponent<ApplicationStart>().isDebugLoad = false;
+        Assert.True(w.Frames(() => w.Logged("MainStart")));
+        w.Logs.Clear();
+    }
+
+    [Fact]
+    public void BackToLoginUnloadsEveryBundleButTheCachedOnes()
+    {
+        using World w = new World();
+        w.Bundle("prefabs/effect/fire", "fire.prefab", ".");
+        w.Bundle("sound/click", "click.wav", "");
+        StartFromBundles(w);
+        NNhhResourceManager rm = NNhhResourceManager.Instance;
+        NNhhGameModelItem fire = null;
+        NNhhGameModelPool.Instance.GetModel("fire", (int)_enmPoolType.EFFECT, m => fire = m);
+        NNhhGameSoundPool.Instance.FFeeGetSound("click", (s, loop) => { });
+        NNhhAssetBundleLoader model = rm.LoadLoader(new NNhhABFileLoader("prefabs/effect/fire", true), null, true);
+        NNhhAssetBundleLoader sound = rm.LoadLoader(new NNhhABFileLoader("sound/click", true), null, true);
+        List<UITexture> icons = new List<UITexture>();
+        foreach (string name in new[] { "Shown", "Hidden", "Live" })
+        {
+            File.WriteAllBytes(Path.Combine(w.Package, name + ".png"), new byte[0]);
+            icons.Add(new GameObject(name).AddComponent<UITexture>());
+            NNhhIconModelPool.Instance.GetIconTexture2D("file://" + Path.Combine(w.Package, name + ".png"), icons[icons.Count - 1]);
+        }
+        Assert.True(w.Frames(() => icons.TrueForAll(t => null != t.mainTexture)));
+        icons[1].gameObject.SetActive(false);
+        NNhhIconModelPool.Instance.oOppmdicIconLiveAcross[-1] = new List<string> { "file://" + Path.Combine(w.Package, "Live.png") };
+
+        NNhhLuaToCsInterface.Instance.BackToLogin();
+        Assert.True(w.Frames(() => w.Logged("MainStart")));
+        Assert.False(fire);
+        Assert.Null(model.assetBundle);
+        Assert.Null(sound.assetBundle);
+        Assert.False(icons[0].mainTexture);
+        Assert.False(icons[1].mainTexture);
+        Assert.True(icons[2].mainTexture);
+        Assert.NotNull(NNhhShaderManager.Instance.GetShader("nx_clip"));
+    }
+
+    [Fact]
+    public void ConfigsThatTheUpdateDownloadsAreReadInTheSameRun()
+    {
+        using World w = new World();
+        w.Bundle("prefabs/heroes", "hero.prefab", ".");
+        MergeResConfigB merge;
+        using (FileStream fs = File.OpenRead(Path.Combine(w.Package, "Android/mergeconfig"))) merge = ProtoBuf.Serializer.Deserialize<MergeResConfigB>(fs);
+        merge.dicMerge["prefabs/sprite/hero"] = new MergeBundleConfigBVo { strBundle = "prefabs/heroes", strAssetName = "hero" };
+        using (FileStream fs = File.Create(Path.Combine(w.Cdn, "Android/mergeconfig"))) ProtoBuf.Serializer.Serialize(fs, merge);
+        StartFromBundles(w);
+        Object hero = null;
+        NNhhResourceManager.Instance.Load("Prefabs/Sprite/Hero", (o, p) => hero = o, null, true);
         Assert.Equal("hero", hero.name);
     }
 
@@ -186,11 +258,6 @@ public class ResourceTests
         Assert.Same(tex.mainTexture, shown);
         pool.GetIconTexture2D(a, other);
         Assert.True(w.Frames(() => null != other.mainTexture));
-        pool.oOppmdicIconLiveAcross[1] = new List<string> { a };
-        pool.FFeeDestroyAll(1);
-        Assert.NotNull(other.mainTexture);
-        Assert.Null(tex.mainTexture);
-        Assert.Equal(1, tex.changeCount);
         Object.Destroy(other.gameObject);
         Assert.Equal(1, rm.LoadLoader(new NhABWwwLoader(a, true, false), null, true).intRefCount);
 

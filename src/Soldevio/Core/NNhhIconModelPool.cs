@@ -164,25 +164,16 @@ namespace Soldevio.Core
       
 
         /// <summary>
-        /// Releases the icons shown on UITextures, except the paths kept for intIconId, which are
-        /// cached instead.
+        /// Caches the icon paths kept for intIconId; the forced clear-up that follows unloads the rest.
         /// </summary>
         public void FFeeDestroyAll(int intIconId = -1)
         {
             List<string> listLive;
-            if (!this.oOppmdicIconLiveAcross.TryGetValue(intIconId, out listLive) || null == listLive)
+            if (this.oOppmdicIconLiveAcross.TryGetValue(intIconId, out listLive) && null != listLive)
             {
-                listLive = new List<string>();
-            }
-            foreach (string strPath in listLive)
-            {
-                NNhhResourceManager.Instance.Cache(strPath);
-            }
-            foreach (NNhhAutoTexture autoTex in Object.FindObjectsOfType<NNhhAutoTexture>())
-            {
-                if (!listLive.Contains(autoTex.strName))
+                foreach (string strPath in listLive)
                 {
-                    autoTex.ReleaseRes();
+                    NNhhResourceManager.Instance.Cache(strPath);
                 }
             }
         }

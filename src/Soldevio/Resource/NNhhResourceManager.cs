@@ -18,7 +18,10 @@ namespace Soldevio.Resource
 
         private Dictionary<string, NNhhAssetBundleLoader> m_dicLoader = new Dictionary<string, NNhhAssetBundleLoader>();
         private HashSet<string> m_setCache = new HashSet<string>();
-        private bool m_isConfigLoaded;
+        /// <summary>
+        /// Cleared once an update has written files, so that the configs are read again.
+        /// </summary>
+        public bool isConfigLoaded;
         private ResDependeceConfig m_dependConfig;
         private MergeResConfigB m_mergeConfig;
         private RelfectionResConfig m_relfectionConfig;
@@ -32,13 +35,17 @@ namespace Soldevio.Resource
             }
             string strAsset;
             string strBundle = FFeeGetBundle(strPath, out strAsset);
-            NNhhAssetBundleLoader loader = new NNhhABFileLoader(strBundle, isSync);
-            loader.arrDependence = null == m_dependConfig ? new string[0] : m_dependConfig.GetAllDependence(strBundle);
-            foreach (string strDepend in loader.arrDependence)
+            string[] arrDependence = FFeeGetDependence(strBundle);
+            foreach (string strDepend in arrDependence)
             {
-                LoadLoader(new NNhhABFileLoader(strDepend, isSync), null, isSync);
+                LoadLoader(new NNhhABFileLoader(strDepend, isSync) { arrDependence = FFeeGetDependence(strDepend) }, null, isSync);
             }
-            LoadLoader(loader, inner => call(inner.FFeeLoadAsset<Object>(strAsset, true), parms), isSync);
+            LoadLoader(new NNhhABFileLoader(strBundle, isSync) { arrDependence = arrDependence }, inner => call(inner.FFeeLoadAsset<Object>(strAsset, true), parms), isSync);
+        }
+
+        private string[] FFeeGetDependence(string strBundle)
+        {
+            return null == m_dependConfig ? new string[0] : m_dependConfig.GetAllDependence(strBundle);
         }
 
         /// <summary>
@@ -81,8 +88,8 @@ namespace Soldevio.Resource
         }
 
         /// <summary>
-        /// Releases one use of the path's bundle and of those it depends on; a bundle that nothing
-        /// uses is unloaded, unless it is cached.
+        /// Releases the uses that Load counted: one of the path's bundle and one of each bundle it
+        /// depends on; a bundle that nothing uses is unloaded, unless it is cached.
         /// </summary>
         public void Unload(string strPath, bool isForce, bool isAll)
         {
@@ -95,11 +102,20 @@ namespace Soldevio.Resource
                     return;
                 }
             }
-            loader.intRefCount--;
+            FFeeRelease(loader);
             foreach (string strDepend in loader.arrDependence)
             {
-                Unload(strDepend, isForce, isAll);
+                NNhhAssetBundleLoader depend;
+                if (m_dicLoader.TryGetValue(strDepend, out depend))
+                {
+                    FFeeRelease(depend);
+                }
             }
+        }
+
+        private void FFeeRelease(NNhhAssetBundleLoader loader)
+        {
+            loader.intRefCount--;
             if (0 >= loader.intRefCount && !m_setCache.Contains(loader.strPath))
             {
                 FFeeRemove(loader);
@@ -107,22 +123,23 @@ namespace Soldevio.Resource
         }
 
         /// <summary>
-        /// Keeps the path's bundle through the next clear-up.
+        /// Keeps the loader held under the path, or else the path's bundle, through the next clear-up.
         /// </summary>
         public void Cache(string strPath)
         {
             string strAsset;
-            m_setCache.Add(isDebug ? strPath : FFeeGetBundle(strPath, out strAsset));
+            m_setCache.Add(isDebug || m_dicLoader.ContainsKey(strPath) ? strPath : FFeeGetBundle(strPath, out strAsset));
         }
 
         /// <summary>
-        /// Unloads the bundles that nothing uses; with isForceUnLoad, once, the cached ones too.
+        /// Unloads the bundles that nothing uses; with isForceUnLoad, once, every bundle that is not
+        /// cached, whatever its count, and the cache is cleared after it.
         /// </summary>
         public void UnloadUnusedAssets()
         {
             foreach (NNhhAssetBundleLoader loader in m_dicLoader.Values.ToArray())
             {
-                if (0 >= loader.intRefCount && (isForceUnLoad || !m_setCache.Contains(loader.strPath)))
+                if ((isForceUnLoad || 0 >= loader.intRefCount) && !m_setCache.Contains(loader.strPath))
                 {
                     FFeeRemove(loader);
                 }
@@ -143,9 +160,9 @@ namespace Soldevio.Resource
 
         private string FFeeGetBundle(string strPath, out string strAsset)
         {
-            if (!m_isConfigLoaded)
+            if (!isConfigLoaded)
             {
-                m_isConfigLoaded = true;
+                isConfigLoaded = true;
                 m_dependConfig = NNhhResConfigs.FFeeRead<ResDependeceConfig>(UpdateFileDef.manifestFileName);
                 m_mergeConfig = NNhhResConfigs.FFeeRead<MergeResConfigB>(UpdateFileDef.mergeConfigName);
                 m_relfectionConfig = NNhhResConfigs.FFeeRead<RelfectionResConfig>(UpdateFileDef.localrespathconfigName);

@@ -191,6 +191,7 @@ namespace Soldevio.Resource
                 yield break;
             }
             FFeeWriteLocal(info.name, w.bytes);
+            NNhhResourceManager.Instance.isConfigLoaded = false;
             assetListData.dicLocal[info.name] = NNhhAssetListData.FFeeClone(info, true);
             FFeeSaveLocal(false);
             onEnd(true);
