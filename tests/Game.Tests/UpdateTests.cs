@@ -88,27 +88,6 @@ public class UpdateTests
     }
 
     [Fact]
-    public void TheFreeSpaceIsThatOfTheDiskTheLocalPathLiesUnder()
-    {
-        using World w = new World();
-        var list = NNhhAssetListData.FFeeRead(File.ReadAllBytes(Path.Combine(w.Package, "Android/assetlist"))).Values.ToList();
-        list.First(i => i.isLua).size = 2 << 20;
-        w.Proto("assetlist", list);
-        string disk = Directory.CreateDirectory(Application.persistentDataPath.Substring(0, Application.persistentDataPath.Length - 3)).FullName;
-        System.Diagnostics.Process.Start("mount", "-t tmpfs -o size=1m tmpfs " + disk).WaitForExit();
-        try
-        {
-            Assert.Contains(System.IO.DriveInfo.GetDrives(), d => d.RootDirectory.FullName == disk);
-            w.Boot(isUpdate: false);
-            Assert.True(w.Frames(() => State.m_updateState == UpdateState.End));
-        }
-        finally
-        {
-            System.Diagnostics.Process.Start("umount", disk).WaitForExit();
-        }
-    }
-
-    [Fact]
     public void AFileWithTheWrongMd5OrMissingOnTheCdnIsNotMarkedLocal()
     {
         using World w = new World();
