@@ -22,8 +22,7 @@ public static class NxUICommonTools
 
     public static GameObject GetChild(GameObject obj, string path)
     {
-        Transform trans = null == obj ? null : obj.transform.Find(path);
-        return null == trans ? null : trans.gameObject;
+        return null == obj ? null : NNhhObjComTools.GetChild(obj, path);
     }
 
     public static T GetChild<T>(GameObject obj, string path)

@@ -10,8 +10,8 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using LitJson;
-using ProtoBuf;
 using Soldevio.Core;
+using Soldevio.ModelData;
 using Soldevio.Resource;
 
 public class GameServer : IDisposable
@@ -99,10 +99,8 @@ public class GameServer : IDisposable
                 md5 = NNhhUpdateUtils.GetMD5(File.ReadAllBytes(Path.Combine(folder, n))),
                 size = new FileInfo(Path.Combine(folder, n)).Length,
                 location = n.StartsWith("luabytes/") ? 0x08 : n.StartsWith("background/") ? 0x20 : 0,
-            }).ToList();
-        MemoryStream ms = new MemoryStream();
-        Serializer.Serialize(ms, list);
-        return ms.ToArray();
+            });
+        return NNhhAssetListData.FFeeWrite(list);
     }
 
     public void Dispose() { m_listener.Close(); }
