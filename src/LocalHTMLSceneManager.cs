@@ -21,15 +21,18 @@ public class LocalHTMLSceneManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Reuses an existing "WebView" object but always adds a new UniWebView component to it, so
-	/// each load adds another component.
+	/// Reuses an existing "WebView" object and its UniWebView component, so each load goes to
+	/// the one view.
 	/// </summary>
 	UniWebView CreateWebView() {
 		var webViewObject = GameObject.Find ("WebView");
 		if (webViewObject == null) {
 			webViewObject = new GameObject ("WebView");
 		}
-		var webView = webViewObject.AddComponent<UniWebView> ();
+		var webView = webViewObject.GetComponent<UniWebView> ();
+		if (webView == null) {
+			webView = webViewObject.AddComponent<UniWebView> ();
+		}
 		webView.toolBarShow = true;
 
 		return webView;

@@ -39,6 +39,15 @@ namespace UnityEngine
 
         public Material(Shader shader) { this.shader = shader; }
 
+        internal Material(Material source)
+        {
+            name = source.name;
+            shader = source.shader;
+            renderQueue = source.renderQueue;
+            m_textures = new Dictionary<string, Texture>(source.m_textures);
+            m_vectors = new Dictionary<string, Vector4>(source.m_vectors);
+        }
+
         public Texture GetTexture(string name) { Texture t; return m_textures.TryGetValue(name, out t) ? t : null; }
         public void SetTexture(string name, Texture value) { m_textures[name] = value; }
         public Vector4 GetVector(string name) { Vector4 v; m_vectors.TryGetValue(name, out v); return v; }
@@ -48,6 +57,17 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material sharedMaterial;
+        Material m_instance;
+
+        /// <summary>The renderer's own copy of sharedMaterial, made once and then kept, as Unity does.</summary>
+        public Material material
+        {
+            get
+            {
+                if (m_instance != sharedMaterial) sharedMaterial = m_instance = new Material(sharedMaterial);
+                return sharedMaterial;
+            }
+        }
     }
 
     public class ParticleSystem : Component { }

@@ -177,7 +177,9 @@ public class ResourceTests
         Assert.Null(missing);
         Assert.True(w.Logged("Not Find Obj: Prefabs/Effect/none"));
 
-        bool seeded = false;
+        bool seeded = true;
+        pool.SeedModel("none", effect, ok => seeded = ok);
+        Assert.False(seeded);
         pool.SeedModel("keep", (int)_enmPoolType.PREFAB, ok => seeded = ok);
         Assert.True(seeded);
         Assert.True(pool.HaveSeed("keep", (int)_enmPoolType.PREFAB));
@@ -191,6 +193,22 @@ public class ResourceTests
         Assert.True(kept);
         Assert.True(pool.HaveSeed("keep", (int)_enmPoolType.PREFAB));
         Assert.False(pool.HaveSeed("fx", effect));
+    }
+
+    [Fact]
+    public void ClearedPoolsGiveBackTheirBundles()
+    {
+        using World w = new World();
+        w.Bundle("prefabs/effect/fire", "fire.prefab", ".");
+        w.Bundle("sound/click", "click.wav", "");
+        NNhhResourceManager rm = NNhhResourceManager.Instance;
+        NNhhGameModelPool.Instance.GetModel("fire", (int)_enmPoolType.EFFECT, m => m.FFeeRelease());
+        NNhhGameSoundPool.Instance.FFeeFreeSound(NNhhGameSoundPool.Instance.FFeeGetSound("click", (s, loop) => { }));
+
+        NNhhGameModelPool.Instance.DestroyAll();
+        NNhhSoundManager.Instance.ClearSoundAndMusic();
+        Assert.Equal(1, rm.LoadLoader(new NNhhABFileLoader("prefabs/effect/fire", true), null, true).intRefCount);
+        Assert.Equal(1, rm.LoadLoader(new NNhhABFileLoader("sound/click", true), null, true).intRefCount);
     }
 
     [Fact]
@@ -293,12 +311,15 @@ public class ResourceTests
         Texture2D tex = new Texture2D();
         r.sharedMaterial = new Material(null) { renderQueue = 2500 };
         r.sharedMaterial.SetTexture("_MainTex", tex);
+        Renderer outside = new GameObject("outside").AddComponent<Renderer>();
+        outside.sharedMaterial = r.sharedMaterial;
 
         NNhhParticleClip.Set(fx);
         w.Frames(2);
         Assert.Equal("nx_clip", r.sharedMaterial.shader.name);
         Assert.Equal(new Vector4(-2, -1, 2, 1), r.sharedMaterial.GetVector("_Area"));
         Assert.Same(tex, r.sharedMaterial.GetTexture("_MainTex"));
+        Assert.Null(outside.sharedMaterial.shader);
         panel.finalClipRegion = new Vector4(50, 0, 100, 100);
         w.Frames(1);
         Assert.Equal(new Vector4(0, -1, 2, 1), r.sharedMaterial.GetVector("_Area"));

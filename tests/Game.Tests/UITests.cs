@@ -154,6 +154,7 @@ public class UITests
         Assert.Equal("file://" + Application.streamingAssetsPath + "/index.html", view.loadedUrl);
         Assert.True(view.isShown && view.toolBarShow);
         page.LoadFromText();
-        Assert.Equal("<p>hi</p>", GameObject.Find("WebView").GetComponentsInChildren<UniWebView>()[1].htmlString);
+        Assert.Same(view, Assert.Single(GameObject.Find("WebView").GetComponentsInChildren<UniWebView>()));
+        Assert.Equal("<p>hi</p>", view.htmlString);
     }
 }

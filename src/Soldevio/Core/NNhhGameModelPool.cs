@@ -60,12 +60,14 @@ namespace Soldevio.Core
         }
 
         /// <summary>
-        /// Throws KeyNotFoundException for a type not registered in the static constructor, unlike
-        /// FFeeGetPath.
+        /// Null for a type not registered in the static constructor, whose path FFeeGetPath takes
+        /// from the raw url.
         /// </summary>
         public static NNggPoolTypeVo FFeeGetPoolType(int itemPoolType)
         {
-            return oOppm_dicPoolType[itemPoolType];
+            NNggPoolTypeVo vo = null;
+            oOppm_dicPoolType.TryGetValue(itemPoolType, out vo);
+            return vo;
         }
 
         /// <summary>
@@ -107,8 +109,11 @@ namespace Soldevio.Core
             {
                 GetModel(modelUrl, itemPoolType, delegate(NNhhGameModelItem modeItem)
                 {
-                    modeItem.FFeeRelease();
-                    callBack(true);
+                    if (null != modeItem)
+                    {
+                        modeItem.FFeeRelease();
+                    }
+                    callBack(null != modeItem);
                 });
             }
         }
@@ -266,6 +271,8 @@ namespace Soldevio.Core
                             GameObject.Destroy(model.gameObject);
                         }
                     }
+                    // One unload per instance, as DestroyModel does; the key is the loaded path.
+                    NNhhResourceManager.Instance.Unload(kv.Key, true, false);
                 }
                 tempItems.Clear();
             }

@@ -19,8 +19,8 @@ namespace Soldevio.Core
         }
 
         /// <summary>
-        /// Destroys every pooled, free sound object whatever intId is, then caches the live paths
-        /// listed for intId. Items in use are not touched.
+        /// Destroys every pooled, free sound object whatever intId is, with one unload each, then
+        /// caches the live paths listed for intId. Items in use are not touched.
         /// </summary>
         public void FFeeClearAllPool(int intId)
         {
@@ -29,6 +29,7 @@ namespace Soldevio.Core
                 for (int i = 0, iLength = kv.Value.Count; i < iLength; ++i)
                 {
                     UnityEngine.GameObject.Destroy(kv.Value[i].gameObject);
+                    NNhhResourceManager.Instance.Unload("Sound/" + kv.Key, true, false);
                 }
             }
             this.oOppm_pooledObjects.Clear();

@@ -123,8 +123,8 @@ namespace Soldevio.Core
             {
                  render = renderers[i];
 
-				 // Edits the shared material, so every object using it gets this shader and area.
-				 mat = render.sharedMaterial;
+				 // Edits the renderer's own copy of the material, so other objects using it keep theirs.
+				 mat = render.material;
 
                  // Shader change resets renderQueue, so it is saved and restored; the texture is
                  // reapplied likewise.
@@ -155,7 +155,7 @@ namespace Soldevio.Core
 
                 if (null!=render)
                 {
-                    mat =render.sharedMaterial;
+                    mat =render.material;
 
                     rq = mat.renderQueue;
                     tex = mat.GetTexture("_MainTex");

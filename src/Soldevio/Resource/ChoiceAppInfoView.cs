@@ -139,6 +139,7 @@ namespace Soldevio.Resource
 			m_uiLoader = null;
 			m_instance = null;
 			m_mono = null;
+			m_intStep = 0;
 			
 			UpdateParmsData.isUpdate = m_isUpdate;
 			UpdateParmsData.isUseSDK = m_isSdk;
