@@ -29,10 +29,7 @@ public class LocalHTMLSceneManager : MonoBehaviour {
 		if (webViewObject == null) {
 			webViewObject = new GameObject ("WebView");
 		}
-		var webView = webViewObject.GetComponent<UniWebView> ();
-		if (webView == null) {
-			webView = webViewObject.AddComponent<UniWebView> ();
-		}
+		var webView = NNhhUnityUtils.CheckComponent<UniWebView> (webViewObject);
 		webView.toolBarShow = true;
 
 		return webView;

@@ -271,8 +271,8 @@ namespace Soldevio.Core
                             GameObject.Destroy(model.gameObject);
                         }
                     }
-                    // One unload per instance, as DestroyModel does; the key is the loaded path.
-                    NNhhResourceManager.Instance.Unload(kv.Key, true, false);
+                    // One unload per instance, as DestroyModel does.
+                    this.UnLoad(model.modelUrl, model.itemPoolType);
                 }
                 tempItems.Clear();
             }

@@ -28,8 +28,7 @@ namespace Soldevio.Core
             {
                 for (int i = 0, iLength = kv.Value.Count; i < iLength; ++i)
                 {
-                    UnityEngine.GameObject.Destroy(kv.Value[i].gameObject);
-                    NNhhResourceManager.Instance.Unload("Sound/" + kv.Key, true, false);
+                    this.FFeeDestroySound(kv.Value[i]);
                 }
             }
             this.oOppm_pooledObjects.Clear();
