@@ -265,11 +265,12 @@ public class ResourceTests
         pool.GetIconTexture2D(null, null);
         Assert.True(w.Logged("uitexture is null:"));
         pool.GetIconTexture2D(a, tex);
+        NNhhAssetBundleLoader loaderA = rm.LoadLoader(new NhABWwwLoader(a, true, false), null, true);
         pool.GetIconTexture2D(b, tex);
         Texture shown = null;
-        Assert.True(w.Frames(() => null != tex.mainTexture));
+        Assert.True(w.Frames(() => null != tex.mainTexture && loaderA.isDone));
         Assert.Equal("b", tex.mainTexture.name);
-        Assert.Equal(1, rm.LoadLoader(new NhABWwwLoader(a, true, false), null, true).intRefCount);
+        Assert.Equal(1, loaderA.intRefCount);
         rm.Unload(a, true, false);
 
         pool.GetIconTexture2D(b, tex, t => shown = t, true);
