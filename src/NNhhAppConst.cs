@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class NNhhAppConst
 {
-    public const bool oOppDebugMode = false;
-    public const bool oOppLuaByteMode = false;
-    public const bool oOppLuaBundleMode = true;
-    public const string oOppLuaTempDir = "LuaFramework/LuaBytes/";
+    public const bool DebugMode = false;
+    public const bool LuaByteMode = false;
+    public const bool LuaBundleMode = true;
+    public const string LuaTempDir = "LuaFramework/LuaBytes/";
 
-    public const string oOppExtName = ".assetbundle";
-    public const string oOppAppName = "LuaFramework";
+    public const string ExtName = ".assetbundle";
+    public const string AppName = "LuaFramework";
 
     /// <summary>
     /// 返回lua路径
@@ -46,7 +46,7 @@ public class NNhhAppConst
     {
         get
         {
-            string name = oOppAppName.ToLower();
+            string name = AppName.ToLower();
             // Mobile uses persistentDataPath/luaframework/. The macOS editor uses a folder beside
             // Assets, e.g. dataPath "/proj/Assets" gives "/proj/luaframework/".
             if (Application.isMobilePlatform)
@@ -67,7 +67,7 @@ public class NNhhAppConst
         }
     }
 
-    public static string oOppstrManifestFile
+    public static string strManifestFile
     {
         get
         {
@@ -75,41 +75,41 @@ public class NNhhAppConst
         }
     }
 
-    public static string oOppstreamingFilePath
+    public static string streamingFilePath
     {
         get
         {
-            // oOppstrManifestFile is fixed to "Android", so every platform but iOS, the editor
+            // strManifestFile is fixed to "Android", so every platform but iOS, the editor
             // included, reads the Android folder.
             if (Application.platform == RuntimePlatform.Android)
             {
-                return Application.streamingAssetsPath + "/" + oOppstrManifestFile + "/";
+                return Application.streamingAssetsPath + "/" + strManifestFile + "/";
             }
             else if (Application.platform == RuntimePlatform.IPhonePlayer)
             {
                 return Application.streamingAssetsPath + "/IOS/";
             }
-            return Application.streamingAssetsPath + "/" + oOppstrManifestFile + "/";
+            return Application.streamingAssetsPath + "/" + strManifestFile + "/";
         }
     }
 
-    public static string oOppstreamingWwwPath
+    public static string streamingWwwPath
     {
         get
         {
             if (Application.platform == RuntimePlatform.Android)
             {
-                return Application.streamingAssetsPath + "/" + oOppstrManifestFile + "/";
+                return Application.streamingAssetsPath + "/" + strManifestFile + "/";
             }
             else if (Application.platform == RuntimePlatform.IPhonePlayer)
             {
                 return "file://" + Application.streamingAssetsPath + "/IOS/";
             }
-            return "file:///" + Application.streamingAssetsPath + "/" + oOppstrManifestFile + "/";
+            return "file:///" + Application.streamingAssetsPath + "/" + strManifestFile + "/";
         }
     }
 
-    public static string oOpplocalFilePath
+    public static string localFilePath
     {
         get
         {
@@ -117,7 +117,7 @@ public class NNhhAppConst
         }
     }
 
-    public static string oOpplocalWwwPath
+    public static string localWwwPath
     {
         get
         {
@@ -125,7 +125,7 @@ public class NNhhAppConst
         }
     }
 
-    public static string oOppserverPath
+    public static string serverPath
     {
         get
         {
@@ -133,6 +133,6 @@ public class NNhhAppConst
         }
     }
 
-    public static string oOppToLuaRoot = Application.dataPath + "/Scripts/Utilty/ToLua";
-    public static string oOppLuaScriptRoot = Application.dataPath + "/LuaFramework";
+    public static string ToLuaRoot = Application.dataPath + "/Scripts/Utilty/ToLua";
+    public static string LuaScriptRoot = Application.dataPath + "/LuaFramework";
 }

@@ -10,14 +10,14 @@ public static class NNhhUnityUtils
 {
     public static bool bQuitApp = false;
 
-    private static readonly byte[] oOppm_arrKey = Encoding.UTF8.GetBytes("Soldevio.NNhh");
+    private static readonly byte[] m_arrKey = Encoding.UTF8.GetBytes("Soldevio.NNhh");
 
     private static byte[] FFeeXor(byte[] arrData)
     {
         byte[] arrResult = new byte[arrData.Length];
         for (int i = 0; i < arrData.Length; i++)
         {
-            arrResult[i] = (byte)(arrData[i] ^ oOppm_arrKey[i % oOppm_arrKey.Length]);
+            arrResult[i] = (byte)(arrData[i] ^ m_arrKey[i % m_arrKey.Length]);
         }
         return arrResult;
     }

@@ -6,11 +6,11 @@ using Soldevio.Core;
 using Soldevio.Resource;
 
 /// <summary>
-/// Child and component lookups for views; component names resolve through oOppdicComponentType.
+/// Child and component lookups for views; component names resolve through dicComponentType.
 /// </summary>
 public static class NxUICommonTools
 {
-    public static Dictionary<string, Type> oOppdicComponentType = new Type[]
+    public static Dictionary<string, Type> dicComponentType = new Type[]
     {
         typeof(Transform), typeof(Camera), typeof(Renderer), typeof(ParticleSystem), typeof(AudioSource), typeof(UnityEngine.UI.Text),
         typeof(UIPanel), typeof(UIRoot), typeof(UIWidget), typeof(UITexture), typeof(UISprite), typeof(UILabel), typeof(UIButton),
@@ -51,7 +51,7 @@ public static class NxUICommonTools
 
     public static Component TryGetComponent(GameObject obj, string name)
     {
-        return TryGetComponent(obj, oOppdicComponentType[name]);
+        return TryGetComponent(obj, dicComponentType[name]);
     }
 
     public static Component TryGetComponent(GameObject obj, Type type)

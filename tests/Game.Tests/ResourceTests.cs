@@ -118,7 +118,7 @@ public class ResourceTests
         }
         Assert.True(w.Frames(() => icons.TrueForAll(t => null != t.mainTexture)));
         icons[1].gameObject.SetActive(false);
-        NNhhIconModelPool.Instance.oOppmdicIconLiveAcross[-1] = new List<string> { "file://" + Path.Combine(w.Package, "Live.png") };
+        NNhhIconModelPool.Instance.mdicIconLiveAcross[-1] = new List<string> { "file://" + Path.Combine(w.Package, "Live.png") };
 
         NNhhLuaToCsInterface.Instance.BackToLogin();
         Assert.True(w.Frames(() => w.Logged("MainStart")));
@@ -188,7 +188,7 @@ public class ResourceTests
 
         b.Destroy();
         Assert.False(b);
-        pool.oOppdicLiveAcross[3] = new List<string> { "Prefabs/keep" };
+        pool.dicLiveAcross[3] = new List<string> { "Prefabs/keep" };
         pool.DestroyAll(3);
         Assert.True(kept);
         Assert.True(pool.HaveSeed("keep", (int)_enmPoolType.PREFAB));

@@ -13,8 +13,8 @@ public class StartTests
         Assert.True(w.Frames(() => NNhhResourcePath.strCdnListUrl != string.Empty));
         Assert.True(w.Server.listRequests.TryDequeue(out string request));
         Assert.Equal("[\"android\",\"1.0.0\\n1.0.0\\n\",\"4\",\"4\",\"4\"]", request);
-        Assert.Equal(w.Server.root + "/cdnlist?platform=android&channel=4", NNhhResourcePath.oOppstrCdnHttp);
-        Assert.Equal(w.Server.root + "/whitelist", NNhhResourcePath.oOppstrWhiteListHttp);
+        Assert.Equal(w.Server.root + "/cdnlist?platform=android&channel=4", NNhhResourcePath.strCdnHttp);
+        Assert.Equal(w.Server.root + "/whitelist", NNhhResourcePath.strWhiteListHttp);
         Assert.Equal(w.Server.root + "/list.php", PlayerPrefs.GetString("strRequestInfoUrl"));
         Assert.True(w.Logged("[UILabel BarLabel] " + AppDefConfig.Instance.strTipsLink));
         Assert.Equal(RuntimePlatform.Android, Application.platform);

@@ -29,11 +29,11 @@ public sealed class World : IDisposable
         Assembly game = typeof(NNhhUnityUtils).Assembly;
         foreach (Type t in game.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(NNhhSingleton<>)))
         {
-            t.BaseType.GetField("oOppm_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            t.BaseType.GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
         foreach (Type t in new[] { typeof(NNhhLayerManager), typeof(NNhhUIModelManager) })
         {
-            typeof(NNhhSingleton<>).MakeGenericType(t).GetField("oOppm_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            typeof(NNhhSingleton<>).MakeGenericType(t).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
         typeof(ChoiceAppInfoView).GetField("m_intStep", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
         NNhhUnityUtils.bQuitApp = false;

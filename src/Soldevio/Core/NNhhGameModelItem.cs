@@ -8,35 +8,35 @@ namespace Soldevio.Core
     /// </summary>
     public class NNhhGameModelItem:MonoBehaviour
     {
-        protected string oOppm_modelUrl;
-        protected int oOppm_itemPoolType;
-        protected NNhhGameModelPool oOppm_modelPool;
+        protected string m_modelUrl;
+        protected int m_itemPoolType;
+        protected NNhhGameModelPool m_modelPool;
         /// <summary>
         /// True while the instance sits hidden in its pool and can be handed out again.
         /// </summary>
-        protected bool oOppm_freeInPool;
+        protected bool m_freeInPool;
 
         public Chatkeydd ds = new Chatkeydd();
         public string modelUrl
         {
-            get { return oOppm_modelUrl; }
-            set { oOppm_modelUrl = value; }
+            get { return m_modelUrl; }
+            set { m_modelUrl = value; }
         }
 
         public int itemPoolType
         {
-            get { return oOppm_itemPoolType; }
-            set { oOppm_itemPoolType = value; }
+            get { return m_itemPoolType; }
+            set { m_itemPoolType = value; }
         }
         public NNhhGameModelPool modelPool
         {
-            set { oOppm_modelPool = value; }
+            set { m_modelPool = value; }
         }
 
         public bool freeInPool
         {
-            get { return oOppm_freeInPool; }
-            set { oOppm_freeInPool = value; }
+            get { return m_freeInPool; }
+            set { m_freeInPool = value; }
         }
 
         public void FFeeHideItem()
@@ -57,7 +57,7 @@ namespace Soldevio.Core
         /// </summary>
         public void FFeeRelease()
         {
-            oOppm_modelPool.FreeModel(this);
+            m_modelPool.FreeModel(this);
         }
         /// <summary>
         /// Destroys the GameObject and unloads the resource. Unlike FFeeRelease, this also removes
@@ -65,7 +65,7 @@ namespace Soldevio.Core
         /// </summary>
         public void Destroy()
         {
-            oOppm_modelPool.DestroyModel(this);
+            m_modelPool.DestroyModel(this);
         }
         public class Chatkeydd
         {

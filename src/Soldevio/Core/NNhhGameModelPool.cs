@@ -15,37 +15,37 @@ namespace Soldevio.Core
         /// </summary>
         public class NNggPoolTypeVo
         {
-            public string oOppstrPath;
-            public bool oOppbContain;
-            public bool oOppbContainAnim;
-            public bool oOppbCharacter;
-            public bool oOppbEffectReset;
-            public int oOppintCount;
+            public string strPath;
+            public bool bContain;
+            public bool bContainAnim;
+            public bool bCharacter;
+            public bool bEffectReset;
+            public int intCount;
             public NNggPoolTypeVo(string path, bool anim, bool character, bool effect = false, bool contain = true, int count = 0)
             {
-                oOppstrPath = path;
-                oOppbContainAnim = anim;
-                oOppbCharacter = character;
-                oOppbEffectReset = effect;
-                oOppbContain = contain;
-                oOppintCount = count;
+                strPath = path;
+                bContainAnim = anim;
+                bCharacter = character;
+                bEffectReset = effect;
+                bContain = contain;
+                intCount = count;
             }
         }
         /// <summary>
         /// Filled once by the static constructor; keys are _enmPoolType values cast to int.
         /// </summary>
-        private static Dictionary<int, NNggPoolTypeVo> oOppm_dicPoolType;
+        private static Dictionary<int, NNggPoolTypeVo> m_dicPoolType;
         /// <summary>
         /// Key is the formatted path from FFeeGetPath, not the raw model url, so the same url under
         /// two pool types gives two separate pools.
         /// </summary>
-        private Dictionary<string, List<NNhhGameModelItem>> oOppm_pooledObjects;
-        private Dictionary<string, List<NNhhGameModelItem>> oOppm_pooledObjects2;
+        private Dictionary<string, List<NNhhGameModelItem>> m_pooledObjects;
+        private Dictionary<string, List<NNhhGameModelItem>> m_pooledObjects2;
         public static float fltAutoClearTime = 10f;
-        public Dictionary<int, List<string>> oOppdicLiveAcross = new Dictionary<int, List<string>>();
+        public Dictionary<int, List<string>> dicLiveAcross = new Dictionary<int, List<string>>();
         public NNhhGameModelPool()
         {
-            oOppm_pooledObjects = new Dictionary<string, List<NNhhGameModelItem>>();
+            m_pooledObjects = new Dictionary<string, List<NNhhGameModelItem>>();
         }
         static NNhhGameModelPool()
         {
@@ -56,7 +56,7 @@ namespace Soldevio.Core
             dic.Add((int)_enmPoolType.PREFAB, new NNggPoolTypeVo("Prefabs/{0}", true, false, true));
             // EPREFAB passes the url through unchanged, so callers give the full path.
             dic.Add((int)_enmPoolType.EPREFAB, new NNggPoolTypeVo("{0}",true,true));
-            oOppm_dicPoolType = dic;
+            m_dicPoolType = dic;
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace Soldevio.Core
         public static NNggPoolTypeVo FFeeGetPoolType(int itemPoolType)
         {
             NNggPoolTypeVo vo = null;
-            oOppm_dicPoolType.TryGetValue(itemPoolType, out vo);
+            m_dicPoolType.TryGetValue(itemPoolType, out vo);
             return vo;
         }
 
@@ -76,9 +76,9 @@ namespace Soldevio.Core
         public static string FFeeGetPath(string modelUrl, int itemPoolType)
         {
             string path = modelUrl;
-            if (oOppm_dicPoolType.ContainsKey(itemPoolType))
+            if (m_dicPoolType.ContainsKey(itemPoolType))
             {
-                path = string.Format(oOppm_dicPoolType[itemPoolType].oOppstrPath,modelUrl);
+                path = string.Format(m_dicPoolType[itemPoolType].strPath,modelUrl);
             }
             return path;
         }
@@ -91,10 +91,10 @@ namespace Soldevio.Core
         {
             List<NNhhGameModelItem> pool = null;
             string path = FFeeGetPath(modelUrl, itemPoolType);
-            if (!this.oOppm_pooledObjects.TryGetValue(path, out pool))
+            if (!this.m_pooledObjects.TryGetValue(path, out pool))
             {
                 pool = new List<NNhhGameModelItem>();
-                this.oOppm_pooledObjects.Add(path, pool);
+                this.m_pooledObjects.Add(path, pool);
             }
             return 0 < pool.Count;
         }
@@ -128,10 +128,10 @@ namespace Soldevio.Core
             }
             string path = FFeeGetPath(modelUrl,itemPoolType);
             List<NNhhGameModelItem> pool = null;
-            if (!this.oOppm_pooledObjects.TryGetValue(path, out pool))
+            if (!this.m_pooledObjects.TryGetValue(path, out pool))
             {
                 pool = new List<NNhhGameModelItem>();
-                this.oOppm_pooledObjects.Add(path, pool);
+                this.m_pooledObjects.Add(path, pool);
             }
             // intMaxPool counts instances in use, not free ones; 0 or less means no limit.
             // Example: limit 3 with 3 handed out gives false and no callback.
@@ -206,7 +206,7 @@ namespace Soldevio.Core
             List<NNhhGameModelItem> pool = null;
             string modelUrl = model.modelUrl;
             int itemPoolType = model.itemPoolType;
-            if (this.oOppm_pooledObjects.TryGetValue(FFeeGetPath(modelUrl,itemPoolType), out pool))
+            if (this.m_pooledObjects.TryGetValue(FFeeGetPath(modelUrl,itemPoolType), out pool))
             {
                 if (null != model.gameObject)
                 {
@@ -230,11 +230,11 @@ namespace Soldevio.Core
         public void DestroyAll(int intIconId = -1)
         {
             List<string> dicTempLive = new List<string>();
-            if (this.oOppdicLiveAcross.ContainsKey(intIconId))
+            if (this.dicLiveAcross.ContainsKey(intIconId))
             {
-                if (this.oOppdicLiveAcross[intIconId] != null)
+                if (this.dicLiveAcross[intIconId] != null)
                 {
-                    dicTempLive = this.oOppdicLiveAcross[intIconId];
+                    dicTempLive = this.dicLiveAcross[intIconId];
                 }
             }
             string sPath;
@@ -247,12 +247,12 @@ namespace Soldevio.Core
                 sPath = dicTempLive[i];
                 // Cache runs for every live path, even one with no pool yet.
                 NNhhResourceManager.Instance.Cache(sPath);
-                if (this.oOppm_pooledObjects.ContainsKey(sPath))
+                if (this.m_pooledObjects.ContainsKey(sPath))
                 {
-                    pooledObjects2.Add(sPath, this.oOppm_pooledObjects[sPath]);
+                    pooledObjects2.Add(sPath, this.m_pooledObjects[sPath]);
                 }
             }
-            foreach (KeyValuePair<string, List<NNhhGameModelItem>> kv in this.oOppm_pooledObjects)
+            foreach (KeyValuePair<string, List<NNhhGameModelItem>> kv in this.m_pooledObjects)
             {
                 if (!pooledObjects2.ContainsKey(kv.Key))
                 {
@@ -280,7 +280,7 @@ namespace Soldevio.Core
             dicDestry.Clear();
             // Swapping in the kept dictionary drops every other key; items still held by callers
             // from cleared pools point at destroyed objects.
-            this.oOppm_pooledObjects = pooledObjects2;
+            this.m_pooledObjects = pooledObjects2;
         }
 
         private NNhhGameModelItem FFeeInstantiateGameObject(GameObject prefabObj, string modelUrl, int poolType)

@@ -10,9 +10,9 @@ namespace Soldevio.Core
     /// </summary>
     public class NNhhGameSoundPool : NNhhSingleton<NNhhGameSoundPool>
     {
-        public Dictionary<int, List<string>> oOppmdicLiveAcross = new Dictionary<int, List<string>>();
-        private Dictionary<string, List<NNhhSoundResItem>> oOppm_pooledObjects = new Dictionary<string, List<NNhhSoundResItem>>();
-        private Dictionary<string, List<int>> oOppObjs = new Dictionary<string, List<int>>();
+        public Dictionary<int, List<string>> mdicLiveAcross = new Dictionary<int, List<string>>();
+        private Dictionary<string, List<NNhhSoundResItem>> m_pooledObjects = new Dictionary<string, List<NNhhSoundResItem>>();
+        private Dictionary<string, List<int>> Objs = new Dictionary<string, List<int>>();
         public NNhhGameSoundPool()
         {
 
@@ -24,21 +24,21 @@ namespace Soldevio.Core
         /// </summary>
         public void FFeeClearAllPool(int intId)
         {
-            foreach (KeyValuePair<string, List<NNhhSoundResItem>> kv in this.oOppm_pooledObjects)
+            foreach (KeyValuePair<string, List<NNhhSoundResItem>> kv in this.m_pooledObjects)
             {
                 for (int i = 0, iLength = kv.Value.Count; i < iLength; ++i)
                 {
                     this.FFeeDestroySound(kv.Value[i]);
                 }
             }
-            this.oOppm_pooledObjects.Clear();
+            this.m_pooledObjects.Clear();
 
             List<string> dicTempLive = new List<string>();
-            if (this.oOppmdicLiveAcross.ContainsKey(intId))
+            if (this.mdicLiveAcross.ContainsKey(intId))
             {
-                if (this.oOppmdicLiveAcross[intId] != null)
+                if (this.mdicLiveAcross[intId] != null)
                 {
-                    dicTempLive = this.oOppmdicLiveAcross[intId];
+                    dicTempLive = this.mdicLiveAcross[intId];
                 }
             }
             Dictionary<string, AudioClip> oldClips = new Dictionary<string, AudioClip>();
@@ -52,9 +52,9 @@ namespace Soldevio.Core
         {
             // The pool key is soundName, but the resource path carries the "Sound/" prefix.
             string path = "Sound/" + soundName;
-            if (this.oOppm_pooledObjects.ContainsKey(soundName))
+            if (this.m_pooledObjects.ContainsKey(soundName))
             {
-                List<NNhhSoundResItem> pool = this.oOppm_pooledObjects[soundName];
+                List<NNhhSoundResItem> pool = this.m_pooledObjects[soundName];
                 for (int i = 0, iLength = pool.Count; i < iLength; ++i)
                 {
                     UnityEngine.GameObject.Destroy(pool[i].gameObject);
@@ -63,17 +63,17 @@ namespace Soldevio.Core
                     NNhhResourceManager.Instance.Unload(path, true, false);
                 }
 
-                this.oOppm_pooledObjects.Remove(soundName);
+                this.m_pooledObjects.Remove(soundName);
             }
         }
         //获取声音
-        public NNhhSoundResItem FFeeGetSound(string soundUrl, oOppGetSoundFinish callBack, bool isLoop=false, bool isDontDestroy = true)
+        public NNhhSoundResItem FFeeGetSound(string soundUrl, GetSoundFinish callBack, bool isLoop=false, bool isDontDestroy = true)
         {
             List<NNhhSoundResItem> pool = null;
-            if (!this.oOppm_pooledObjects.TryGetValue(soundUrl, out pool))
+            if (!this.m_pooledObjects.TryGetValue(soundUrl, out pool))
             {
                 pool = new List<NNhhSoundResItem>();
-                this.oOppm_pooledObjects.Add(soundUrl, pool);
+                this.m_pooledObjects.Add(soundUrl, pool);
             }
             NNhhSoundResItem result = null;
             if (0 < pool.Count)
@@ -159,7 +159,7 @@ namespace Soldevio.Core
             List<NNhhSoundResItem> pool=null;
             // If the url's pool was cleared in the meantime, the item stays as it is and is
             // neither pooled nor hidden.
-            if (this.oOppm_pooledObjects.TryGetValue(soundObject.soundUrl, out pool))
+            if (this.m_pooledObjects.TryGetValue(soundObject.soundUrl, out pool))
             {
                 pool.Add(soundObject);
                 soundObject.freeInPool = true;
@@ -174,6 +174,6 @@ namespace Soldevio.Core
             NNhhResourceManager.Instance.Unload(string.Format("Sound/{0}", soundObject.soundUrl), true, false);
         }
 
-        public delegate void oOppGetSoundFinish(NNhhSoundResItem soundItem, bool isLoop);
+        public delegate void GetSoundFinish(NNhhSoundResItem soundItem, bool isLoop);
     }
 }

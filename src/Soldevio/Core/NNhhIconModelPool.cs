@@ -14,7 +14,7 @@ namespace Soldevio.Core
         /// Auto-releasing texture loader for NGUI UITextures; each texture's lifetime is tied to an
         /// NNhhAutoTexture component on it.
         /// </summary>
-        public Dictionary<int, List<string>> oOppmdicIconLiveAcross = new Dictionary<int, List<string>>();
+        public Dictionary<int, List<string>> mdicIconLiveAcross = new Dictionary<int, List<string>>();
         public NNhhIconModelPool()
         {
 
@@ -169,7 +169,7 @@ namespace Soldevio.Core
         public void FFeeDestroyAll(int intIconId = -1)
         {
             List<string> listLive;
-            if (this.oOppmdicIconLiveAcross.TryGetValue(intIconId, out listLive) && null != listLive)
+            if (this.mdicIconLiveAcross.TryGetValue(intIconId, out listLive) && null != listLive)
             {
                 foreach (string strPath in listLive)
                 {

@@ -27,9 +27,9 @@ namespace Soldevio.Core
         /// </summary>
         public static void EEffInsertLuaScript(byte[] content, string key)
         {
-            if (!oOppm_dicScript.ContainsKey(key))
+            if (!m_dicScript.ContainsKey(key))
             {
-                oOppm_dicScript.Add(key, content);
+                m_dicScript.Add(key, content);
             }
         }
 
@@ -81,7 +81,7 @@ namespace Soldevio.Core
             return new byte[0];
         }
 
-        private static Dictionary<string, byte[]> oOppm_dicScript = new Dictionary<string, byte[]>();
+        private static Dictionary<string, byte[]> m_dicScript = new Dictionary<string, byte[]>();
     }
     /// <summary>
     /// NNhhLua对象代理
@@ -119,34 +119,34 @@ namespace Soldevio.Core
         /// <summary>
         /// Null until New's callback has run, and again after Destroy.
         /// </summary>
-        private static NNhhLuaLoadManager oOppm_intStance = null;
+        private static NNhhLuaLoadManager m_intStance = null;
         /// <summary>
         /// Lua state
         /// </summary>
-        private LuaState oOppm_luaState = null;
+        private LuaState m_luaState = null;
         /// <summary>
         /// 另一个Lua state， 供道具系统使用
         /// </summary>
-        private LuaState oOppm_luaState2 = null;
+        private LuaState m_luaState2 = null;
 
         /// <summary>
         /// 脚本ulua加载器，ios和android
         /// </summary>
-        private NNhhLuaFileLoader oOppm_loader = null;
-        private NNhhLuaFileLoader oOppm_loader2 = null;
-        private LuaLooper oOppm_loop = null;
-        private LuaLooper oOppm_loop2 = null;
+        private NNhhLuaFileLoader m_loader = null;
+        private NNhhLuaFileLoader m_loader2 = null;
+        private LuaLooper m_loop = null;
+        private LuaLooper m_loop2 = null;
         /// <summary>
         /// 上次程序退出的时间
         /// </summary>
-        private float oOppm_fltLastTime = 0;
-        private float oOppm_fltLastTime2 = 0;
+        private float m_fltLastTime = 0;
+        private float m_fltLastTime2 = 0;
 
         public static NNhhLuaLoadManager Instance
         {
             get
             {
-                return oOppm_intStance;
+                return m_intStance;
             }
         }
         
@@ -161,7 +161,7 @@ namespace Soldevio.Core
                 ()=>{
                     GameObject gobj = GameObject.Find("LuaManager");
                     gobj.AddComponent<NNhhLiveAndDontDestroy>();
-                    oOppm_intStance = gobj.AddComponent<NNhhLuaLoadManager>();          
+                    m_intStance = gobj.AddComponent<NNhhLuaLoadManager>();          
                 }, true);
         }
 
@@ -170,12 +170,12 @@ namespace Soldevio.Core
             // MainOnApplicationQuit runs while the Lua state is still alive; Close then calls
             // MainOnDetroy and disposes the state. Only the component is destroyed, not the
             // GameObject.
-            if (null != oOppm_intStance)
+            if (null != m_intStance)
             {
-                oOppm_intStance.FFeeCallFunction("MainOnApplicationQuit", true);
-                oOppm_intStance.Close();
-                UnityEngine.Object.Destroy(oOppm_intStance);
-                oOppm_intStance = null;
+                m_intStance.FFeeCallFunction("MainOnApplicationQuit", true);
+                m_intStance.Close();
+                UnityEngine.Object.Destroy(m_intStance);
+                m_intStance = null;
             }
         }
 
@@ -192,7 +192,7 @@ namespace Soldevio.Core
         /// </summary>
         public void InitStart()
         {
-            oOppm_luaState.Start();
+            m_luaState.Start();
             DelegateFactory.Init();
 
             FFeeStartMain();
@@ -201,14 +201,14 @@ namespace Soldevio.Core
 
         public void FFeeDoFile(string filename)
         {
-            oOppm_luaState.DoFile(filename);
+            m_luaState.DoFile(filename);
         }
 
         public void FFeeCallFunction(string funcName, bool test = true)
         {
             // A missing function is skipped. The wrapper is disposed after each call to release
             // its reference.
-            LuaFunction func = oOppm_luaState.GetFunction(funcName, true);
+            LuaFunction func = m_luaState.GetFunction(funcName, true);
             if (func != null)
             {
                 func.Call();
@@ -219,7 +219,7 @@ namespace Soldevio.Core
 
         public void FFeeCallFunction(string funcName, object parms)
         {
-            LuaFunction func = oOppm_luaState.GetFunction(funcName, true);
+            LuaFunction func = m_luaState.GetFunction(funcName, true);
             if (func != null)
             {
                 func.Call(parms);
@@ -234,7 +234,7 @@ namespace Soldevio.Core
         public object[] FFeeLazyCall(string funcName, params object[] args)
         {
             object[] objs = new object[] { };
-            LuaFunction func = oOppm_luaState.GetFunction(funcName, true);
+            LuaFunction func = m_luaState.GetFunction(funcName, true);
             if (func != null)
             {
                 objs = func.LazyCall(args);
@@ -250,17 +250,17 @@ namespace Soldevio.Core
         /// </summary>
         public LuaFunction FFeeGetFunction(string funcName)
         {
-            return oOppm_luaState.GetFunction(funcName, true);
+            return m_luaState.GetFunction(funcName, true);
         }
 
         public LuaTable FFeeGetTable(string strName)
         {
-            return oOppm_luaState.GetTable(strName, true);
+            return m_luaState.GetTable(strName, true);
         }
 
         public void FFeeLuaGC()
         {
-            oOppm_luaState.LuaGC(LuaGCOptions.LUA_GCCOLLECT);
+            m_luaState.LuaGC(LuaGCOptions.LUA_GCCOLLECT);
         }
 
         public void Close()
@@ -269,54 +269,54 @@ namespace Soldevio.Core
             // destroyed before the state is disposed, so it cannot tick against a disposed state.
             FFeeCallFunction("MainOnDetroy", true);
 
-            if (null != oOppm_loader)
+            if (null != m_loader)
             {
-                oOppm_loader.Dispose();
-                oOppm_loader = null;
+                m_loader.Dispose();
+                m_loader = null;
             }
 
-            if (null != oOppm_loop)
+            if (null != m_loop)
             {
-                oOppm_loop.Destroy();
-                UnityEngine.Object.Destroy(oOppm_loop);
-                oOppm_loop = null;
+                m_loop.Destroy();
+                UnityEngine.Object.Destroy(m_loop);
+                m_loop = null;
             }
 
-            if (null != oOppm_luaState)
+            if (null != m_luaState)
             {
-                oOppm_luaState.LuaGC(LuaGCOptions.LUA_GCCOLLECT);
-                oOppm_luaState.Dispose();
-                oOppm_luaState = null;
+                m_luaState.LuaGC(LuaGCOptions.LUA_GCCOLLECT);
+                m_luaState.Dispose();
+                m_luaState = null;
             }
         }
 
         void FFeeStartLooper()
         {
-            oOppm_loop = gameObject.AddComponent<LuaLooper>();
-            oOppm_loop.luaState = oOppm_luaState;
+            m_loop = gameObject.AddComponent<LuaLooper>();
+            m_loop.luaState = m_luaState;
         }
 
         protected void FFeeOpenCJson()
         {
             // Pushes the registry's _LOADED table; each SetField(-2) stores the just-opened
             // library in it, so require("cjson") and require("cjson.safe") find them.
-            oOppm_luaState.LuaGetField(LuaIndexes.LUA_REGISTRYINDEX, "_LOADED");
-            oOppm_luaState.OpenLibs(LuaDLL.luaopen_cjson);
-            oOppm_luaState.LuaSetField(-2, "cjson");
+            m_luaState.LuaGetField(LuaIndexes.LUA_REGISTRYINDEX, "_LOADED");
+            m_luaState.OpenLibs(LuaDLL.luaopen_cjson);
+            m_luaState.LuaSetField(-2, "cjson");
 
-            oOppm_luaState.OpenLibs(LuaDLL.luaopen_cjson_safe);
-            oOppm_luaState.LuaSetField(-2, "cjson.safe");
+            m_luaState.OpenLibs(LuaDLL.luaopen_cjson_safe);
+            m_luaState.LuaSetField(-2, "cjson.safe");
         }
 
         void FFeeStartMain()
         {
-            oOppm_luaState.DoFile("Main.lua");
+            m_luaState.DoFile("Main.lua");
         }
 
         void FFeeOpenLibs()
         {
-            oOppm_luaState.OpenLibs(LuaDLL.luaopen_bit);
-            oOppm_luaState.OpenLibs(LuaDLL.luaopen_socket_core);
+            m_luaState.OpenLibs(LuaDLL.luaopen_bit);
+            m_luaState.OpenLibs(LuaDLL.luaopen_socket_core);
             FFeeOpenCJson();
         }
 
@@ -324,21 +324,21 @@ namespace Soldevio.Core
         {
             // The loader is created before the state so it is already LuaFileUtils.instance when
             // any file is read.
-            oOppm_loader = new NNhhLuaFileLoader();
-            oOppm_luaState = new LuaState();
+            m_loader = new NNhhLuaFileLoader();
+            m_luaState = new LuaState();
             FFeeOpenLibs();
             // Clears whatever FFeeOpenLibs left on the stack before binding.
-            oOppm_luaState.LuaSetTop(0);
+            m_luaState.LuaSetTop(0);
 
-            LuaBinder.Bind(oOppm_luaState);
-            LuaCoroutine.Register(oOppm_luaState, this);
+            LuaBinder.Bind(m_luaState);
+            LuaCoroutine.Register(m_luaState, this);
         }
 
         // Use this for initialization
         void Start()
         {
             // Baseline for the elapsed time passed to MainOnApplicationPause.
-            oOppm_fltLastTime = Time.realtimeSinceStartup;
+            m_fltLastTime = Time.realtimeSinceStartup;
             InitStart();
 
             // 传有效下载请求文件列表
@@ -349,13 +349,13 @@ namespace Soldevio.Core
         {
             // The second argument is seconds since the last pause event or Start: an event at 100s
             // after a baseline of 40s passes 60. The baseline resets on both pause and resume.
-            LuaFunction applicationPause = oOppm_luaState.GetFunction("MainOnApplicationPause", true);
+            LuaFunction applicationPause = m_luaState.GetFunction("MainOnApplicationPause", true);
             if (null != applicationPause)
             {
-                applicationPause.Call(pauseStatus, Time.realtimeSinceStartup - oOppm_fltLastTime);
+                applicationPause.Call(pauseStatus, Time.realtimeSinceStartup - m_fltLastTime);
                 applicationPause.Dispose();
             }
-            oOppm_fltLastTime = Time.realtimeSinceStartup;
+            m_fltLastTime = Time.realtimeSinceStartup;
         }
 
         void FixedUpdate()

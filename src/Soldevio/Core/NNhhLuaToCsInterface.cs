@@ -13,11 +13,11 @@ namespace Soldevio.Core
         /// from a Unity update rather than inside the call that requested it.
         /// </summary>
         public bool isBackToLogin = false;
-        bool oOppm_test = true;
+        bool m_test = true;
 
         public void BackToLogin()
         {
-            oOppm_test = false;
+            m_test = false;
             isBackToLogin = true;
         }
 

@@ -211,12 +211,12 @@ namespace Soldevio.Core
 
         #region 组件获取
         /// <summary>
-        /// Only a null obj yields null; name must be a key of NxUICommonTools.oOppdicComponentType.
+        /// Only a null obj yields null; name must be a key of NxUICommonTools.dicComponentType.
         /// GetType below returns null for unknown names.
         /// </summary>
         public static Component AddComponent(GameObject obj, string name)
         {
-            return (null == obj) ? null : obj.AddComponent(NxUICommonTools.oOppdicComponentType[name]);
+            return (null == obj) ? null : obj.AddComponent(NxUICommonTools.dicComponentType[name]);
         }
 
         public static Component AddComponent(GameObject obj, Type type)
@@ -226,7 +226,7 @@ namespace Soldevio.Core
 
         public static Component GetComponent(GameObject obj, string name)
         {
-            return (null == obj) ? null : obj.GetComponent(NxUICommonTools.oOppdicComponentType[name]);
+            return (null == obj) ? null : obj.GetComponent(NxUICommonTools.dicComponentType[name]);
         }
 
         public static Component GetComponent(GameObject obj, Type type)
@@ -286,9 +286,9 @@ namespace Soldevio.Core
         /// </summary>
         public static Type GetType(string name)
         {
-            if (NxUICommonTools.oOppdicComponentType.ContainsKey(name))
+            if (NxUICommonTools.dicComponentType.ContainsKey(name))
             {
-                return NxUICommonTools.oOppdicComponentType[name];
+                return NxUICommonTools.dicComponentType[name];
             }
 
             return null;

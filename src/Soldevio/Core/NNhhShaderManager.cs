@@ -8,9 +8,9 @@ namespace Soldevio.Core
     /// </summary>
     public class NNhhShaderManager : NNhhSingleton<NNhhShaderManager>
     {
-        private bool oOppm_isShader = false;
-        private NNhhAssetBundleLoader oOppm_shaderLoader;
-        private NNhhAssetBundleLoader oOppm_shaderLoader2;
+        private bool m_isShader = false;
+        private NNhhAssetBundleLoader m_shaderLoader;
+        private NNhhAssetBundleLoader m_shaderLoader2;
 
         public NNhhShaderManager()
         {
@@ -25,11 +25,11 @@ namespace Soldevio.Core
             if (isEnd)
             {
                 this.FFeeGetShaderName(null);
-                oOppm_isShader = true;
-                oOppm_shaderLoader = new NNhhABFileLoader("shader/shaderobj", true);
+                m_isShader = true;
+                m_shaderLoader = new NNhhABFileLoader("shader/shaderobj", true);
                 // The loader returned by LoadLoader replaces the one built above, so GetShader
                 // uses the manager's instance.
-                oOppm_shaderLoader = NNhhResourceManager.Instance.LoadLoader(oOppm_shaderLoader, innerLoader =>
+                m_shaderLoader = NNhhResourceManager.Instance.LoadLoader(m_shaderLoader, innerLoader =>
                 {
                     call();
                 }, false);
@@ -40,7 +40,7 @@ namespace Soldevio.Core
         /// </summary>
         public Shader GetShader(string name)
         {
-            return oOppm_shaderLoader == null ? null : oOppm_shaderLoader.FFeeLoadAsset<Shader>(name, true);
+            return m_shaderLoader == null ? null : m_shaderLoader.FFeeLoadAsset<Shader>(name, true);
         }
         public string FFeeGetShaderName(string name)
         {

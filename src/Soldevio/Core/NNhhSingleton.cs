@@ -5,17 +5,17 @@ namespace Soldevio.Core
     /// </summary>
     public class NNhhSingleton<T> where T : new()
     {
-        private static T oOppm_instance;
+        private static T m_instance;
 
         public static T Instance
         {
             get
             {
-                if (null == oOppm_instance)
+                if (null == m_instance)
                 {
-                    oOppm_instance = new T();
+                    m_instance = new T();
                 }
-                return oOppm_instance;
+                return m_instance;
             }
         }
     }

@@ -10,8 +10,8 @@ namespace Soldevio.Resource
 	{
 		#region FFeeSetNormalPath
 
-		public const string oOppassetBundleSuffix = "";
-		public const string oOpplzmaSuffix = ".7z";
+		public const string assetBundleSuffix = "";
+		public const string lzmaSuffix = ".7z";
 
 		private static string resUrlNormal = string.Empty;
 		private static string resUrlPre = string.Empty;
@@ -75,7 +75,7 @@ namespace Soldevio.Resource
 			}
 		}
 
-		public static string oOppstrWhiteListHttp
+		public static string strWhiteListHttp
 		{
 			get
 			{
@@ -83,7 +83,7 @@ namespace Soldevio.Resource
 			}
 		}
 
-		public static string oOppstrCdnHttp
+		public static string strCdnHttp
 		{
 			get
 			{
@@ -142,7 +142,7 @@ namespace Soldevio.Resource
 		#region AssetList
 
 		// 服务器的版本清单的文件名
-		public static string oOppstrManifestFile
+		public static string strManifestFile
 		{
 			get
 			{
@@ -154,7 +154,7 @@ namespace Soldevio.Resource
 
 		#region FFeeGetFilePath
 		// 获取 Streaming 本地资源目录 file:///data/data/-------
-		public static string oOppstreamingFilePath
+		public static string streamingFilePath
 		{
 			get
 			{
@@ -172,7 +172,7 @@ namespace Soldevio.Resource
 		}
 
 		// 获取 Streaming 的 www 的路径
-		public static string oOppstreamingWwwPathB
+		public static string streamingWwwPathB
 		{
 			get
 			{
@@ -189,7 +189,7 @@ namespace Soldevio.Resource
 			}
 		}
 
-		public static string oOppstreamingWwwPath
+		public static string streamingWwwPath
 		{
 			get
 			{
@@ -207,7 +207,7 @@ namespace Soldevio.Resource
 		}
 
 		// 获取本地 资源目录
-		public static string oOpplocalFilePath
+		public static string localFilePath
 		{
 			get
 			{
@@ -216,7 +216,7 @@ namespace Soldevio.Resource
 		}
 
 		// 获取本地WWW 资源目录, www.LoadFromCacheOrDownload
-		public static string oOpplocalWwwPath
+		public static string localWwwPath
 		{
 			get
 			{
@@ -225,7 +225,7 @@ namespace Soldevio.Resource
 		}
 
 		// 获取服务器 资源的更目录
-		public static string oOppserverPath
+		public static string serverPath
 		{
 			get
 			{
@@ -235,7 +235,7 @@ namespace Soldevio.Resource
 
 		public static string FFeeGetLuaFilePath(string fileName)
 		{
-			return string.Format("{0}/luabytes/{1}", oOpplocalFilePath, GetLuaFileName(fileName));
+			return string.Format("{0}/luabytes/{1}", localFilePath, GetLuaFileName(fileName));
 		}
 
 		public static string GetLuaFileName(string fileName)
@@ -259,41 +259,41 @@ namespace Soldevio.Resource
 		// 获取文件加载的路径
 		public static string FFeeGetStreamFilePath(string path)
 		{
-			return string.Format("{0}{1}{2}", oOppstreamingFilePath, path, oOppassetBundleSuffix);
+			return string.Format("{0}{1}{2}", streamingFilePath, path, assetBundleSuffix);
 		}
 
 		public static string FFeeGetStreamWwwPath(string path)
 		{
-			return string.Format("{0}{1}{2}", oOppstreamingWwwPath, path, oOppassetBundleSuffix);
+			return string.Format("{0}{1}{2}", streamingWwwPath, path, assetBundleSuffix);
 		}
 
 		public static string FFeeGetStreamWwwPathB(string path)
 		{
-			return string.Format("{0}{1}{2}", oOppstreamingWwwPathB, path, oOppassetBundleSuffix);
+			return string.Format("{0}{1}{2}", streamingWwwPathB, path, assetBundleSuffix);
 		}
 
 		public static string FFeeGetDecompressFilePath(string path)
 		{
-			return string.Format("{0}{1}{2}", oOpplocalFilePath, path, oOppassetBundleSuffix);
+			return string.Format("{0}{1}{2}", localFilePath, path, assetBundleSuffix);
 		}
 
 		public static string FFeeGetDecompressWwwPath(string path)
 		{
-			return string.Format("{0}{1}{2}", oOpplocalWwwPath, path, oOppassetBundleSuffix);
+			return string.Format("{0}{1}{2}", localWwwPath, path, assetBundleSuffix);
 		}
 
 		public static string FFeeGetServerFilePath(string path)
 		{
 			long lngRand = Convert.ToInt64((DateTime.UtcNow- new DateTime (1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
 			string strRand = lngRand.ToString ();
-			string strUrl = string.Format("{0}{1}{2}?{3}", oOppserverPath, path, oOppassetBundleSuffix, strRand);
+			string strUrl = string.Format("{0}{1}{2}?{3}", serverPath, path, assetBundleSuffix, strRand);
 
 			return strUrl;
 		}
 
 		public static string FFeeGetServerFilePath(string path, string strCrc)
 		{
-			string strUrl = string.Format("{0}{1}{2}?{3}", oOppserverPath, path, oOppassetBundleSuffix, strCrc);
+			string strUrl = string.Format("{0}{1}{2}?{3}", serverPath, path, assetBundleSuffix, strCrc);
 			
 			return strUrl;
 		}

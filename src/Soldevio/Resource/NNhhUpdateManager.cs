@@ -91,7 +91,7 @@ namespace Soldevio.Resource
             if (UpdateParmsData.isUpdate)
             {
                 mvo.m_updateState = UpdateState.CheckUpdate;
-                w = new WWW(NNhhResourcePath.oOppstrCdnHttp);
+                w = new WWW(NNhhResourcePath.strCdnHttp);
                 yield return w;
                 if (!FFeeCheckWww(w))
                 {
@@ -233,7 +233,7 @@ namespace Soldevio.Resource
         /// </summary>
         private static bool FFeeHasFreeSpace(long size)
         {
-            string strPath = Path.GetFullPath(NNhhResourcePath.oOpplocalFilePath);
+            string strPath = Path.GetFullPath(NNhhResourcePath.localFilePath);
             DriveInfo drive = DriveInfo.GetDrives().Where(d => (strPath + Path.DirectorySeparatorChar).StartsWith(d.RootDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar)).OrderBy(d => d.RootDirectory.FullName.Length).LastOrDefault();
             return null == drive || size < drive.AvailableFreeSpace;
         }
