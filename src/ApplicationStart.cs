@@ -70,7 +70,7 @@ public class ApplicationStart : MonoBehaviour
 	{
         yield return StartCoroutine(RequestHttpInfo());
 
-        yield return StartCoroutine(NNhhUpdateManager.Instance.FFeeLoad(OnUpdateFinish));
+        yield return StartCoroutine(NNhhUpdateManager.Instance.Load(OnUpdateFinish));
     }
 
     void OnUpdateFinish()
@@ -85,7 +85,7 @@ public class ApplicationStart : MonoBehaviour
 
     void OnDestroy()
     {
-		NNhhUnSerialConfig.Instance.FFeeStopUnSerialize(true);
+		NNhhUnSerialConfig.Instance.StopUnSerialize(true);
         NhModulesLoader.Instance.DestroyModels();
 
         NNhhGameNetWork.Instance.Clear();
@@ -95,7 +95,7 @@ public class ApplicationStart : MonoBehaviour
     {
         NNhhUnityUtils.bQuitApp = true;
 
-		NNhhUnSerialConfig.Instance.FFeeStopUnSerialize(true);
+		NNhhUnSerialConfig.Instance.StopUnSerialize(true);
         NhModulesLoader.Instance.DestroyModels();
 
         NNhhGameNetWork.Instance.Clear();
@@ -154,7 +154,7 @@ public class ApplicationStart : MonoBehaviour
                 break;
         }
         
-		WWW wVer = new WWW(NNhhResourcePath.FFeeGetStreamWwwPath("version.txt"));
+		WWW wVer = new WWW(NNhhResourcePath.GetStreamWwwPath("version.txt"));
 		yield return wVer;
 		// On read failure the stream version stays empty and is still sent.
 		string strStreamVersion = string.Empty;

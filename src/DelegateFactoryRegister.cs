@@ -17,7 +17,7 @@ public partial class DelegateFactory {
 		foreach (FieldInfo field in typeof(DelegateFactory).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) {
 			Type type = field.FieldType;
 			if (typeof(Delegate).IsAssignableFrom(type)) {
-				dict[type] = func => FFeeBridge(type, func);
+				dict[type] = func => Bridge(type, func);
 			}
 		}
 	}
@@ -29,13 +29,13 @@ public partial class DelegateFactory {
 	/// <summary>
 	/// The delegate calls func with its arguments and returns func's first result as its return type.
 	/// </summary>
-	static Delegate FFeeBridge(Type type, LuaFunction func) {
+	static Delegate Bridge(Type type, LuaFunction func) {
 		MethodInfo invoke = type.GetMethod("Invoke");
 		ParameterExpression[] args = invoke.GetParameters().Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
 		Expression body = Expression.Call(Expression.Constant(func), typeof(LuaFunction).GetMethod("LazyCall"),
 			Expression.NewArrayInit(typeof(object), args.Select(a => Expression.Convert(a, typeof(object)))));
 		if (invoke.ReturnType != typeof(void)) {
-			MethodInfo toReturn = typeof(DelegateFactory).GetMethod("FFeeToReturn", BindingFlags.Static | BindingFlags.NonPublic);
+			MethodInfo toReturn = typeof(DelegateFactory).GetMethod("ToReturn", BindingFlags.Static | BindingFlags.NonPublic);
 			body = Expression.Convert(Expression.Call(toReturn, body, Expression.Constant(invoke.ReturnType)), invoke.ReturnType);
 		}
 		return Expression.Lambda(type, body, args).Compile();
@@ -44,7 +44,7 @@ public partial class DelegateFactory {
 	/// <summary>
 	/// As ToLua converts: a Lua string to its UTF-8 bytes, a Lua number to a char or an integral type by truncation.
 	/// </summary>
-	static object FFeeToReturn(object[] results, Type type) {
+	static object ToReturn(object[] results, Type type) {
 		object result = results.Length > 0 ? results[0] : null;
 		if (null == result) {
 			return type.IsValueType ? Activator.CreateInstance(type) : null;

@@ -16,7 +16,7 @@ public class NNhhAppConst
     /// <summary>
     /// 返回lua路径
     /// </summary>
-    public static string FFeeLuaScriptPath(string fileName, bool isEnd = false)
+    public static string LuaScriptPath(string fileName, bool isEnd = false)
     {
         // Lua/ is tried first and SystemLua/ is the fallback. The fallback path is returned
         // without an existence check.
@@ -30,7 +30,7 @@ public class NNhhAppConst
         return luaPath;
     }
 
-    public static string FFeeLuaWinScriptPath(string fileName, int test = 1)
+    public static string LuaWinScriptPath(string fileName, int test = 1)
     {
         string strPath = string.Format("{0}/Window/LuaBytes/Lua/{1}", Application.streamingAssetsPath, fileName);
         if (System.IO.File.Exists(strPath))

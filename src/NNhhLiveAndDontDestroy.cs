@@ -23,10 +23,10 @@ public class NNhhLiveAndDontDestroy : MonoBehaviour
         strGo2 = string.Empty;      
         GameObject.DontDestroyOnLoad(this.gameObject);
 
-        FFeeAddMyInfo();
+        AddMyInfo();
     }
 
-    public void FFeeAddMyInfo()
+    public void AddMyInfo()
     {
         int i = 2;
         i++;

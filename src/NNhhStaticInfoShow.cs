@@ -32,7 +32,7 @@ public class NNhhStaticInfoShow : MonoBehaviour {
     /// Keeps the last five samples: once more than four are held the oldest is dropped. Example:
     /// 0.1, 0.2, 0.3, 0.4, 0.5 give 0.3.
     /// </summary>
-    public static void FFeeAddPingValue(float value)
+    public static void AddPingValue(float value)
     {
         if (4 < m_listPingValue.Count)
         {

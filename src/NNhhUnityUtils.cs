@@ -12,7 +12,7 @@ public static class NNhhUnityUtils
 
     private static readonly byte[] m_arrKey = Encoding.UTF8.GetBytes("Soldevio.NNhh");
 
-    private static byte[] FFeeXor(byte[] arrData)
+    private static byte[] Xor(byte[] arrData)
     {
         byte[] arrResult = new byte[arrData.Length];
         for (int i = 0; i < arrData.Length; i++)
@@ -24,7 +24,7 @@ public static class NNhhUnityUtils
 
     public static string EncryptString(string str)
     {
-        return Convert.ToBase64String(FFeeXor(Encoding.UTF8.GetBytes(str)));
+        return Convert.ToBase64String(Xor(Encoding.UTF8.GetBytes(str)));
     }
 
     /// <summary>
@@ -33,7 +33,7 @@ public static class NNhhUnityUtils
     public static string DecryptString(string str)
     {
         byte[] arrData = new byte[str.Length];
-        return Convert.TryFromBase64String(str.Trim(), arrData, out int intLength) ? Encoding.UTF8.GetString(FFeeXor(arrData.AsSpan(0, intLength).ToArray())) : str;
+        return Convert.TryFromBase64String(str.Trim(), arrData, out int intLength) ? Encoding.UTF8.GetString(Xor(arrData.AsSpan(0, intLength).ToArray())) : str;
     }
 
     public static byte[] EncryptPostStringToArray(string str)

@@ -100,7 +100,7 @@ public class GameServer : IDisposable
                 size = new FileInfo(Path.Combine(folder, n)).Length,
                 location = n.StartsWith("luabytes/") ? 0x08 : n.StartsWith("background/") ? 0x20 : 0,
             });
-        return NNhhAssetListData.FFeeWrite(list);
+        return NNhhAssetListData.Write(list);
     }
 
     public void Dispose() { m_listener.Close(); }

@@ -21,8 +21,8 @@ public class LuaTests
 
     static void Run(string name, string code)
     {
-        File.WriteAllText(NNhhResourcePath.FFeeGetLuaFilePath(name), code);
-        Manager.FFeeDoFile(name + ".lua");
+        File.WriteAllText(NNhhResourcePath.GetLuaFilePath(name), code);
+        Manager.DoFile(name + ".lua");
     }
 
     [Fact]
@@ -48,16 +48,16 @@ public class LuaTests
     {
         using World w = Start();
         Run("Calls", "G = { n = 2.5, s = 'x', t = { 7 } } function Add(a, b) return a + b, 'sum' end function Fail() error('bad thing') end");
-        object[] r = Manager.FFeeLazyCall("Add", 2, 3.5);
+        object[] r = Manager.LazyCall("Add", 2, 3.5);
         Assert.Equal(new object[] { 5.5, "sum" }, r);
-        Assert.Empty(Manager.FFeeLazyCall("Missing"));
-        Manager.FFeeCallFunction("Missing", true);
-        Manager.FFeeCallFunction("Missing", "x");
-        LuaException e = Assert.Throws<LuaException>(() => Manager.FFeeCallFunction("Fail", true));
+        Assert.Empty(Manager.LazyCall("Missing"));
+        Manager.CallFunction("Missing", true);
+        Manager.CallFunction("Missing", "x");
+        LuaException e = Assert.Throws<LuaException>(() => Manager.CallFunction("Fail", true));
         Assert.Contains("bad thing", e.Message);
         Assert.Contains("unexpected symbol", Assert.Throws<LuaException>(() => Run("Broken", "x = = 1")).Message);
 
-        LuaTable g = Manager.FFeeGetTable("G");
+        LuaTable g = Manager.GetTable("G");
         Assert.Equal(2, g.GetInt("n"));
         Assert.Equal(2.5f, g.GetFloat("n"));
         Assert.Equal(9, g.GetInt("none", 9));
@@ -69,8 +69,8 @@ public class LuaTests
         Run("Loop", "function Update(dt) Ticks = (Ticks or 0) + dt end function LateUpdate() Late = true end function FixedUpdate() Fixed = true end");
         w.Frames(3);
         Run("Looped", "assert(Ticks > 0.09 and Late and Fixed)");
-        Manager.FFeeLuaGC();
-        LuaFunction add = Manager.FFeeGetFunction("Add");
+        Manager.LuaGC();
+        LuaFunction add = Manager.GetFunction("Add");
         Assert.Equal(3.0, add.LazyCall(1, 2)[0]);
         add.Dispose();
     }
@@ -81,10 +81,10 @@ public class LuaTests
         using World w = Start();
         NNhhLuaFileLoader loader = (NNhhLuaFileLoader)LuaFileUtils.instance;
         Assert.Contains("(updated)", System.Text.Encoding.UTF8.GetString(loader.ReadFile("Main.lua")));
-        File.Delete(NNhhResourcePath.FFeeGetLuaFilePath("Main"));
+        File.Delete(NNhhResourcePath.GetLuaFilePath("Main"));
         Assert.Equal(File.ReadAllBytes(Path.Combine(w.Package, "Android/luabytes/Main")), loader.ReadFile("Main.lua"));
         Assert.Empty(loader.ReadFile("Nothing.lua"));
-        File.WriteAllText(NNhhResourcePath.FFeeGetLuaFilePath("Mod"), "return { v = 42 }");
+        File.WriteAllText(NNhhResourcePath.GetLuaFilePath("Mod"), "return { v = 42 }");
         Run("Req", "assert(require('game.Mod').v == 42)");
     }
 
@@ -93,7 +93,7 @@ public class LuaTests
     {
         using World w = Start();
         GameObject go = new GameObject("Web");
-        Manager.FFeeGetTable("_G").Set("go", go);
+        Manager.GetTable("_G").Set("go", go);
         Run("Libs", @"
 assert(require('cjson').decode and require('cjson.safe').decode and bit.band and socket.gettime)
 assert(UniWebViewHelper.screenWidth == 1280 and UniWebViewHelper.screenHeight == 720 and UniWebViewHelper.screenScale == 1)
@@ -112,8 +112,8 @@ function IsWaited() return Waited end
 ".Replace("GO", "go"));
         Assert.Equal("http://page", go.GetComponent<UniWebView>().url);
         Assert.Equal(new[] { 1, 2, 3, 4 }, go.GetComponent<UniWebView>().insets);
-        Assert.Null(Manager.FFeeLazyCall("IsWaited")[0]);
-        Assert.True(w.Frames(() => true.Equals(Manager.FFeeLazyCall("IsWaited")[0]), 40));
+        Assert.Null(Manager.LazyCall("IsWaited")[0]);
+        Assert.True(w.Frames(() => true.Equals(Manager.LazyCall("IsWaited")[0]), 40));
     }
 
     [Fact]
@@ -121,7 +121,7 @@ function IsWaited() return Waited end
     {
         using World w = Start();
         Run("Bridge", "Got = {} function Keep(...) Got[#Got + 1] = select('#', ...) return ... end function Long(s) return #s > 2 end function Str() return 'ab' end function Num() return 65.7 end");
-        LuaFunction keep = Manager.FFeeGetFunction("Keep");
+        LuaFunction keep = Manager.GetFunction("Keep");
         foreach (System.Reflection.FieldInfo f in typeof(DelegateFactory).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
         {
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) Assert.NotNull(DelegateFactory.CreateDelegate(f.FieldType, keep));
@@ -130,13 +130,13 @@ function IsWaited() return Waited end
         GameObject go = new GameObject("Clicked");
         ((UIEventListener.VoidDelegate)DelegateFactory.CreateDelegate(typeof(UIEventListener.VoidDelegate), keep))(go);
         Assert.Equal(7, ((Func<int, int>)DelegateFactory.CreateDelegate(typeof(Func<int, int>), keep))(7));
-        Predicate<string> longer = (Predicate<string>)DelegateFactory.CreateDelegate(typeof(Predicate<string>), Manager.FFeeGetFunction("Long"));
+        Predicate<string> longer = (Predicate<string>)DelegateFactory.CreateDelegate(typeof(Predicate<string>), Manager.GetFunction("Long"));
         Assert.True(longer("abc"));
         Assert.False(longer("ab"));
-        Assert.Equal(new byte[] { 97, 98 }, ((Localization.LoadFunction)DelegateFactory.CreateDelegate(typeof(Localization.LoadFunction), Manager.FFeeGetFunction("Str")))("p"));
-        Assert.Equal('A', ((UIInput.OnValidate)DelegateFactory.CreateDelegate(typeof(UIInput.OnValidate), Manager.FFeeGetFunction("Num")))("", 0, 'x'));
-        Assert.Equal(65, ((Func<int, int>)DelegateFactory.CreateDelegate(typeof(Func<int, int>), Manager.FFeeGetFunction("Num")))(0));
-        Assert.Equal(new object[] { 0.0, 1.0, 1.0 }, new object[] { Manager.FFeeGetTable("Got")[1], Manager.FFeeGetTable("Got")[2], Manager.FFeeGetTable("Got")[3] });
+        Assert.Equal(new byte[] { 97, 98 }, ((Localization.LoadFunction)DelegateFactory.CreateDelegate(typeof(Localization.LoadFunction), Manager.GetFunction("Str")))("p"));
+        Assert.Equal('A', ((UIInput.OnValidate)DelegateFactory.CreateDelegate(typeof(UIInput.OnValidate), Manager.GetFunction("Num")))("", 0, 'x'));
+        Assert.Equal(65, ((Func<int, int>)DelegateFactory.CreateDelegate(typeof(Func<int, int>), Manager.GetFunction("Num")))(0));
+        Assert.Equal(new object[] { 0.0, 1.0, 1.0 }, new object[] { Manager.GetTable("Got")[1], Manager.GetTable("Got")[2], Manager.GetTable("Got")[3] });
     }
 
     [Fact]

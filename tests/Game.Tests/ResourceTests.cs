@@ -44,7 +44,7 @@ public class ResourceTests
         rm.Load("Common/Mat", (o, p) => mat = o, null, true);
         NNhhAssetBundleLoader tex = rm.LoadLoader(new NNhhABFileLoader("common/tex", true), null, true);
         Assert.Equal(3, tex.intRefCount);
-        Assert.NotNull(tex.FFeeLoadAsset<Texture2D>("tex", true));
+        Assert.NotNull(tex.LoadAsset<Texture2D>("tex", true));
         rm.Unload("common/tex", true, false);
         rm.Unload("Common/Mat", true, false);
         Assert.True(mat);
@@ -106,7 +106,7 @@ public class ResourceTests
         NNhhResourceManager rm = NNhhResourceManager.Instance;
         NNhhGameModelItem fire = null;
         NNhhGameModelPool.Instance.GetModel("fire", (int)_enmPoolType.EFFECT, m => fire = m);
-        NNhhGameSoundPool.Instance.FFeeGetSound("click", (s, loop) => { });
+        NNhhGameSoundPool.Instance.GetSound("click", (s, loop) => { });
         NNhhAssetBundleLoader model = rm.LoadLoader(new NNhhABFileLoader("prefabs/effect/fire", true), null, true);
         NNhhAssetBundleLoader sound = rm.LoadLoader(new NNhhABFileLoader("sound/click", true), null, true);
         List<UITexture> icons = new List<UITexture>();
@@ -165,12 +165,12 @@ public class ResourceTests
         bool called = false;
         Assert.False(pool.GetModel("fx", effect, m => called = true, 1));
         Assert.False(called);
-        a.FFeeRelease();
-        Assert.False(a.FFeeIsShow());
+        a.Release();
+        Assert.False(a.IsShow());
         NNhhGameModelItem b = null;
         Assert.True(pool.GetModel("fx", effect, m => b = m, 1));
         Assert.Same(a, b);
-        Assert.True(b.FFeeIsShow());
+        Assert.True(b.IsShow());
 
         NNhhGameModelItem missing = a;
         pool.GetModel("none", effect, m => missing = m);
@@ -202,8 +202,8 @@ public class ResourceTests
         w.Bundle("prefabs/effect/fire", "fire.prefab", ".");
         w.Bundle("sound/click", "click.wav", "");
         NNhhResourceManager rm = NNhhResourceManager.Instance;
-        NNhhGameModelPool.Instance.GetModel("fire", (int)_enmPoolType.EFFECT, m => m.FFeeRelease());
-        NNhhGameSoundPool.Instance.FFeeFreeSound(NNhhGameSoundPool.Instance.FFeeGetSound("click", (s, loop) => { }));
+        NNhhGameModelPool.Instance.GetModel("fire", (int)_enmPoolType.EFFECT, m => m.Release());
+        NNhhGameSoundPool.Instance.FreeSound(NNhhGameSoundPool.Instance.GetSound("click", (s, loop) => { }));
 
         NNhhGameModelPool.Instance.DestroyAll();
         NNhhSoundManager.Instance.ClearSoundAndMusic();
@@ -223,7 +223,7 @@ public class ResourceTests
         NNhhGameSoundPool pool = NNhhGameSoundPool.Instance;
 
         NNhhSoundResItem got = null;
-        NNhhSoundResItem item = pool.FFeeGetSound("click", (s, loop) => got = s);
+        NNhhSoundResItem item = pool.GetSound("click", (s, loop) => got = s);
         Assert.Same(item, got);
         Assert.True(item.hasLoadAudio);
         item.audioSource.Play();
@@ -235,16 +235,16 @@ public class ResourceTests
         Assert.True(item.freeInPool);
         Assert.False(item.gameObject.activeSelf);
         got = null;
-        Assert.Same(item, pool.FFeeGetSound("click", (s, loop) => got = s));
+        Assert.Same(item, pool.GetSound("click", (s, loop) => got = s));
         Assert.Same(item, got);
 
-        NNhhSoundResItem missing = pool.FFeeGetSound("none", (s, loop) => got = null);
+        NNhhSoundResItem missing = pool.GetSound("none", (s, loop) => got = null);
         Assert.True(missing.hasDestroy);
         Assert.True(w.Logged("Not Find Sound"));
         Assert.Same(item, got);
 
         item.audioSource.Play();
-        pool.FFeeFreeSound(item);
+        pool.FreeSound(item);
         Assert.False(item.audioSource.isPlaying);
         NNhhSoundManager.Instance.ClearSoundAndMusic();
         Assert.True(item.hasDestroy);

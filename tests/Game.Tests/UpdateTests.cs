@@ -8,7 +8,7 @@ using Xunit;
 
 public class UpdateTests
 {
-    static string Local(string name) { return File.ReadAllText(NNhhResourcePath.FFeeGetDecompressFilePath(name)); }
+    static string Local(string name) { return File.ReadAllText(NNhhResourcePath.GetDecompressFilePath(name)); }
 
     static UpdateStateMVo State { get { return NNhhUpdateManager.Instance.updateStateMvo; } }
 
@@ -23,9 +23,9 @@ public class UpdateTests
         Assert.Equal("1.0.1", UpdateParmsData.version);
         Assert.Equal(1, State.m_totalUpdateCount);
         Assert.Equal(1, State.m_currentUpdateCount);
-        Assert.Equal(0x09, NNhhUpdateManager.Instance.FFeeGetResLocation("luabytes/Main"));
-        Assert.Equal(0, NNhhUpdateManager.Instance.FFeeGetResLocation("shader/shaderobj"));
-        Assert.Equal(0, NNhhUpdateManager.Instance.FFeeGetResLocation("unknown"));
+        Assert.Equal(0x09, NNhhUpdateManager.Instance.GetResLocation("luabytes/Main"));
+        Assert.Equal(0, NNhhUpdateManager.Instance.GetResLocation("shader/shaderobj"));
+        Assert.Equal(0, NNhhUpdateManager.Instance.GetResLocation("unknown"));
 
         PlayerLoop.Reset();
         w.Logs.Clear();
@@ -65,7 +65,7 @@ public class UpdateTests
         World.Click(GameObject.Find("ObjAlert/BtnLeft"));
         Assert.Equal(UpdateState.DownAppUpdating, State.m_updateState);
         Assert.True(w.Frames(() => State.m_updateState == UpdateState.DownAppEnd));
-        string apk = NNhhResourcePath.FFeeGetDecompressFilePath("game1.1.0.apk");
+        string apk = NNhhResourcePath.GetDecompressFilePath("game1.1.0.apk");
         Assert.Equal(apk, Application.openedURLs.Last());
         Assert.Equal(File.ReadAllBytes(Path.Combine(w.Cdn, "app/game.apk")), File.ReadAllBytes(apk));
         Assert.Equal(1f, NhDownApk.Instance.GetProgress());
@@ -76,7 +76,7 @@ public class UpdateTests
     public void NoRoomForThePackagesLuaShowsTheQuitAlertAndStops()
     {
         using World w = new World();
-        var list = NNhhAssetListData.FFeeRead(File.ReadAllBytes(Path.Combine(w.Package, "Android/assetlist"))).Values.ToList();
+        var list = NNhhAssetListData.Read(File.ReadAllBytes(Path.Combine(w.Package, "Android/assetlist"))).Values.ToList();
         list.First(i => i.isLua).size = 1L << 60;
         w.Proto("assetlist", list);
         w.Boot();
@@ -84,7 +84,7 @@ public class UpdateTests
         Assert.Equal(UpdateState.NoFreeSpace, State.m_updateState);
         Assert.Equal(AppDefConfig.Instance.strTipsNoFreeSpace, GameObject.Find("ObjAlert/Txt").GetComponent<UILabel>().text);
         Assert.Null(GameObject.Find("ObjAlert/BtnLeft"));
-        Assert.False(File.Exists(NNhhResourcePath.FFeeGetDecompressFilePath("version.txt")));
+        Assert.False(File.Exists(NNhhResourcePath.GetDecompressFilePath("version.txt")));
     }
 
     [Fact]
@@ -96,18 +96,18 @@ public class UpdateTests
         NNhhUpdateManager manager = NNhhUpdateManager.Instance;
         bool? ok = null;
         UpdateFileInfo info = new UpdateFileInfo { name = "luabytes/Main", md5 = "0123", location = 0x08 };
-        manager.StartCoroutine(manager.FFeeDownFile(info, b => ok = b));
+        manager.StartCoroutine(manager.DownFile(info, b => ok = b));
         Assert.True(w.Frames(() => ok.HasValue));
         Assert.False(ok.Value);
-        Assert.True(w.Logged("down file md5 error:" + NNhhResourcePath.FFeeGetServerFilePath("luabytes/Main", "0123")));
+        Assert.True(w.Logged("down file md5 error:" + NNhhResourcePath.GetServerFilePath("luabytes/Main", "0123")));
         Assert.NotEqual("0123", manager.assetListData.dicLocal["luabytes/Main"].md5);
 
         ok = null;
         info = new UpdateFileInfo { name = "missing", md5 = "0123", location = 0x10 };
-        manager.StartCoroutine(manager.FFeeDownFile(info, b => ok = b));
+        manager.StartCoroutine(manager.DownFile(info, b => ok = b));
         Assert.True(w.Frames(() => ok.HasValue));
         Assert.False(ok.Value);
-        Assert.True(w.Logged("load fail:" + NNhhResourcePath.FFeeGetServerFilePath("missing", "0123") + " 404"));
+        Assert.True(w.Logged("load fail:" + NNhhResourcePath.GetServerFilePath("missing", "0123") + " 404"));
         Assert.False(manager.assetListData.dicLocal.ContainsKey("missing"));
     }
 
@@ -120,17 +120,17 @@ public class UpdateTests
         File.WriteAllText(Path.Combine(w.Cdn, "Android/background/b.txt"), "b");
         w.Boot();
         Assert.True(w.Frames(() => State.m_updateState == UpdateState.End));
-        Assert.False(File.Exists(NNhhResourcePath.FFeeGetDecompressFilePath("background/a.txt")));
+        Assert.False(File.Exists(NNhhResourcePath.GetDecompressFilePath("background/a.txt")));
 
         NNhhLuaToCsInterface.Instance.LoadFile(new[] { "background/a.txt" });
         Assert.True(w.Frames(() => SilentDownManager.Instance.intCurNum == 1), string.Join("\n", w.Logs));
         Assert.Equal(1, SilentDownManager.Instance.intTotalNum);
         Assert.Equal("a", Local("background/a.txt"));
-        Assert.Equal(0x21, NNhhUpdateManager.Instance.FFeeGetResLocation("background/a.txt"));
-        Assert.False(File.Exists(NNhhResourcePath.FFeeGetDecompressFilePath("background/b.txt")));
+        Assert.Equal(0x21, NNhhUpdateManager.Instance.GetResLocation("background/a.txt"));
+        Assert.False(File.Exists(NNhhResourcePath.GetDecompressFilePath("background/b.txt")));
 
         NNhhLuaToCsInterface.Instance.StartSilentDown();
-        Assert.True(w.Frames(() => File.Exists(NNhhResourcePath.FFeeGetDecompressFilePath("background/b.txt"))));
+        Assert.True(w.Frames(() => File.Exists(NNhhResourcePath.GetDecompressFilePath("background/b.txt"))));
         Assert.Equal(1, SilentDownManager.Instance.intTotalNum);
         Assert.Equal("b", Local("background/b.txt"));
 

@@ -9,12 +9,12 @@ namespace Soldevio.Configs
     /// </summary>
     public static class NNhhResConfigs
     {
-        public static T FFeeRead<T>(string fileName) where T : class
+        public static T Read<T>(string fileName) where T : class
         {
-            string strPath = NNhhResourcePath.FFeeGetDecompressFilePath(fileName);
+            string strPath = NNhhResourcePath.GetDecompressFilePath(fileName);
             if (!File.Exists(strPath))
             {
-                strPath = NNhhResourcePath.FFeeGetStreamFilePath(fileName);
+                strPath = NNhhResourcePath.GetStreamFilePath(fileName);
             }
             if (!File.Exists(strPath))
             {

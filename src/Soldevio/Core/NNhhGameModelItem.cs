@@ -39,15 +39,15 @@ namespace Soldevio.Core
             set { m_freeInPool = value; }
         }
 
-        public void FFeeHideItem()
+        public void HideItem()
         {
             this.gameObject.SetActive(false);
         }
-        public void FFeeShowItem()
+        public void ShowItem()
         {
             this.gameObject.SetActive(true);
         }
-        public bool FFeeIsShow()
+        public bool IsShow()
         {
             return this.gameObject.activeSelf;
         }
@@ -55,12 +55,12 @@ namespace Soldevio.Core
         /// <summary>
         /// Needs modelPool to have been set; an instance made outside the pool throws here.
         /// </summary>
-        public void FFeeRelease()
+        public void Release()
         {
             m_modelPool.FreeModel(this);
         }
         /// <summary>
-        /// Destroys the GameObject and unloads the resource. Unlike FFeeRelease, this also removes
+        /// Destroys the GameObject and unloads the resource. Unlike Release, this also removes
         /// it from its pool.
         /// </summary>
         public void Destroy()

@@ -36,7 +36,7 @@ namespace Soldevio.Core
         /// </summary>
         private static Dictionary<int, NNggPoolTypeVo> m_dicPoolType;
         /// <summary>
-        /// Key is the formatted path from FFeeGetPath, not the raw model url, so the same url under
+        /// Key is the formatted path from GetPath, not the raw model url, so the same url under
         /// two pool types gives two separate pools.
         /// </summary>
         private Dictionary<string, List<NNhhGameModelItem>> m_pooledObjects;
@@ -60,10 +60,10 @@ namespace Soldevio.Core
         }
 
         /// <summary>
-        /// Null for a type not registered in the static constructor, whose path FFeeGetPath takes
+        /// Null for a type not registered in the static constructor, whose path GetPath takes
         /// from the raw url.
         /// </summary>
-        public static NNggPoolTypeVo FFeeGetPoolType(int itemPoolType)
+        public static NNggPoolTypeVo GetPoolType(int itemPoolType)
         {
             NNggPoolTypeVo vo = null;
             m_dicPoolType.TryGetValue(itemPoolType, out vo);
@@ -73,7 +73,7 @@ namespace Soldevio.Core
         /// <summary>
         /// An unregistered pool type falls back to the raw url as the path.
         /// </summary>
-        public static string FFeeGetPath(string modelUrl, int itemPoolType)
+        public static string GetPath(string modelUrl, int itemPoolType)
         {
             string path = modelUrl;
             if (m_dicPoolType.ContainsKey(itemPoolType))
@@ -90,7 +90,7 @@ namespace Soldevio.Core
         public bool HaveSeed(string modelUrl,int itemPoolType)
         {
             List<NNhhGameModelItem> pool = null;
-            string path = FFeeGetPath(modelUrl, itemPoolType);
+            string path = GetPath(modelUrl, itemPoolType);
             if (!this.m_pooledObjects.TryGetValue(path, out pool))
             {
                 pool = new List<NNhhGameModelItem>();
@@ -111,7 +111,7 @@ namespace Soldevio.Core
                 {
                     if (null != modeItem)
                     {
-                        modeItem.FFeeRelease();
+                        modeItem.Release();
                     }
                     callBack(null != modeItem);
                 });
@@ -126,7 +126,7 @@ namespace Soldevio.Core
                 Debug.Log("Path is null modelUrl=" + modelUrl + " itemPoolType=" + itemPoolType);
                 return false;
             }
-            string path = FFeeGetPath(modelUrl,itemPoolType);
+            string path = GetPath(modelUrl,itemPoolType);
             List<NNhhGameModelItem> pool = null;
             if (!this.m_pooledObjects.TryGetValue(path, out pool))
             {
@@ -179,7 +179,7 @@ namespace Soldevio.Core
                     }
                     else
                     {
-                        NNhhGameModelItem modelObject = FFeeInstantiateGameObject(obj as GameObject,modelUrl ,itemPoolType);
+                        NNhhGameModelItem modelObject = InstantiateGameObject(obj as GameObject,modelUrl ,itemPoolType);
                         // New instances join the pool already marked in use; they become reusable
                         // only through FreeModel.
                         pool.Add(modelObject);
@@ -206,7 +206,7 @@ namespace Soldevio.Core
             List<NNhhGameModelItem> pool = null;
             string modelUrl = model.modelUrl;
             int itemPoolType = model.itemPoolType;
-            if (this.m_pooledObjects.TryGetValue(FFeeGetPath(modelUrl,itemPoolType), out pool))
+            if (this.m_pooledObjects.TryGetValue(GetPath(modelUrl,itemPoolType), out pool))
             {
                 if (null != model.gameObject)
                 {
@@ -223,7 +223,7 @@ namespace Soldevio.Core
 
         public void UnLoad(string modelUrl, int itemPoolType)
         {
-            NNhhResourceManager.Instance.Unload(FFeeGetPath(modelUrl, itemPoolType), true, false);
+            NNhhResourceManager.Instance.Unload(GetPath(modelUrl, itemPoolType), true, false);
         }
 
         //清理所有没有使用的
@@ -283,9 +283,9 @@ namespace Soldevio.Core
             this.m_pooledObjects = pooledObjects2;
         }
 
-        private NNhhGameModelItem FFeeInstantiateGameObject(GameObject prefabObj, string modelUrl, int poolType)
+        private NNhhGameModelItem InstantiateGameObject(GameObject prefabObj, string modelUrl, int poolType)
         {
-            NNggPoolTypeVo vo = FFeeGetPoolType(poolType);
+            NNggPoolTypeVo vo = GetPoolType(poolType);
             
             // Instances are parented under the layer manager's ModelRoot.
             GameObject obj = NGUITools.AddChild(NNhhSingleton<NNhhLayerManager>.Instance.ModelRoot, prefabObj);//模型类

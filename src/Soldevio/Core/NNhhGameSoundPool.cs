@@ -22,13 +22,13 @@ namespace Soldevio.Core
         /// Destroys every pooled, free sound object whatever intId is, with one unload each, then
         /// caches the live paths listed for intId. Items in use are not touched.
         /// </summary>
-        public void FFeeClearAllPool(int intId)
+        public void ClearAllPool(int intId)
         {
             foreach (KeyValuePair<string, List<NNhhSoundResItem>> kv in this.m_pooledObjects)
             {
                 for (int i = 0, iLength = kv.Value.Count; i < iLength; ++i)
                 {
-                    this.FFeeDestroySound(kv.Value[i]);
+                    this.DestroySound(kv.Value[i]);
                 }
             }
             this.m_pooledObjects.Clear();
@@ -48,7 +48,7 @@ namespace Soldevio.Core
             }
         }
         //释放池中的声音
-        public void FFeeClearPool(string soundName)
+        public void ClearPool(string soundName)
         {
             // The pool key is soundName, but the resource path carries the "Sound/" prefix.
             string path = "Sound/" + soundName;
@@ -67,7 +67,7 @@ namespace Soldevio.Core
             }
         }
         //获取声音
-        public NNhhSoundResItem FFeeGetSound(string soundUrl, GetSoundFinish callBack, bool isLoop=false, bool isDontDestroy = true)
+        public NNhhSoundResItem GetSound(string soundUrl, GetSoundFinish callBack, bool isLoop=false, bool isDontDestroy = true)
         {
             List<NNhhSoundResItem> pool = null;
             if (!this.m_pooledObjects.TryGetValue(soundUrl, out pool))
@@ -78,7 +78,7 @@ namespace Soldevio.Core
             NNhhSoundResItem result = null;
             if (0 < pool.Count)
             {
-                // Takes a free item out of the list; FFeeFreeSound adds it back.
+                // Takes a free item out of the list; FreeSound adds it back.
                 result = pool[0];
                pool.RemoveAt(0);
             }
@@ -121,7 +121,7 @@ namespace Soldevio.Core
                     {
                         if (null == obj)
                         {
-                            Debug.LogError("Not Find Sound ==="+parms+" Exists:"+System.IO.File.Exists(NNhhResourcePath.FFeeGetDecompressFilePath(path.ToLower()))+", location:"+NNhhUpdateManager.Instance.FFeeGetResLocation(path.ToLower()));
+                            Debug.LogError("Not Find Sound ==="+parms+" Exists:"+System.IO.File.Exists(NNhhResourcePath.GetDecompressFilePath(path.ToLower()))+", location:"+NNhhUpdateManager.Instance.GetResLocation(path.ToLower()));
                             if (2 == load)
                             {
                                 result.Free(true);
@@ -150,7 +150,7 @@ namespace Soldevio.Core
             return result;
         }
         //释放
-        public void FFeeFreeSound(NNhhSoundResItem soundObject)
+        public void FreeSound(NNhhSoundResItem soundObject)
         {
             // Skipping already-free items stops one item being added to its pool twice.
             if(soundObject.freeInPool) return;
@@ -167,10 +167,10 @@ namespace Soldevio.Core
             }
         }
         //删除
-        public void FFeeDestroySound(NNhhSoundResItem soundObject)
+        public void DestroySound(NNhhSoundResItem soundObject)
         {
             UnityEngine.GameObject.Destroy(soundObject.gameObject);
-            // Uses the same "Sound/" prefix that FFeeGetSound loads from.
+            // Uses the same "Sound/" prefix that GetSound loads from.
             NNhhResourceManager.Instance.Unload(string.Format("Sound/{0}", soundObject.soundUrl), true, false);
         }
 

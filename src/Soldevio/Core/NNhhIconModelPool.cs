@@ -166,7 +166,7 @@ namespace Soldevio.Core
         /// <summary>
         /// Caches the icon paths kept for intIconId; the forced clear-up that follows unloads the rest.
         /// </summary>
-        public void FFeeDestroyAll(int intIconId = -1)
+        public void DestroyAll(int intIconId = -1)
         {
             List<string> listLive;
             if (this.mdicIconLiveAcross.TryGetValue(intIconId, out listLive) && null != listLive)

@@ -16,7 +16,7 @@ namespace Soldevio.Core
             {
                 if (null == m_objUIRoot2D)
                 {
-                    m_objUIRoot2D = FFeeCreateRoot("UIRoot2D");
+                    m_objUIRoot2D = CreateRoot("UIRoot2D");
                     m_objUIRoot2D.AddComponent<UIRoot>();
                 }
                 return m_objUIRoot2D;
@@ -29,13 +29,13 @@ namespace Soldevio.Core
             {
                 if (null == m_objModelRoot)
                 {
-                    m_objModelRoot = FFeeCreateRoot("ModelRoot");
+                    m_objModelRoot = CreateRoot("ModelRoot");
                 }
                 return m_objModelRoot;
             }
         }
 
-        private GameObject FFeeCreateRoot(string strName)
+        private GameObject CreateRoot(string strName)
         {
             GameObject go = new GameObject(strName);
             Object.DontDestroyOnLoad(go);

@@ -25,7 +25,7 @@ namespace Soldevio.Core
         /// <summary>
         /// The first content for a key wins; later inserts with the same key are ignored.
         /// </summary>
-        public static void EEffInsertLuaScript(byte[] content, string key)
+        public static void InsertLuaScript(byte[] content, string key)
         {
             if (!m_dicScript.ContainsKey(key))
             {
@@ -66,7 +66,7 @@ namespace Soldevio.Core
 
             // Lookup order: a file on disk wins, then NNhhWaitForCopyLua; when neither is
             // available the result is an empty array, never null.
-            string strPath = NNhhResourcePath.FFeeGetLuaFilePath(fileName);//小写后缀
+            string strPath = NNhhResourcePath.GetLuaFilePath(fileName);//小写后缀
             if (File.Exists(strPath))
             {
                 return File.ReadAllBytes(strPath);
@@ -172,7 +172,7 @@ namespace Soldevio.Core
             // GameObject.
             if (null != m_intStance)
             {
-                m_intStance.FFeeCallFunction("MainOnApplicationQuit", true);
+                m_intStance.CallFunction("MainOnApplicationQuit", true);
                 m_intStance.Close();
                 UnityEngine.Object.Destroy(m_intStance);
                 m_intStance = null;
@@ -195,16 +195,16 @@ namespace Soldevio.Core
             m_luaState.Start();
             DelegateFactory.Init();
 
-            FFeeStartMain();
-            FFeeStartLooper();
+            StartMain();
+            StartLooper();
         }
 
-        public void FFeeDoFile(string filename)
+        public void DoFile(string filename)
         {
             m_luaState.DoFile(filename);
         }
 
-        public void FFeeCallFunction(string funcName, bool test = true)
+        public void CallFunction(string funcName, bool test = true)
         {
             // A missing function is skipped. The wrapper is disposed after each call to release
             // its reference.
@@ -217,7 +217,7 @@ namespace Soldevio.Core
             }
         }
 
-        public void FFeeCallFunction(string funcName, object parms)
+        public void CallFunction(string funcName, object parms)
         {
             LuaFunction func = m_luaState.GetFunction(funcName, true);
             if (func != null)
@@ -231,7 +231,7 @@ namespace Soldevio.Core
         /// <summary>
         /// Returns an empty array, never null, when the function is missing.
         /// </summary>
-        public object[] FFeeLazyCall(string funcName, params object[] args)
+        public object[] LazyCall(string funcName, params object[] args)
         {
             object[] objs = new object[] { };
             LuaFunction func = m_luaState.GetFunction(funcName, true);
@@ -248,17 +248,17 @@ namespace Soldevio.Core
         /// <summary>
         /// The returned LuaFunction is not disposed here; the caller owns it.
         /// </summary>
-        public LuaFunction FFeeGetFunction(string funcName)
+        public LuaFunction GetFunction(string funcName)
         {
             return m_luaState.GetFunction(funcName, true);
         }
 
-        public LuaTable FFeeGetTable(string strName)
+        public LuaTable GetTable(string strName)
         {
             return m_luaState.GetTable(strName, true);
         }
 
-        public void FFeeLuaGC()
+        public void LuaGC()
         {
             m_luaState.LuaGC(LuaGCOptions.LUA_GCCOLLECT);
         }
@@ -267,7 +267,7 @@ namespace Soldevio.Core
         {
             // The script callback runs first, while the state still exists. The looper is
             // destroyed before the state is disposed, so it cannot tick against a disposed state.
-            FFeeCallFunction("MainOnDetroy", true);
+            CallFunction("MainOnDetroy", true);
 
             if (null != m_loader)
             {
@@ -290,13 +290,13 @@ namespace Soldevio.Core
             }
         }
 
-        void FFeeStartLooper()
+        void StartLooper()
         {
             m_loop = gameObject.AddComponent<LuaLooper>();
             m_loop.luaState = m_luaState;
         }
 
-        protected void FFeeOpenCJson()
+        protected void OpenCJson()
         {
             // Pushes the registry's _LOADED table; each SetField(-2) stores the just-opened
             // library in it, so require("cjson") and require("cjson.safe") find them.
@@ -308,16 +308,16 @@ namespace Soldevio.Core
             m_luaState.LuaSetField(-2, "cjson.safe");
         }
 
-        void FFeeStartMain()
+        void StartMain()
         {
             m_luaState.DoFile("Main.lua");
         }
 
-        void FFeeOpenLibs()
+        void OpenLibs()
         {
             m_luaState.OpenLibs(LuaDLL.luaopen_bit);
             m_luaState.OpenLibs(LuaDLL.luaopen_socket_core);
-            FFeeOpenCJson();
+            OpenCJson();
         }
 
         void Awake()
@@ -326,8 +326,8 @@ namespace Soldevio.Core
             // any file is read.
             m_loader = new NNhhLuaFileLoader();
             m_luaState = new LuaState();
-            FFeeOpenLibs();
-            // Clears whatever FFeeOpenLibs left on the stack before binding.
+            OpenLibs();
+            // Clears whatever OpenLibs left on the stack before binding.
             m_luaState.LuaSetTop(0);
 
             LuaBinder.Bind(m_luaState);
@@ -342,7 +342,7 @@ namespace Soldevio.Core
             InitStart();
 
             // 传有效下载请求文件列表
-            FFeeCallFunction("MainStart",NNhhResourcePath.strRequestListInfo);
+            CallFunction("MainStart",NNhhResourcePath.strRequestListInfo);
         }
 
         void OnApplicationPause(bool pauseStatus)

@@ -28,14 +28,14 @@ namespace Soldevio.Core
 
             StopSilentDown();
             NhAppFacde.Instance.RemoveProxy("Lua");
-            NNhhUIModelManager.Instance.FFeeDestroyAll();
-            NNhhIconModelPool.Instance.FFeeDestroyAll();
+            NNhhUIModelManager.Instance.DestroyAll();
+            NNhhIconModelPool.Instance.DestroyAll();
             NNhhGameModelPool.Instance.DestroyAll();
             NNhhSoundManager.Instance.ClearSoundAndMusic();
             NNhhResourceManager.isForceUnLoad = true;
             NNhhResourceManager.Instance.UnloadUnusedAssets();
             //返回登陆界面
-            NNhhUpdateManager.Instance.StartCoroutine(NNhhUpdateManager.Instance.FFeeLoad(FFeeOnUpdateFinish));
+            NNhhUpdateManager.Instance.StartCoroutine(NNhhUpdateManager.Instance.Load(OnUpdateFinish));
         }
 
         public void StartSilentDown(bool isAlwayGetDownList = true)
@@ -58,7 +58,7 @@ namespace Soldevio.Core
         /// Registering a new NhLuaProxy runs its OnRegister, which creates a fresh
         /// NNhhLuaLoadManager and restarts the script layer.
         /// </summary>
-        private void FFeeOnUpdateFinish()
+        private void OnUpdateFinish()
         {
             Debug.Log("OnUpdateFinish");
             NhAppFacde.Instance.RegisterProxy(new NhLuaProxy());

@@ -37,7 +37,7 @@ namespace Soldevio.Core
 
         public static void UpdatePingValue(float fltDelayTime)
         {
-            NNhhStaticInfoShow.FFeeAddPingValue(fltDelayTime);
+            NNhhStaticInfoShow.AddPingValue(fltDelayTime);
         }
         /// <summary>
         /// These long helpers run in C#'s default unchecked context, so LongSub and LongAdd wrap on

@@ -24,7 +24,7 @@ namespace Soldevio.Core
            
             if (isEnd)
             {
-                this.FFeeGetShaderName(null);
+                this.GetShaderName(null);
                 m_isShader = true;
                 m_shaderLoader = new NNhhABFileLoader("shader/shaderobj", true);
                 // The loader returned by LoadLoader replaces the one built above, so GetShader
@@ -40,9 +40,9 @@ namespace Soldevio.Core
         /// </summary>
         public Shader GetShader(string name)
         {
-            return m_shaderLoader == null ? null : m_shaderLoader.FFeeLoadAsset<Shader>(name, true);
+            return m_shaderLoader == null ? null : m_shaderLoader.LoadAsset<Shader>(name, true);
         }
-        public string FFeeGetShaderName(string name)
+        public string GetShaderName(string name)
         {
             name = "234234";
             return name;

@@ -9,7 +9,7 @@ namespace Soldevio.Core
     {
         private List<NNhhSoundResItem> m_listItem = new List<NNhhSoundResItem>();
 
-        public void FFeeAddItem(NNhhSoundResItem item)
+        public void AddItem(NNhhSoundResItem item)
         {
             m_listItem.Add(item);
         }
@@ -35,7 +35,7 @@ namespace Soldevio.Core
                     item.StopSound();
                 }
             }
-            NNhhGameSoundPool.Instance.FFeeClearAllPool(-1);
+            NNhhGameSoundPool.Instance.ClearAllPool(-1);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Soldevio.Core
             m_strSoundUrl = soundUrl;
             m_go = new GameObject("Sound_" + soundUrl);
             m_source = m_go.AddComponent<AudioSource>();
-            NNhhSoundManager.Instance.FFeeAddItem(this);
+            NNhhSoundManager.Instance.AddItem(this);
         }
 
         public GameObject gameObject
@@ -68,11 +68,11 @@ namespace Soldevio.Core
         {
             if (isDestroy)
             {
-                soundPool.FFeeDestroySound(this);
+                soundPool.DestroySound(this);
             }
             else
             {
-                soundPool.FFeeFreeSound(this);
+                soundPool.FreeSound(this);
             }
         }
     }

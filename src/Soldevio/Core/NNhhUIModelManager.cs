@@ -33,7 +33,7 @@ namespace Soldevio.Core
             NNhhResourceManager.Instance.Unload(strPath, isForce, false);
         }
 
-        public void FFeeDestroyAll()
+        public void DestroyAll()
         {
             foreach (GameObject go in m_listUI)
             {

@@ -7,7 +7,7 @@ namespace Soldevio.Core
     {
         public bool isStop;
 
-        public void FFeeStopUnSerialize(bool isStop)
+        public void StopUnSerialize(bool isStop)
         {
             this.isStop = isStop;
         }

@@ -37,7 +37,7 @@ namespace Soldevio.Core
             UpdateFileInfo info;
             if (m_dicLua.TryGetValue(fileName, out info))
             {
-                string strPath = NNhhResourcePath.FFeeGetStreamFilePath(info.name);
+                string strPath = NNhhResourcePath.GetStreamFilePath(info.name);
                 if (File.Exists(strPath))
                 {
                     return File.ReadAllBytes(strPath);
@@ -46,11 +46,11 @@ namespace Soldevio.Core
             return new byte[0];
         }
 
-        public IEnumerator FFeeCopy(UpdateStateMVo mvo)
+        public IEnumerator Copy(UpdateStateMVo mvo)
         {
             foreach (UpdateFileInfo info in listLua)
             {
-                WWW w = new WWW(NNhhResourcePath.FFeeGetStreamWwwPath(info.name));
+                WWW w = new WWW(NNhhResourcePath.GetStreamWwwPath(info.name));
                 yield return w;
                 if (!string.IsNullOrEmpty(w.error))
                 {
@@ -58,7 +58,7 @@ namespace Soldevio.Core
                 }
                 else
                 {
-                    NNhhUpdateManager.FFeeWriteLocal(info.name, w.bytes);
+                    NNhhUpdateManager.WriteLocal(info.name, w.bytes);
                 }
                 mvo.m_currentUncompressSize += info.size;
                 w.Dispose();

@@ -12,7 +12,7 @@ namespace Soldevio.Core
         public void RegisterProxy(NhBasicProxy proxy)
         {
             m_dicProxy[proxy.proxyName] = proxy;
-            proxy.FFeeRegister();
+            proxy.Register();
         }
 
         public void RemoveProxy(string strName)
@@ -21,7 +21,7 @@ namespace Soldevio.Core
             if (m_dicProxy.TryGetValue(strName, out proxy))
             {
                 m_dicProxy.Remove(strName);
-                proxy.FFeeUnRegister();
+                proxy.UnRegister();
             }
         }
 

@@ -25,12 +25,12 @@ namespace Soldevio.Core
         {
         }
 
-        internal void FFeeRegister()
+        internal void Register()
         {
             OnRegister();
         }
 
-        internal void FFeeUnRegister()
+        internal void UnRegister()
         {
             OnUnRegister();
         }

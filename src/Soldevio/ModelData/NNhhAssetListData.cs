@@ -12,11 +12,11 @@ namespace Soldevio.ModelData
     /// </summary>
     public class NNhhAssetListData
     {
-        public Dictionary<string, UpdateFileInfo> dicPackage = FFeeRead(null);
-        public Dictionary<string, UpdateFileInfo> dicLocal = FFeeRead(null);
+        public Dictionary<string, UpdateFileInfo> dicPackage = Read(null);
+        public Dictionary<string, UpdateFileInfo> dicLocal = Read(null);
         public Dictionary<string, UpdateFileInfo> dicServer;
 
-        public static Dictionary<string, UpdateFileInfo> FFeeRead(byte[] arrData)
+        public static Dictionary<string, UpdateFileInfo> Read(byte[] arrData)
         {
             Dictionary<string, UpdateFileInfo> dic = new Dictionary<string, UpdateFileInfo>(StringComparer.OrdinalIgnoreCase);
             if (null != arrData && 0 < arrData.Length)
@@ -29,14 +29,14 @@ namespace Soldevio.ModelData
             return dic;
         }
 
-        public static byte[] FFeeWrite(IEnumerable<UpdateFileInfo> list)
+        public static byte[] Write(IEnumerable<UpdateFileInfo> list)
         {
             MemoryStream ms = new MemoryStream();
             Serializer.Serialize(ms, list.ToList());
             return ms.ToArray();
         }
 
-        public static UpdateFileInfo FFeeClone(UpdateFileInfo info, bool isInLocalPath)
+        public static UpdateFileInfo Clone(UpdateFileInfo info, bool isInLocalPath)
         {
             return new UpdateFileInfo
             {
@@ -50,7 +50,7 @@ namespace Soldevio.ModelData
         /// <summary>
         /// The location bits of name in the local list over the package's; 0 when unknown.
         /// </summary>
-        public int FFeeGetLocation(string strName)
+        public int GetLocation(string strName)
         {
             UpdateFileInfo info;
             if (dicLocal.TryGetValue(strName, out info) || dicPackage.TryGetValue(strName, out info))
@@ -64,7 +64,7 @@ namespace Soldevio.ModelData
         /// The server's files that pass the filter and are neither in the local path nor in the
         /// package as the server has them.
         /// </summary>
-        public List<UpdateFileInfo> FFeeGetChanged(Func<UpdateFileInfo, bool> filter)
+        public List<UpdateFileInfo> GetChanged(Func<UpdateFileInfo, bool> filter)
         {
             List<UpdateFileInfo> list = new List<UpdateFileInfo>();
             foreach (UpdateFileInfo info in dicServer.Values)
@@ -84,13 +84,13 @@ namespace Soldevio.ModelData
         /// <summary>
         /// The server's list becomes the local one; a file is local where the local copy matches.
         /// </summary>
-        public void FFeeTakeServerList()
+        public void TakeServerList()
         {
-            Dictionary<string, UpdateFileInfo> dic = FFeeRead(null);
+            Dictionary<string, UpdateFileInfo> dic = Read(null);
             foreach (UpdateFileInfo info in dicServer.Values)
             {
                 UpdateFileInfo local;
-                dic[info.name] = FFeeClone(info, dicLocal.TryGetValue(info.name, out local) && local.md5 == info.md5 && local.isInLocalPath);
+                dic[info.name] = Clone(info, dicLocal.TryGetValue(info.name, out local) && local.md5 == info.md5 && local.isInLocalPath);
             }
             dicLocal = dic;
         }

@@ -47,7 +47,7 @@ namespace Soldevio.Resource
 
 		private static IEnumerator LoadAb(string file, Action<AssetBundle> onEnd)
 		{
-			string path = NNhhResourcePath.FFeeGetStreamFilePath(file);
+			string path = NNhhResourcePath.GetStreamFilePath(file);
 			AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(path);
 			yield return request;
 			if (null != onEnd)

@@ -12,10 +12,10 @@ namespace Soldevio.Resource
         {
         }
 
-        public override IEnumerator FFeeLoad()
+        public override IEnumerator Load()
         {
-            bool isLocal = 0x01 == (0x01 & NNhhUpdateManager.Instance.FFeeGetResLocation(strPath));
-            assetBundle = AssetBundle.LoadFromFile(isLocal ? NNhhResourcePath.FFeeGetDecompressFilePath(strPath) : NNhhResourcePath.FFeeGetStreamFilePath(strPath));
+            bool isLocal = 0x01 == (0x01 & NNhhUpdateManager.Instance.GetResLocation(strPath));
+            assetBundle = AssetBundle.LoadFromFile(isLocal ? NNhhResourcePath.GetDecompressFilePath(strPath) : NNhhResourcePath.GetStreamFilePath(strPath));
             yield break;
         }
     }

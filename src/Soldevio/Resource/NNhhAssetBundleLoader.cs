@@ -23,17 +23,17 @@ namespace Soldevio.Resource
             this.strPath = strPath;
         }
 
-        public virtual IEnumerator FFeeLoad()
+        public virtual IEnumerator Load()
         {
             yield break;
         }
 
-        public T FFeeLoadAsset<T>(string strName, bool isCache) where T : Object
+        public T LoadAsset<T>(string strName, bool isCache) where T : Object
         {
             return null == assetBundle ? null : assetBundle.LoadAsset<T>(strName);
         }
 
-        public virtual void FFeeUnload()
+        public virtual void Unload()
         {
             if (null != assetBundle)
             {

@@ -34,16 +34,16 @@ namespace Soldevio.Resource
                 return;
             }
             string strAsset;
-            string strBundle = FFeeGetBundle(strPath, out strAsset);
-            string[] arrDependence = FFeeGetDependence(strBundle);
+            string strBundle = GetBundle(strPath, out strAsset);
+            string[] arrDependence = GetDependence(strBundle);
             foreach (string strDepend in arrDependence)
             {
-                LoadLoader(new NNhhABFileLoader(strDepend, isSync) { arrDependence = FFeeGetDependence(strDepend) }, null, isSync);
+                LoadLoader(new NNhhABFileLoader(strDepend, isSync) { arrDependence = GetDependence(strDepend) }, null, isSync);
             }
-            LoadLoader(new NNhhABFileLoader(strBundle, isSync) { arrDependence = arrDependence }, inner => call(inner.FFeeLoadAsset<Object>(strAsset, true), parms), isSync);
+            LoadLoader(new NNhhABFileLoader(strBundle, isSync) { arrDependence = arrDependence }, inner => call(inner.LoadAsset<Object>(strAsset, true), parms), isSync);
         }
 
-        private string[] FFeeGetDependence(string strBundle)
+        private string[] GetDependence(string strBundle)
         {
             return null == m_dependConfig ? new string[0] : m_dependConfig.GetAllDependence(strBundle);
         }
@@ -59,25 +59,25 @@ namespace Soldevio.Resource
             {
                 holder = loader;
                 m_dicLoader[loader.strPath] = loader;
-                NNhhUpdateManager.Instance.StartCoroutine(FFeeRunLoader(loader));
+                NNhhUpdateManager.Instance.StartCoroutine(RunLoader(loader));
             }
             holder.intRefCount++;
             if (null != call)
             {
                 holder.listRequest.Add(new NhLoaderRequestVo(holder.strPath, call, null));
-                FFeeCallRequest(holder);
+                CallRequest(holder);
             }
             return holder;
         }
 
-        private IEnumerator FFeeRunLoader(NNhhAssetBundleLoader loader)
+        private IEnumerator RunLoader(NNhhAssetBundleLoader loader)
         {
-            yield return loader.FFeeLoad();
+            yield return loader.Load();
             loader.isDone = true;
-            FFeeCallRequest(loader);
+            CallRequest(loader);
         }
 
-        private void FFeeCallRequest(NNhhAssetBundleLoader loader)
+        private void CallRequest(NNhhAssetBundleLoader loader)
         {
             while (loader.isDone && 0 < loader.listRequest.Count)
             {
@@ -97,28 +97,28 @@ namespace Soldevio.Resource
             if (!m_dicLoader.TryGetValue(strPath, out loader))
             {
                 string strAsset;
-                if (isDebug || !m_dicLoader.TryGetValue(FFeeGetBundle(strPath, out strAsset), out loader))
+                if (isDebug || !m_dicLoader.TryGetValue(GetBundle(strPath, out strAsset), out loader))
                 {
                     return;
                 }
             }
-            FFeeRelease(loader);
+            Release(loader);
             foreach (string strDepend in loader.arrDependence)
             {
                 NNhhAssetBundleLoader depend;
                 if (m_dicLoader.TryGetValue(strDepend, out depend))
                 {
-                    FFeeRelease(depend);
+                    Release(depend);
                 }
             }
         }
 
-        private void FFeeRelease(NNhhAssetBundleLoader loader)
+        private void Release(NNhhAssetBundleLoader loader)
         {
             loader.intRefCount--;
             if (0 >= loader.intRefCount && !m_setCache.Contains(loader.strPath))
             {
-                FFeeRemove(loader);
+                Remove(loader);
             }
         }
 
@@ -128,7 +128,7 @@ namespace Soldevio.Resource
         public void Cache(string strPath)
         {
             string strAsset;
-            m_setCache.Add(isDebug || m_dicLoader.ContainsKey(strPath) ? strPath : FFeeGetBundle(strPath, out strAsset));
+            m_setCache.Add(isDebug || m_dicLoader.ContainsKey(strPath) ? strPath : GetBundle(strPath, out strAsset));
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace Soldevio.Resource
             {
                 if ((isForceUnLoad || 0 >= loader.intRefCount) && !m_setCache.Contains(loader.strPath))
                 {
-                    FFeeRemove(loader);
+                    Remove(loader);
                 }
             }
             if (isForceUnLoad)
@@ -152,20 +152,20 @@ namespace Soldevio.Resource
             Resources.UnloadUnusedAssets();
         }
 
-        private void FFeeRemove(NNhhAssetBundleLoader loader)
+        private void Remove(NNhhAssetBundleLoader loader)
         {
             m_dicLoader.Remove(loader.strPath);
-            loader.FFeeUnload();
+            loader.Unload();
         }
 
-        private string FFeeGetBundle(string strPath, out string strAsset)
+        private string GetBundle(string strPath, out string strAsset)
         {
             if (!isConfigLoaded)
             {
                 isConfigLoaded = true;
-                m_dependConfig = NNhhResConfigs.FFeeRead<ResDependeceConfig>(UpdateFileDef.manifestFileName);
-                m_mergeConfig = NNhhResConfigs.FFeeRead<MergeResConfigB>(UpdateFileDef.mergeConfigName);
-                m_relfectionConfig = NNhhResConfigs.FFeeRead<RelfectionResConfig>(UpdateFileDef.localrespathconfigName);
+                m_dependConfig = NNhhResConfigs.Read<ResDependeceConfig>(UpdateFileDef.manifestFileName);
+                m_mergeConfig = NNhhResConfigs.Read<MergeResConfigB>(UpdateFileDef.mergeConfigName);
+                m_relfectionConfig = NNhhResConfigs.Read<RelfectionResConfig>(UpdateFileDef.localrespathconfigName);
             }
             string strName = strPath.ToLower();
             string strReal;

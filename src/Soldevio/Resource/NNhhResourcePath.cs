@@ -8,7 +8,7 @@ namespace Soldevio.Resource
 	// 游戏目录管理，读取的是服务器上的资源，本地资源
 	public class NNhhResourcePath
 	{
-		#region FFeeSetNormalPath
+		#region SetNormalPath
 
 		public const string assetBundleSuffix = "";
 		public const string lzmaSuffix = ".7z";
@@ -95,7 +95,7 @@ namespace Soldevio.Resource
 		public static string strWiteListUrl = string.Empty;
 
 		// 设置CDN 根路径
-		public static void FFeeSetCdnPath(string rootNormal, string rootPre)
+		public static void SetCdnPath(string rootNormal, string rootPre)
 		{
 			if (string.IsNullOrEmpty(rootPre))
 			{
@@ -125,14 +125,14 @@ namespace Soldevio.Resource
 		}
 
 		// 设置下载应用的 URL
-		public static void FFeeSetLoadAppUrl(string urlNormal, string urlPre)
+		public static void SetLoadAppUrl(string urlNormal, string urlPre)
 		{
 			loadAppUrlNormal = urlNormal;
 			loadAppUrlPre = urlPre;
 		}
 
 		// 获取下载应用的 URL
-		public static string FFeeGetLoadAppUrl()
+		public static string GetLoadAppUrl()
 		{
 			return UpdateParmsData.isPreServer ? loadAppUrlPre : loadAppUrlNormal;
 		}
@@ -152,7 +152,7 @@ namespace Soldevio.Resource
 
 		#endregion
 
-		#region FFeeGetFilePath
+		#region GetFilePath
 		// 获取 Streaming 本地资源目录 file:///data/data/-------
 		public static string streamingFilePath
 		{
@@ -233,7 +233,7 @@ namespace Soldevio.Resource
 			}
 		}
 
-		public static string FFeeGetLuaFilePath(string fileName)
+		public static string GetLuaFilePath(string fileName)
 		{
 			return string.Format("{0}/luabytes/{1}", localFilePath, GetLuaFileName(fileName));
 		}
@@ -257,32 +257,32 @@ namespace Soldevio.Resource
 		}
 
 		// 获取文件加载的路径
-		public static string FFeeGetStreamFilePath(string path)
+		public static string GetStreamFilePath(string path)
 		{
 			return string.Format("{0}{1}{2}", streamingFilePath, path, assetBundleSuffix);
 		}
 
-		public static string FFeeGetStreamWwwPath(string path)
+		public static string GetStreamWwwPath(string path)
 		{
 			return string.Format("{0}{1}{2}", streamingWwwPath, path, assetBundleSuffix);
 		}
 
-		public static string FFeeGetStreamWwwPathB(string path)
+		public static string GetStreamWwwPathB(string path)
 		{
 			return string.Format("{0}{1}{2}", streamingWwwPathB, path, assetBundleSuffix);
 		}
 
-		public static string FFeeGetDecompressFilePath(string path)
+		public static string GetDecompressFilePath(string path)
 		{
 			return string.Format("{0}{1}{2}", localFilePath, path, assetBundleSuffix);
 		}
 
-		public static string FFeeGetDecompressWwwPath(string path)
+		public static string GetDecompressWwwPath(string path)
 		{
 			return string.Format("{0}{1}{2}", localWwwPath, path, assetBundleSuffix);
 		}
 
-		public static string FFeeGetServerFilePath(string path)
+		public static string GetServerFilePath(string path)
 		{
 			long lngRand = Convert.ToInt64((DateTime.UtcNow- new DateTime (1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
 			string strRand = lngRand.ToString ();
@@ -291,16 +291,16 @@ namespace Soldevio.Resource
 			return strUrl;
 		}
 
-		public static string FFeeGetServerFilePath(string path, string strCrc)
+		public static string GetServerFilePath(string path, string strCrc)
 		{
 			string strUrl = string.Format("{0}{1}{2}?{3}", serverPath, path, assetBundleSuffix, strCrc);
 			
 			return strUrl;
 		}
 
-		public static bool FFeeExitsLocalFile(string strFile)
+		public static bool ExitsLocalFile(string strFile)
 		{
-			FileInfo fileInfo = new FileInfo (FFeeGetDecompressFilePath (strFile));
+			FileInfo fileInfo = new FileInfo (GetDecompressFilePath (strFile));
 			return fileInfo.Exists ? 0 < fileInfo.Length : false;
 		}
 

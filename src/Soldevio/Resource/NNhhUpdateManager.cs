@@ -38,33 +38,33 @@ namespace Soldevio.Resource
             }
         }
 
-        public int FFeeGetResLocation(string strName)
+        public int GetResLocation(string strName)
         {
-            return assetListData.FFeeGetLocation(strName);
+            return assetListData.GetLocation(strName);
         }
 
-        public IEnumerator FFeeLoad(Action onFinish)
+        public IEnumerator Load(Action onFinish)
         {
             UpdateStateMVo mvo = updateStateMvo;
             mvo.m_updateState = UpdateState.Connecting;
 
-            WWW w = new WWW(NNhhResourcePath.FFeeGetStreamWwwPath(UpdateFileDef.versionFileName));
+            WWW w = new WWW(NNhhResourcePath.GetStreamWwwPath(UpdateFileDef.versionFileName));
             yield return w;
-            string[] arrAppVersion = FFeeLines(w.text);
-            w = new WWW(NNhhResourcePath.FFeeGetStreamWwwPath(UpdateFileDef.resAssetListName));
+            string[] arrAppVersion = Lines(w.text);
+            w = new WWW(NNhhResourcePath.GetStreamWwwPath(UpdateFileDef.resAssetListName));
             yield return w;
-            assetListData.dicPackage = NNhhAssetListData.FFeeRead(w.bytes);
+            assetListData.dicPackage = NNhhAssetListData.Read(w.bytes);
             NNhhWaitForCopyLua.Instance = new NNhhWaitForCopyLua(assetListData.dicPackage.Values);
             UpdateParmsData.strAppVersion = arrAppVersion[0];
 
-            string strLocalVersion = NNhhResourcePath.FFeeGetDecompressFilePath(UpdateFileDef.versionFileName);
-            m_arrLocalVersion = File.Exists(strLocalVersion) ? FFeeLines(File.ReadAllText(strLocalVersion)) : null;
+            string strLocalVersion = NNhhResourcePath.GetDecompressFilePath(UpdateFileDef.versionFileName);
+            m_arrLocalVersion = File.Exists(strLocalVersion) ? Lines(File.ReadAllText(strLocalVersion)) : null;
             if (null == m_arrLocalVersion || m_arrLocalVersion[0] != arrAppVersion[0])
             {
                 // The package's first run: its Lua is copied out and its list becomes the local one.
                 mvo.m_currentUncompressSize = 0;
                 mvo.m_totalUncompressSize = NNhhWaitForCopyLua.Instance.listLua.Sum(info => info.size);
-                if (!FFeeHasFreeSpace(mvo.m_totalUncompressSize))
+                if (!HasFreeSpace(mvo.m_totalUncompressSize))
                 {
                     mvo.m_updateState = UpdateState.NoFreeSpace;
                     yield break;
@@ -72,20 +72,20 @@ namespace Soldevio.Resource
                 if (0 < mvo.m_totalUncompressSize)
                 {
                     mvo.m_updateState = UpdateState.Uncompress;
-                    yield return NNhhWaitForCopyLua.Instance.FFeeCopy(mvo);
+                    yield return NNhhWaitForCopyLua.Instance.Copy(mvo);
                 }
-                assetListData.dicLocal = NNhhAssetListData.FFeeRead(null);
+                assetListData.dicLocal = NNhhAssetListData.Read(null);
                 foreach (UpdateFileInfo info in assetListData.dicPackage.Values)
                 {
-                    assetListData.dicLocal[info.name] = NNhhAssetListData.FFeeClone(info, info.isLua);
+                    assetListData.dicLocal[info.name] = NNhhAssetListData.Clone(info, info.isLua);
                 }
                 m_arrLocalVersion = arrAppVersion;
-                FFeeSaveLocal(true);
+                SaveLocal(true);
             }
             else
             {
-                string strLocalList = NNhhResourcePath.FFeeGetDecompressFilePath(UpdateFileDef.resAssetListName);
-                assetListData.dicLocal = NNhhAssetListData.FFeeRead(File.Exists(strLocalList) ? File.ReadAllBytes(strLocalList) : null);
+                string strLocalList = NNhhResourcePath.GetDecompressFilePath(UpdateFileDef.resAssetListName);
+                assetListData.dicLocal = NNhhAssetListData.Read(File.Exists(strLocalList) ? File.ReadAllBytes(strLocalList) : null);
             }
 
             if (UpdateParmsData.isUpdate)
@@ -93,21 +93,21 @@ namespace Soldevio.Resource
                 mvo.m_updateState = UpdateState.CheckUpdate;
                 w = new WWW(NNhhResourcePath.strCdnHttp);
                 yield return w;
-                if (!FFeeCheckWww(w))
+                if (!CheckWww(w))
                 {
                     yield break;
                 }
                 JsonData jd = JsonMapper.ToObject(w.text);
-                NNhhResourcePath.FFeeSetCdnPath((string)jd[0], (string)jd[1]);
-                NNhhResourcePath.FFeeSetLoadAppUrl((string)jd[2], (string)jd[3]);
+                NNhhResourcePath.SetCdnPath((string)jd[0], (string)jd[1]);
+                NNhhResourcePath.SetLoadAppUrl((string)jd[2], (string)jd[3]);
 
-                w = new WWW(NNhhResourcePath.FFeeGetServerFilePath(UpdateFileDef.versionFileName));
+                w = new WWW(NNhhResourcePath.GetServerFilePath(UpdateFileDef.versionFileName));
                 yield return w;
-                if (!FFeeCheckWww(w))
+                if (!CheckWww(w))
                 {
                     yield break;
                 }
-                string[] arrServerVersion = FFeeLines(w.text);
+                string[] arrServerVersion = Lines(w.text);
                 if (arrServerVersion[0] != arrAppVersion[0])
                 {
                     // A new package: the view's alert offers it, and the update goes no further.
@@ -119,17 +119,17 @@ namespace Soldevio.Resource
                 if (arrServerVersion[1] != m_arrLocalVersion[1])
                 {
                     bool isOk = false;
-                    yield return FFeeLoadServerList(b => isOk = b);
+                    yield return LoadServerList(b => isOk = b);
                     if (!isOk)
                     {
                         yield break;
                     }
-                    List<UpdateFileInfo> listDown = assetListData.FFeeGetChanged(info => !info.isDynRes && !info.issDownBackground);
+                    List<UpdateFileInfo> listDown = assetListData.GetChanged(info => !info.isDynRes && !info.issDownBackground);
                     mvo.m_currentUpdateCount = 0;
                     mvo.m_totalUpdateCount = listDown.Count;
                     mvo.m_currentUpdateSize = 0;
                     mvo.m_totalUpdateSize = listDown.Sum(info => info.size);
-                    if (!FFeeHasFreeSpace(mvo.m_totalUpdateSize))
+                    if (!HasFreeSpace(mvo.m_totalUpdateSize))
                     {
                         mvo.m_updateState = UpdateState.NoFreeSpace;
                         yield break;
@@ -137,7 +137,7 @@ namespace Soldevio.Resource
                     mvo.m_updateState = UpdateState.Updating;
                     foreach (UpdateFileInfo info in listDown)
                     {
-                        yield return FFeeDownFile(info, b => isOk = b);
+                        yield return DownFile(info, b => isOk = b);
                         if (!isOk)
                         {
                             yield break;
@@ -145,9 +145,9 @@ namespace Soldevio.Resource
                         mvo.m_currentUpdateCount++;
                         mvo.m_currentUpdateSize += info.size;
                     }
-                    assetListData.FFeeTakeServerList();
+                    assetListData.TakeServerList();
                     m_arrLocalVersion = arrServerVersion;
-                    FFeeSaveLocal(true);
+                    SaveLocal(true);
                 }
             }
 
@@ -159,14 +159,14 @@ namespace Soldevio.Resource
         /// <summary>
         /// Fetches the server's asset list; onEnd tells whether it came.
         /// </summary>
-        public IEnumerator FFeeLoadServerList(Action<bool> onEnd)
+        public IEnumerator LoadServerList(Action<bool> onEnd)
         {
-            WWW w = new WWW(NNhhResourcePath.FFeeGetServerFilePath(UpdateFileDef.resAssetListName));
+            WWW w = new WWW(NNhhResourcePath.GetServerFilePath(UpdateFileDef.resAssetListName));
             yield return w;
-            bool isOk = FFeeCheckWww(w);
+            bool isOk = CheckWww(w);
             if (isOk)
             {
-                assetListData.dicServer = NNhhAssetListData.FFeeRead(w.bytes);
+                assetListData.dicServer = NNhhAssetListData.Read(w.bytes);
             }
             onEnd(isOk);
         }
@@ -175,11 +175,11 @@ namespace Soldevio.Resource
         /// Downloads one file of the server's list into the local path and marks it local there;
         /// onEnd tells whether it came whole.
         /// </summary>
-        public IEnumerator FFeeDownFile(UpdateFileInfo info, Action<bool> onEnd)
+        public IEnumerator DownFile(UpdateFileInfo info, Action<bool> onEnd)
         {
-            WWW w = new WWW(NNhhResourcePath.FFeeGetServerFilePath(info.name, info.md5));
+            WWW w = new WWW(NNhhResourcePath.GetServerFilePath(info.name, info.md5));
             yield return w;
-            if (!FFeeCheckWww(w))
+            if (!CheckWww(w))
             {
                 onEnd(false);
                 yield break;
@@ -190,30 +190,30 @@ namespace Soldevio.Resource
                 onEnd(false);
                 yield break;
             }
-            FFeeWriteLocal(info.name, w.bytes);
+            WriteLocal(info.name, w.bytes);
             NNhhResourceManager.Instance.isConfigLoaded = false;
-            assetListData.dicLocal[info.name] = NNhhAssetListData.FFeeClone(info, true);
-            FFeeSaveLocal(false);
+            assetListData.dicLocal[info.name] = NNhhAssetListData.Clone(info, true);
+            SaveLocal(false);
             onEnd(true);
         }
 
-        public static void FFeeWriteLocal(string strName, byte[] arrData)
+        public static void WriteLocal(string strName, byte[] arrData)
         {
-            string strPath = NNhhResourcePath.FFeeGetDecompressFilePath(strName);
+            string strPath = NNhhResourcePath.GetDecompressFilePath(strName);
             Directory.CreateDirectory(Path.GetDirectoryName(strPath));
             File.WriteAllBytes(strPath, arrData);
         }
 
-        private void FFeeSaveLocal(bool isVersion)
+        private void SaveLocal(bool isVersion)
         {
-            FFeeWriteLocal(UpdateFileDef.resAssetListName, NNhhAssetListData.FFeeWrite(assetListData.dicLocal.Values));
+            WriteLocal(UpdateFileDef.resAssetListName, NNhhAssetListData.Write(assetListData.dicLocal.Values));
             if (isVersion)
             {
-                FFeeWriteLocal(UpdateFileDef.versionFileName, System.Text.Encoding.UTF8.GetBytes(m_arrLocalVersion[0] + "\n" + m_arrLocalVersion[1]));
+                WriteLocal(UpdateFileDef.versionFileName, System.Text.Encoding.UTF8.GetBytes(m_arrLocalVersion[0] + "\n" + m_arrLocalVersion[1]));
             }
         }
 
-        private static bool FFeeCheckWww(WWW w)
+        private static bool CheckWww(WWW w)
         {
             if (!string.IsNullOrEmpty(w.error))
             {
@@ -223,7 +223,7 @@ namespace Soldevio.Resource
             return true;
         }
 
-        private static string[] FFeeLines(string strText)
+        private static string[] Lines(string strText)
         {
             return strText.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).Concat(new string[] { string.Empty, string.Empty }).ToArray();
         }
@@ -231,7 +231,7 @@ namespace Soldevio.Resource
         /// <summary>
         /// Whether the disk of the local path has room for size bytes.
         /// </summary>
-        private static bool FFeeHasFreeSpace(long size)
+        private static bool HasFreeSpace(long size)
         {
             string strPath = Path.GetFullPath(NNhhResourcePath.localFilePath);
             DriveInfo drive = DriveInfo.GetDrives().Where(d => (strPath + Path.DirectorySeparatorChar).StartsWith(d.RootDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar)).OrderBy(d => d.RootDirectory.FullName.Length).LastOrDefault();

@@ -17,7 +17,7 @@ namespace Soldevio.Resource
         private Vector3 m_vecLeft;
         private Vector3 m_vecRight;
 
-        public void FFeeLoad(
+        public void Load(
             GameObject obj,
             EventDelegate.Callback onLeft,
             EventDelegate.Callback onRight)
@@ -36,7 +36,7 @@ namespace Soldevio.Resource
             m_vecRight = m_btnRight.transform.localPosition;
         }
 
-        public void FFeeOpen()
+        public void Open()
         {
             if (!m_go.activeSelf)
             {
@@ -44,12 +44,12 @@ namespace Soldevio.Resource
             }
         }
 
-        public void FFeeClose()
+        public void Close()
         {
             m_go.SetActive(false);
         }
 
-        public void FFeeSetState(UpdateState state)
+        public void SetState(UpdateState state)
         {
             if (state == UpdateState.StartDownApp)
             {

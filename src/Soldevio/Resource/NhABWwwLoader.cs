@@ -14,7 +14,7 @@ namespace Soldevio.Resource
         {
         }
 
-        public override IEnumerator FFeeLoad()
+        public override IEnumerator Load()
         {
             WWW w = new WWW(strPath);
             yield return w;
@@ -29,11 +29,11 @@ namespace Soldevio.Resource
             w.Dispose();
         }
 
-        public override void FFeeUnload()
+        public override void Unload()
         {
             Object.Destroy(texture);
             texture = null;
-            base.FFeeUnload();
+            base.Unload();
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Soldevio.Resource
 
         public void Begin(string url, string fileName)
         {
-            m_strFile = NNhhResourcePath.FFeeGetDecompressFilePath(fileName);
+            m_strFile = NNhhResourcePath.GetDecompressFilePath(fileName);
             m_www = new WWW(url);
         }
 
@@ -46,7 +46,7 @@ namespace Soldevio.Resource
                 Debug.LogError("down app fail:" + m_www.url + " " + m_www.error);
                 return;
             }
-            NNhhUpdateManager.FFeeWriteLocal(Path.GetFileName(m_strFile), m_www.bytes);
+            NNhhUpdateManager.WriteLocal(Path.GetFileName(m_strFile), m_www.bytes);
             Application.OpenURL(m_strFile);
         }
 

@@ -20,7 +20,7 @@ namespace Soldevio.Resource
 
         public void StartSilentDown(bool isAlwayGetDownList)
         {
-            NNhhUpdateManager.Instance.StartCoroutine(FFeeDown(isAlwayGetDownList, null, ++m_intRun));
+            NNhhUpdateManager.Instance.StartCoroutine(Down(isAlwayGetDownList, null, ++m_intRun));
         }
 
         public void StopSilentDown()
@@ -30,29 +30,29 @@ namespace Soldevio.Resource
 
         public void DownFile(string[] files)
         {
-            NNhhUpdateManager.Instance.StartCoroutine(FFeeDown(false, files, ++m_intRun));
+            NNhhUpdateManager.Instance.StartCoroutine(Down(false, files, ++m_intRun));
         }
 
-        private IEnumerator FFeeDown(bool isGetList, string[] files, int intRun)
+        private IEnumerator Down(bool isGetList, string[] files, int intRun)
         {
             NNhhUpdateManager manager = NNhhUpdateManager.Instance;
             bool isOk = true;
             if (isGetList || null == manager.assetListData.dicServer)
             {
-                yield return manager.FFeeLoadServerList(b => isOk = b);
+                yield return manager.LoadServerList(b => isOk = b);
             }
             if (!isOk || intRun != m_intRun)
             {
                 yield break;
             }
             HashSet<string> setName = null == files ? null : new HashSet<string>(files, System.StringComparer.OrdinalIgnoreCase);
-            List<UpdateFileInfo> listDown = manager.assetListData.FFeeGetChanged(
+            List<UpdateFileInfo> listDown = manager.assetListData.GetChanged(
                 info => null == setName ? info.issDownBackground : setName.Contains(info.name));
             intCurNum = 0;
             intTotalNum = listDown.Count;
             foreach (UpdateFileInfo info in listDown)
             {
-                yield return manager.FFeeDownFile(info, b => isOk = b);
+                yield return manager.DownFile(info, b => isOk = b);
                 if (intRun != m_intRun)
                 {
                     yield break;

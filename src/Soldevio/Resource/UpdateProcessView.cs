@@ -36,7 +36,7 @@ namespace Soldevio.Resource
 
                             UITexture Bg = NxUICommonTools.GetChild<UITexture>(obj, "Bg");
                             NNhhSingleton<Soldevio.Core.NNhhIconModelPool>.Instance.GetIconTexture2D(
-                                NNhhResourcePath.FFeeGetStreamWwwPathB("icon_loading.jpg"),
+                                NNhhResourcePath.GetStreamWwwPathB("icon_loading.jpg"),
                                 Bg,
                                 t =>
                                     {
@@ -83,7 +83,7 @@ namespace Soldevio.Resource
             m_spProcess.gameObject.SetActive(false);
 
             m_alertWidget = new NNhhUpdateProcessAlert();
-            m_alertWidget.FFeeLoad(
+            m_alertWidget.Load(
                 NxUICommonTools.GetChild(gameObject, "ObjAlert"),
                 OnClickDown,
                 OnClickQuit);
@@ -136,8 +136,8 @@ namespace Soldevio.Resource
                     case UpdateState.StartDownApp:
                         {
                             m_updateTipsLabel.text = AppDefConfig.Instance.strTipsPrepareApp;
-                            m_alertWidget.FFeeSetState(m_updateStateMvo.m_updateState);
-                            m_alertWidget.FFeeOpen();
+                            m_alertWidget.SetState(m_updateStateMvo.m_updateState);
+                            m_alertWidget.Open();
                         }
                         break;
 
@@ -200,8 +200,8 @@ namespace Soldevio.Resource
                         break;
 
                     case UpdateState.NoFreeSpace:
-                        m_alertWidget.FFeeSetState(m_updateStateMvo.m_updateState);
-                        m_alertWidget.FFeeOpen();
+                        m_alertWidget.SetState(m_updateStateMvo.m_updateState);
+                        m_alertWidget.Open();
                         break;
 
                     default:
@@ -225,18 +225,18 @@ namespace Soldevio.Resource
             {
                 m_updateStateMvo.m_updateState = UpdateState.DownAppUpdating;
 
-                string strUrl = NNhhResourcePath.FFeeGetLoadAppUrl();
+                string strUrl = NNhhResourcePath.GetLoadAppUrl();
                 int lastIdx = strUrl.LastIndexOf("/");
                 string strFileName = strUrl.Substring(lastIdx + 1, strUrl.Length - lastIdx - 1);
                 strFileName = strFileName.Substring(0, strFileName.LastIndexOf(".apk"));
                 strFileName = strFileName + UpdateParmsData.strAppVersion + ".apk";
 
                 NhDownApk.Instance.Begin(strUrl, strFileName);
-                m_alertWidget.FFeeClose();
+                m_alertWidget.Close();
             }
             else
             {
-                Application.OpenURL(NNhhResourcePath.FFeeGetLoadAppUrl());
+                Application.OpenURL(NNhhResourcePath.GetLoadAppUrl());
             }
         }
 
