@@ -25,7 +25,7 @@ int frames = 0;
 for (int after = 0; after < 60 && frames < 3000 && !Application.isQuitRequested; frames++)
 {
     PlayerLoop.RunFrame();
-    if (null != NNhhLuaLoadManager.Instance) after++;
+    if (null != LuaLoadManager.Instance) after++;
     Thread.Sleep(2);
 }
 PlayerLoop.Quit();

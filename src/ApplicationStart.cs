@@ -23,10 +23,10 @@ public class ApplicationStart : MonoBehaviour
         BuglyAgent.PrintLog(LogSeverity.LogError, "------Awake-----ip:{0}", Network.player.ipAddress);
 
         //游戏过程中，有一部分的gameobjcet是dontdestroy的,不需要销毁，在整个游戏生命周期过程中
-        this.gameObject.AddComponent<NNhhLiveAndDontDestroy>();
+        this.gameObject.AddComponent<LiveAndDontDestroy>();
 
         //游戏逻辑处理mono(走碰撞的普通对象（非动画UI）)
-        this.gameObject.AddComponent<NNhhActionMono>();
+        this.gameObject.AddComponent<ActionMono>();
 
         this.gameObject.AddComponent<BuglyInit>();
 
@@ -41,7 +41,7 @@ public class ApplicationStart : MonoBehaviour
         {
             Screen.fullScreen = true;
         }
-        NNhhResourceManager.isDebug = isDebugLoad;
+        ResourceManager.isDebug = isDebugLoad;
 
         // -1 is Unity's SleepTimeout.NeverSleep, keeping the screen on during downloads.
         Screen.sleepTimeout = -1;
@@ -70,7 +70,7 @@ public class ApplicationStart : MonoBehaviour
 	{
         yield return StartCoroutine(RequestHttpInfo());
 
-        yield return StartCoroutine(NNhhUpdateManager.Instance.Load(OnUpdateFinish));
+        yield return StartCoroutine(UpdateManager.Instance.Load(OnUpdateFinish));
     }
 
     void OnUpdateFinish()
@@ -80,25 +80,25 @@ public class ApplicationStart : MonoBehaviour
         InitComponent();
 
         //启动所有模块
-        NhModulesLoader.Instance.InitModules();
+        ModulesLoader.Instance.InitModules();
     }
 
     void OnDestroy()
     {
-		NNhhUnSerialConfig.Instance.StopUnSerialize(true);
-        NhModulesLoader.Instance.DestroyModels();
+		UnSerialConfig.Instance.StopUnSerialize(true);
+        ModulesLoader.Instance.DestroyModels();
 
-        NNhhGameNetWork.Instance.Clear();
+        GameNetWork.Instance.Clear();
     }
 
     void OnApplicationQuit() 
     {
-        NNhhUnityUtils.bQuitApp = true;
+        UnityUtils.bQuitApp = true;
 
-		NNhhUnSerialConfig.Instance.StopUnSerialize(true);
-        NhModulesLoader.Instance.DestroyModels();
+		UnSerialConfig.Instance.StopUnSerialize(true);
+        ModulesLoader.Instance.DestroyModels();
 
-        NNhhGameNetWork.Instance.Clear();
+        GameNetWork.Instance.Clear();
     }
 
     void Update()
@@ -106,7 +106,7 @@ public class ApplicationStart : MonoBehaviour
         float delayTime = Time.time;
         float smoothDeltaTime = Time.smoothDeltaTime;
 
-        NNhhSoundManager.Instance.Update(delayTime, smoothDeltaTime);
+        SoundManager.Instance.Update(delayTime, smoothDeltaTime);
 
         // Gates FixedUpdate so the network update runs at most once per rendered frame, even when
         // several fixed steps fall in one frame.
@@ -125,7 +125,7 @@ public class ApplicationStart : MonoBehaviour
 			float fixDeltaTime = Time.fixedDeltaTime;
 			
 			//执行network    
-			NNhhGameNetWork.Instance.Update(delayTime, fixDeltaTime);	
+			GameNetWork.Instance.Update(delayTime, fixDeltaTime);	
 		}
     }
 
@@ -154,7 +154,7 @@ public class ApplicationStart : MonoBehaviour
                 break;
         }
         
-		WWW wVer = new WWW(NNhhResourcePath.GetStreamWwwPath("version.txt"));
+		WWW wVer = new WWW(ResourcePath.GetStreamWwwPath("version.txt"));
 		yield return wVer;
 		// On read failure the stream version stays empty and is still sent.
 		string strStreamVersion = string.Empty;
@@ -169,7 +169,7 @@ public class ApplicationStart : MonoBehaviour
 		// channel.
 		string[] arrData =    
 			new string[]{
-			NNhhUnityUtils.GetPlatformFlag(null),
+			UnityUtils.GetPlatformFlag(null),
 			strStreamVersion,
 			UpdateParmsData.strChanneld,
 			UpdateParmsData.strGameId,
@@ -181,7 +181,7 @@ public class ApplicationStart : MonoBehaviour
 		// Retries every second until the server answers without error; there is no retry limit.
 		while (true)
         {
-			WWW w = new WWW(NNhhResourcePath.strRequestHttp, NNhhUnityUtils.EncryptPostStringToArray(strData));
+			WWW w = new WWW(ResourcePath.strRequestHttp, UnityUtils.EncryptPostStringToArray(strData));
 			yield return w;
 			if (w.error != null) {
 				Debug.Log("RequestHttpInfo fail:" + w.error);
@@ -191,11 +191,11 @@ public class ApplicationStart : MonoBehaviour
 				yield return new WaitForSeconds(1f);
                 
 			}else{
-				string strText = NNhhUnityUtils.DecryptPostString(w.text);
+				string strText = UnityUtils.DecryptPostString(w.text);
 				
-				Debug.Log(NNhhResourcePath.strRequestHttp + "==" + strData + "===" + strText);
+				Debug.Log(ResourcePath.strRequestHttp + "==" + strData + "===" + strText);
 				
-				NNhhResourcePath.strRequestListInfo = strText;
+				ResourcePath.strRequestListInfo = strText;
 				
 				w.Dispose();
 				

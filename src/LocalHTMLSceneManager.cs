@@ -29,7 +29,7 @@ public class LocalHTMLSceneManager : MonoBehaviour {
 		if (webViewObject == null) {
 			webViewObject = new GameObject ("WebView");
 		}
-		var webView = NNhhUnityUtils.CheckComponent<UniWebView> (webViewObject);
+		var webView = UnityUtils.CheckComponent<UniWebView> (webViewObject);
 		webView.toolBarShow = true;
 
 		return webView;

@@ -55,7 +55,7 @@ public class GameServer : IDisposable
         byte[] body;
         if (path == "/list.php" && ctx.Request.HttpMethod == "POST")
         {
-            string request = NNhhUnityUtils.DecryptPostString(new StreamReader(ctx.Request.InputStream).ReadToEnd());
+            string request = UnityUtils.DecryptPostString(new StreamReader(ctx.Request.InputStream).ReadToEnd());
             Console.WriteLine("[GameServer] list.php request: " + request);
             listRequests.Enqueue(request);
             JsonData jd = JsonMapper.ToObject(request);
@@ -64,7 +64,7 @@ public class GameServer : IDisposable
             list[0] = root + "/cdnlist?platform=" + (string)jd[0] + "&channel=" + (string)jd[2];
             list[4] = root + "/whitelist";
             list[9] = root + "/list.php";
-            body = Encoding.ASCII.GetBytes(NNhhUnityUtils.EncryptString(JsonMapper.ToJson(list)));
+            body = Encoding.ASCII.GetBytes(UnityUtils.EncryptString(JsonMapper.ToJson(list)));
         }
         else if (path == "/cdnlist")
         {
@@ -96,11 +96,11 @@ public class GameServer : IDisposable
             .Select(n => new UpdateFileInfo
             {
                 name = n,
-                md5 = NNhhUpdateUtils.GetMD5(File.ReadAllBytes(Path.Combine(folder, n))),
+                md5 = UpdateUtils.GetMD5(File.ReadAllBytes(Path.Combine(folder, n))),
                 size = new FileInfo(Path.Combine(folder, n)).Length,
                 location = n.StartsWith("luabytes/") ? 0x08 : n.StartsWith("background/") ? 0x20 : 0,
             });
-        return NNhhAssetListData.Write(list);
+        return AssetListData.Write(list);
     }
 
     public void Dispose() { m_listener.Close(); }

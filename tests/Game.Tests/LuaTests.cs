@@ -8,7 +8,7 @@ using Xunit;
 
 public class LuaTests
 {
-    static NNhhLuaLoadManager Manager { get { return NNhhLuaLoadManager.Instance; } }
+    static LuaLoadManager Manager { get { return LuaLoadManager.Instance; } }
 
     /// <summary>Boots to a running Lua state, as the game does after the update.</summary>
     static World Start()
@@ -21,7 +21,7 @@ public class LuaTests
 
     static void Run(string name, string code)
     {
-        File.WriteAllText(NNhhResourcePath.GetLuaFilePath(name), code);
+        File.WriteAllText(ResourcePath.GetLuaFilePath(name), code);
         Manager.DoFile(name + ".lua");
     }
 
@@ -30,8 +30,8 @@ public class LuaTests
     {
         using World w = Start();
         Assert.True(w.Logged("MainStart (updated) cdn list: " + w.Server.root + "/cdnlist?platform=android&channel=4"));
-        Assert.NotNull(NhAppFacde.Instance.RetrieveProxy<NhLuaProxy>("Lua"));
-        Assert.NotNull(NNhhShaderManager.Instance.GetShader("nx_clip"));
+        Assert.NotNull(AppFacde.Instance.RetrieveProxy<LuaProxy>("Lua"));
+        Assert.NotNull(ShaderManager.Instance.GetShader("nx_clip"));
         w.Frames(30);
         GameObject.Find("LuaManager").SendMessage("OnApplicationPause", true);
         string pause = w.Logs.Find(l => l.StartsWith("MainOnApplicationPause true "));
@@ -39,8 +39,8 @@ public class LuaTests
         PlayerLoop.Quit();
         Assert.True(w.Logged("MainOnApplicationQuit"));
         Assert.True(w.Logged("MainOnDetroy"));
-        Assert.Null(NNhhLuaLoadManager.Instance);
-        Assert.Null(NhAppFacde.Instance.RetrieveProxy<NhLuaProxy>("Lua"));
+        Assert.Null(LuaLoadManager.Instance);
+        Assert.Null(AppFacde.Instance.RetrieveProxy<LuaProxy>("Lua"));
     }
 
     [Fact]
@@ -79,12 +79,12 @@ public class LuaTests
     public void LuaFilesAreReadLocalFirstThenFromThePackage()
     {
         using World w = Start();
-        NNhhLuaFileLoader loader = (NNhhLuaFileLoader)LuaFileUtils.instance;
+        LuaFileLoader loader = (LuaFileLoader)LuaFileUtils.instance;
         Assert.Contains("(updated)", System.Text.Encoding.UTF8.GetString(loader.ReadFile("Main.lua")));
-        File.Delete(NNhhResourcePath.GetLuaFilePath("Main"));
+        File.Delete(ResourcePath.GetLuaFilePath("Main"));
         Assert.Equal(File.ReadAllBytes(Path.Combine(w.Package, "Android/luabytes/Main")), loader.ReadFile("Main.lua"));
         Assert.Empty(loader.ReadFile("Nothing.lua"));
-        File.WriteAllText(NNhhResourcePath.GetLuaFilePath("Mod"), "return { v = 42 }");
+        File.WriteAllText(ResourcePath.GetLuaFilePath("Mod"), "return { v = 42 }");
         Run("Req", "assert(require('game.Mod').v == 42)");
     }
 
@@ -144,24 +144,24 @@ function IsWaited() return Waited end
     {
         using World w = Start();
         Run("Mark", "Marked = true");
-        NNhhLuaLoadManager first = Manager;
+        LuaLoadManager first = Manager;
         w.Logs.Clear();
-        NNhhLuaToCsInterface.Instance.BackToLogin();
+        LuaToCsInterface.Instance.BackToLogin();
         Assert.True(w.Frames(() => w.Logged("MainStart") && null != Manager && Manager != first));
         Assert.True(w.Logged("MainOnApplicationQuit"));
         Assert.True(w.Logged("MainOnDetroy"));
         Assert.True(w.Logged("OnUpdateFinish"));
         Run("Check", "assert(Marked == nil)");
-        Assert.False(NNhhLuaToCsInterface.Instance.isBackToLogin);
+        Assert.False(LuaToCsInterface.Instance.isBackToLogin);
     }
 
     [Fact]
     public void OnIntoGameClosesTheUpdateView()
     {
         using World w = Start();
-        UpdateProcessView.Init(NNhhUpdateManager.Instance.updateStateMvo, () => { });
+        UpdateProcessView.Init(UpdateManager.Instance.updateStateMvo, () => { });
         Assert.True(w.Frames(() => null != GameObject.Find("UIUpdateView")));
-        NNhhObjComTools.OnIntoGame();
+        ObjComTools.OnIntoGame();
         Assert.Null(GameObject.Find("UIUpdateView"));
     }
 }

@@ -7,7 +7,7 @@ using Xunit;
 
 public class ResourceTests
 {
-    static string Enc(string s) { return NNhhUnityUtils.EncryptString(s); }
+    static string Enc(string s) { return UnityUtils.EncryptString(s); }
 
     static void Resource(string path, string text)
     {
@@ -20,7 +20,7 @@ public class ResourceTests
     public void BundlesAreMappedLoadedWithTheirDependenciesAndCounted()
     {
         using World w = new World();
-        w.Bundle("prefabs/effect/fx", "fx.prefab", ". NNhhSortBehavior\nmesh Renderer");
+        w.Bundle("prefabs/effect/fx", "fx.prefab", ". SortBehavior\nmesh Renderer");
         w.Bundle("common/mat", "mat.png", "");
         w.Bundle("common/tex", "tex.png", "");
         w.Bundle("prefabs/heroes", "hero.prefab", ". UIWidget");
@@ -34,7 +34,7 @@ public class ResourceTests
         RelfectionResConfig reflection = new RelfectionResConfig();
         reflection.dicRealRes["prefabs/effect/alias"] = "prefabs/effect/fx";
         w.Proto("localrespathconfig", reflection);
-        NNhhResourceManager rm = NNhhResourceManager.Instance;
+        ResourceManager rm = ResourceManager.Instance;
 
         Object fx = null, mat = null;
         object got = null;
@@ -42,7 +42,7 @@ public class ResourceTests
         Assert.Equal("fx", fx.name);
         Assert.Equal("parms", got);
         rm.Load("Common/Mat", (o, p) => mat = o, null, true);
-        NNhhAssetBundleLoader tex = rm.LoadLoader(new NNhhABFileLoader("common/tex", true), null, true);
+        AssetBundleLoader tex = rm.LoadLoader(new ABFileLoader("common/tex", true), null, true);
         Assert.Equal(3, tex.intRefCount);
         Assert.NotNull(tex.LoadAsset<Texture2D>("tex", true));
         rm.Unload("common/tex", true, false);
@@ -55,7 +55,7 @@ public class ResourceTests
 
         rm.Load("common/mat", (o, p) => mat = o, null, true);
         rm.Load("prefabs/effect/fx", (o, p) => fx = o, null, true);
-        tex = rm.LoadLoader(new NNhhABFileLoader("common/tex", true), null, true);
+        tex = rm.LoadLoader(new ABFileLoader("common/tex", true), null, true);
         rm.Unload("common/tex", true, false);
         rm.Unload("prefabs/effect/fx", true, false);
         Assert.Equal(1, tex.intRefCount);
@@ -73,17 +73,17 @@ public class ResourceTests
         rm.Load("prefabs/effect/fx", (o, p) => fx = o, null, true);
         rm.UnloadUnusedAssets();
         Assert.True(fx);
-        NNhhResourceManager.isForceUnLoad = true;
+        ResourceManager.isForceUnLoad = true;
         rm.UnloadUnusedAssets();
         Assert.False(fx);
         Assert.True(hero);
-        Assert.False(NNhhResourceManager.isForceUnLoad);
+        Assert.False(ResourceManager.isForceUnLoad);
         rm.Unload("Prefabs/Sprite/Hero", true, false);
         Assert.False(hero);
 
         Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "prefabs"));
         File.Copy(Path.Combine(w.Package, "Android/prefabs/heroes"), Path.Combine(Application.persistentDataPath, "prefabs/hero"));
-        NNhhUpdateManager.Instance.assetListData.dicLocal["prefabs/hero"] = new UpdateFileInfo { name = "prefabs/hero", location = 0x01 };
+        UpdateManager.Instance.assetListData.dicLocal["prefabs/hero"] = new UpdateFileInfo { name = "prefabs/hero", location = 0x01 };
         rm.Load("prefabs/hero", (o, p) => hero = o, null, true);
         Assert.Equal("hero", hero.name);
     }
@@ -103,24 +103,24 @@ public class ResourceTests
         w.Bundle("prefabs/effect/fire", "fire.prefab", ".");
         w.Bundle("sound/click", "click.wav", "");
         StartFromBundles(w);
-        NNhhResourceManager rm = NNhhResourceManager.Instance;
-        NNhhGameModelItem fire = null;
-        NNhhGameModelPool.Instance.GetModel("fire", (int)_enmPoolType.EFFECT, m => fire = m);
-        NNhhGameSoundPool.Instance.GetSound("click", (s, loop) => { });
-        NNhhAssetBundleLoader model = rm.LoadLoader(new NNhhABFileLoader("prefabs/effect/fire", true), null, true);
-        NNhhAssetBundleLoader sound = rm.LoadLoader(new NNhhABFileLoader("sound/click", true), null, true);
+        ResourceManager rm = ResourceManager.Instance;
+        GameModelItem fire = null;
+        GameModelPool.Instance.GetModel("fire", (int)_enmPoolType.EFFECT, m => fire = m);
+        GameSoundPool.Instance.GetSound("click", (s, loop) => { });
+        AssetBundleLoader model = rm.LoadLoader(new ABFileLoader("prefabs/effect/fire", true), null, true);
+        AssetBundleLoader sound = rm.LoadLoader(new ABFileLoader("sound/click", true), null, true);
         List<UITexture> icons = new List<UITexture>();
         foreach (string name in new[] { "Shown", "Hidden", "Live" })
         {
             File.WriteAllBytes(Path.Combine(w.Package, name + ".png"), new byte[0]);
             icons.Add(new GameObject(name).AddComponent<UITexture>());
-            NNhhIconModelPool.Instance.GetIconTexture2D("file://" + Path.Combine(w.Package, name + ".png"), icons[icons.Count - 1]);
+            IconModelPool.Instance.GetIconTexture2D("file://" + Path.Combine(w.Package, name + ".png"), icons[icons.Count - 1]);
         }
         Assert.True(w.Frames(() => icons.TrueForAll(t => null != t.mainTexture)));
         icons[1].gameObject.SetActive(false);
-        NNhhIconModelPool.Instance.mdicIconLiveAcross[-1] = new List<string> { "file://" + Path.Combine(w.Package, "Live.png") };
+        IconModelPool.Instance.mdicIconLiveAcross[-1] = new List<string> { "file://" + Path.Combine(w.Package, "Live.png") };
 
-        NNhhLuaToCsInterface.Instance.BackToLogin();
+        LuaToCsInterface.Instance.BackToLogin();
         Assert.True(w.Frames(() => w.Logged("MainStart")));
         Assert.False(fire);
         Assert.Null(model.assetBundle);
@@ -128,7 +128,7 @@ public class ResourceTests
         Assert.False(icons[0].mainTexture);
         Assert.False(icons[1].mainTexture);
         Assert.True(icons[2].mainTexture);
-        Assert.NotNull(NNhhShaderManager.Instance.GetShader("nx_clip"));
+        Assert.NotNull(ShaderManager.Instance.GetShader("nx_clip"));
     }
 
     [Fact]
@@ -142,7 +142,7 @@ public class ResourceTests
         using (FileStream fs = File.Create(Path.Combine(w.Cdn, "Android/mergeconfig"))) ProtoBuf.Serializer.Serialize(fs, merge);
         StartFromBundles(w);
         Object hero = null;
-        NNhhResourceManager.Instance.Load("Prefabs/Sprite/Hero", (o, p) => hero = o, null, true);
+        ResourceManager.Instance.Load("Prefabs/Sprite/Hero", (o, p) => hero = o, null, true);
         Assert.Equal("hero", hero.name);
     }
 
@@ -150,29 +150,29 @@ public class ResourceTests
     public void ModelsAreReusedLimitedAndDestroyedByThePool()
     {
         using World w = new World();
-        NNhhResourceManager.isDebug = true;
+        ResourceManager.isDebug = true;
         Resource("Prefabs/Effect/fx.prefab", ". Renderer\nchild");
         Resource("Prefabs/keep.prefab", ".");
-        NNhhGameModelPool pool = NNhhGameModelPool.Instance;
+        GameModelPool pool = GameModelPool.Instance;
         int effect = (int)_enmPoolType.EFFECT;
 
         Assert.False(pool.GetModel(null, effect, m => { }));
-        NNhhGameModelItem a = null;
+        GameModelItem a = null;
         Assert.True(pool.GetModel("fx", effect, m => a = m));
         Assert.Equal("fx", a.modelUrl);
-        Assert.Same(NNhhLayerManager.Instance.ModelRoot.transform, a.transform.parent);
+        Assert.Same(LayerManager.Instance.ModelRoot.transform, a.transform.parent);
         Assert.NotNull(a.transform.Find("child"));
         bool called = false;
         Assert.False(pool.GetModel("fx", effect, m => called = true, 1));
         Assert.False(called);
         a.Release();
         Assert.False(a.IsShow());
-        NNhhGameModelItem b = null;
+        GameModelItem b = null;
         Assert.True(pool.GetModel("fx", effect, m => b = m, 1));
         Assert.Same(a, b);
         Assert.True(b.IsShow());
 
-        NNhhGameModelItem missing = a;
+        GameModelItem missing = a;
         pool.GetModel("none", effect, m => missing = m);
         Assert.Null(missing);
         Assert.True(w.Logged("Not Find Obj: Prefabs/Effect/none"));
@@ -183,7 +183,7 @@ public class ResourceTests
         pool.SeedModel("keep", (int)_enmPoolType.PREFAB, ok => seeded = ok);
         Assert.True(seeded);
         Assert.True(pool.HaveSeed("keep", (int)_enmPoolType.PREFAB));
-        NNhhGameModelItem kept = null;
+        GameModelItem kept = null;
         pool.GetModel("keep", (int)_enmPoolType.PREFAB, m => kept = m);
 
         b.Destroy();
@@ -201,44 +201,44 @@ public class ResourceTests
         using World w = new World();
         w.Bundle("prefabs/effect/fire", "fire.prefab", ".");
         w.Bundle("sound/click", "click.wav", "");
-        NNhhResourceManager rm = NNhhResourceManager.Instance;
-        NNhhGameModelPool.Instance.GetModel("fire", (int)_enmPoolType.EFFECT, m => m.Release());
-        NNhhGameSoundPool.Instance.FreeSound(NNhhGameSoundPool.Instance.GetSound("click", (s, loop) => { }));
+        ResourceManager rm = ResourceManager.Instance;
+        GameModelPool.Instance.GetModel("fire", (int)_enmPoolType.EFFECT, m => m.Release());
+        GameSoundPool.Instance.FreeSound(GameSoundPool.Instance.GetSound("click", (s, loop) => { }));
 
-        NNhhGameModelPool.Instance.DestroyAll();
-        NNhhSoundManager.Instance.ClearSoundAndMusic();
-        Assert.Equal(1, rm.LoadLoader(new NNhhABFileLoader("prefabs/effect/fire", true), null, true).intRefCount);
-        Assert.Equal(1, rm.LoadLoader(new NNhhABFileLoader("sound/click", true), null, true).intRefCount);
+        GameModelPool.Instance.DestroyAll();
+        SoundManager.Instance.ClearSoundAndMusic();
+        Assert.Equal(1, rm.LoadLoader(new ABFileLoader("prefabs/effect/fire", true), null, true).intRefCount);
+        Assert.Equal(1, rm.LoadLoader(new ABFileLoader("sound/click", true), null, true).intRefCount);
     }
 
     [Fact]
     public void SoundsAreLoadedFreedToThePoolAndCleared()
     {
         using World w = new World();
-        NNhhResourceManager.isDebug = true;
+        ResourceManager.isDebug = true;
         byte[] wav = new byte[44 + 8];
         System.BitConverter.GetBytes(16).CopyTo(wav, 28);
         Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources/Sound"));
         File.WriteAllBytes(Path.Combine(Application.dataPath, "Resources/Sound/click.wav"), wav);
-        NNhhGameSoundPool pool = NNhhGameSoundPool.Instance;
+        GameSoundPool pool = GameSoundPool.Instance;
 
-        NNhhSoundResItem got = null;
-        NNhhSoundResItem item = pool.GetSound("click", (s, loop) => got = s);
+        SoundResItem got = null;
+        SoundResItem item = pool.GetSound("click", (s, loop) => got = s);
         Assert.Same(item, got);
         Assert.True(item.hasLoadAudio);
         item.audioSource.Play();
         w.Frames(10);
-        NNhhSoundManager.Instance.Update(Time.time, Time.smoothDeltaTime);
+        SoundManager.Instance.Update(Time.time, Time.smoothDeltaTime);
         Assert.False(item.freeInPool);
         w.Frames(10);
-        NNhhSoundManager.Instance.Update(Time.time, Time.smoothDeltaTime);
+        SoundManager.Instance.Update(Time.time, Time.smoothDeltaTime);
         Assert.True(item.freeInPool);
         Assert.False(item.gameObject.activeSelf);
         got = null;
         Assert.Same(item, pool.GetSound("click", (s, loop) => got = s));
         Assert.Same(item, got);
 
-        NNhhSoundResItem missing = pool.GetSound("none", (s, loop) => got = null);
+        SoundResItem missing = pool.GetSound("none", (s, loop) => got = null);
         Assert.True(missing.hasDestroy);
         Assert.True(w.Logged("Not Find Sound"));
         Assert.Same(item, got);
@@ -246,7 +246,7 @@ public class ResourceTests
         item.audioSource.Play();
         pool.FreeSound(item);
         Assert.False(item.audioSource.isPlaying);
-        NNhhSoundManager.Instance.ClearSoundAndMusic();
+        SoundManager.Instance.ClearSoundAndMusic();
         Assert.True(item.hasDestroy);
     }
 
@@ -257,15 +257,15 @@ public class ResourceTests
         string a = "file://" + Path.Combine(w.Package, "icon_loading.jpg");
         File.WriteAllBytes(Path.Combine(w.Package, "b.png"), new byte[0]);
         string b = "file://" + Path.Combine(w.Package, "b.png");
-        NNhhIconModelPool pool = NNhhIconModelPool.Instance;
-        NNhhResourceManager rm = NNhhResourceManager.Instance;
+        IconModelPool pool = IconModelPool.Instance;
+        ResourceManager rm = ResourceManager.Instance;
         UITexture tex = new GameObject("Icon").AddComponent<UITexture>();
         UITexture other = new GameObject("Other").AddComponent<UITexture>();
 
         pool.GetIconTexture2D(null, null);
         Assert.True(w.Logged("uitexture is null:"));
         pool.GetIconTexture2D(a, tex);
-        NNhhAssetBundleLoader loaderA = rm.LoadLoader(new NhABWwwLoader(a, true, false), null, true);
+        AssetBundleLoader loaderA = rm.LoadLoader(new ABWwwLoader(a, true, false), null, true);
         pool.GetIconTexture2D(b, tex);
         Texture shown = null;
         Assert.True(w.Frames(() => null != tex.mainTexture && loaderA.isDone));
@@ -278,9 +278,9 @@ public class ResourceTests
         pool.GetIconTexture2D(a, other);
         Assert.True(w.Frames(() => null != other.mainTexture));
         Object.Destroy(other.gameObject);
-        Assert.Equal(1, rm.LoadLoader(new NhABWwwLoader(a, true, false), null, true).intRefCount);
+        Assert.Equal(1, rm.LoadLoader(new ABWwwLoader(a, true, false), null, true).intRefCount);
 
-        NNhhResourceManager.isDebug = true;
+        ResourceManager.isDebug = true;
         Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources/Icon"));
         File.WriteAllBytes(Path.Combine(Application.dataPath, "Resources/Icon/c.png"), new byte[0]);
         pool.GetIconTexture("Icon/c", tex, t => shown = t);
@@ -295,7 +295,7 @@ public class ResourceTests
     {
         using World w = new World();
         bool loaded = false;
-        NNhhShaderManager.Instance.Init(() => loaded = true);
+        ShaderManager.Instance.Init(() => loaded = true);
         Assert.True(loaded);
         GameObject root = new GameObject("Root");
         root.AddComponent<UIRoot>().manualHeight = 100;
@@ -315,7 +315,7 @@ public class ResourceTests
         Renderer outside = new GameObject("outside").AddComponent<Renderer>();
         outside.sharedMaterial = r.sharedMaterial;
 
-        NNhhParticleClip.Set(fx);
+        ParticleClip.Set(fx);
         w.Frames(2);
         Assert.Equal("nx_clip", r.sharedMaterial.shader.name);
         Assert.Equal(new Vector4(-2, -1, 2, 1), r.sharedMaterial.GetVector("_Area"));
@@ -325,7 +325,7 @@ public class ResourceTests
         w.Frames(1);
         Assert.Equal(new Vector4(0, -1, 2, 1), r.sharedMaterial.GetVector("_Area"));
 
-        NNhhSortBehavior sort = NNhhSortBehavior.Get(fx, fx);
+        SortBehavior sort = SortBehavior.Get(fx, fx);
         Assert.Equal(3001, r.sharedMaterial.renderQueue);
         UIWidget widget = panelObj.AddComponent<UIWidget>();
         widget.drawCall = new GameObject("DC2").AddComponent<UIDrawCall>();

@@ -10,15 +10,15 @@ public class StartTests
     {
         using World w = new World();
         w.Boot(isUpdate: false);
-        Assert.True(w.Frames(() => NNhhResourcePath.strCdnListUrl != string.Empty));
+        Assert.True(w.Frames(() => ResourcePath.strCdnListUrl != string.Empty));
         Assert.True(w.Server.listRequests.TryDequeue(out string request));
         Assert.Equal("[\"android\",\"1.0.0\\n1.0.0\\n\",\"4\",\"4\",\"4\"]", request);
-        Assert.Equal(w.Server.root + "/cdnlist?platform=android&channel=4", NNhhResourcePath.strCdnHttp);
-        Assert.Equal(w.Server.root + "/whitelist", NNhhResourcePath.strWhiteListHttp);
+        Assert.Equal(w.Server.root + "/cdnlist?platform=android&channel=4", ResourcePath.strCdnHttp);
+        Assert.Equal(w.Server.root + "/whitelist", ResourcePath.strWhiteListHttp);
         Assert.Equal(w.Server.root + "/list.php", PlayerPrefs.GetString("strRequestInfoUrl"));
         Assert.True(w.Logged("[UILabel BarLabel] " + AppDefConfig.Instance.strTipsLink));
         Assert.Equal(RuntimePlatform.Android, Application.platform);
-        Assert.NotNull(GameObject.Find("Main Camera").GetComponent<NNhhActionMono>());
+        Assert.NotNull(GameObject.Find("Main Camera").GetComponent<ActionMono>());
     }
 
     [Fact]
@@ -32,9 +32,9 @@ public class StartTests
         Assert.False(w.Logged("RequestHttpInfo fail"));
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Assert.True(w.Frames(() => w.Logged("RequestHttpInfo fail")));
-        Assert.Equal(string.Empty, NNhhResourcePath.strCdnListUrl);
+        Assert.Equal(string.Empty, ResourcePath.strCdnListUrl);
         config.strRequestHttpLan = w.Server.root + "/list.php";
-        Assert.True(w.Frames(() => NNhhResourcePath.strCdnListUrl != string.Empty));
+        Assert.True(w.Frames(() => ResourcePath.strCdnListUrl != string.Empty));
     }
 
     [Fact]

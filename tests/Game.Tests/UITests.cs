@@ -35,7 +35,7 @@ public class UITests
         config.strRequestHttpWan = w.Server.root + "/list.php";
         Assert.True(w.Frames(() => null != GameObject.Find("UIChoiceAppInfo")));
         GameObject view = GameObject.Find("UIChoiceAppInfo");
-        Assert.Same(NNhhLayerManager.Instance.UIRoot2D.transform, view.transform.parent);
+        Assert.Same(LayerManager.Instance.UIRoot2D.transform, view.transform.parent);
         Assert.True(GameObject.Find("sdk/flag") != null && GameObject.Find("update/flag") != null);
         Assert.Null(GameObject.Find("wan/flag"));
         Assert.Null(GameObject.Find("test"));
@@ -70,45 +70,45 @@ public class UITests
         leaf.transform.parent = child.transform;
         leaf.AddComponent<UILabel>();
         child.transform.localPosition = new Vector3(1, 2, 3);
-        NNhhObjComTools.SetGameObjectParent(child, root);
+        ObjComTools.SetGameObjectParent(child, root);
         Assert.Same(root.transform, child.transform.parent);
         Assert.Equal(5, leaf.layer);
         Assert.Equal(Vector3.zero, child.transform.localPosition);
-        Assert.Same(leaf, NNhhObjComTools.GetChild(root, "Child/Leaf"));
-        Assert.Same(leaf, NNhhObjComTools.GetChild(root.transform, "Child/Leaf"));
-        Assert.Null(NNhhObjComTools.GetChild(root, "Child/None"));
-        Assert.NotNull(NNhhObjComTools.GetChildComponent(root, "Child/Leaf", "UILabel"));
-        Assert.Null(NNhhObjComTools.GetChildComponent(root, "None", typeof(UILabel)));
-        Assert.Null(NNhhObjComTools.GetComponent(root, "UIButton"));
-        Component button = NNhhObjComTools.TryGetComponent(root, "UIButton");
-        Assert.Same(button, NNhhObjComTools.TryGetComponent(root, typeof(UIButton)));
-        Assert.Same(button, NNhhObjComTools.GetComponent(root, typeof(UIButton)));
-        Assert.IsType<UISprite>(NNhhObjComTools.AddComponent(child, "UISprite"));
-        Assert.IsType<UITexture>(NNhhObjComTools.AddComponent(child, typeof(UITexture)));
-        Assert.Equal(typeof(NNhhAutoTexture), NNhhObjComTools.GetType("NNhhAutoTexture"));
-        Assert.Null(NNhhObjComTools.GetType("Unknown"));
+        Assert.Same(leaf, ObjComTools.GetChild(root, "Child/Leaf"));
+        Assert.Same(leaf, ObjComTools.GetChild(root.transform, "Child/Leaf"));
+        Assert.Null(ObjComTools.GetChild(root, "Child/None"));
+        Assert.NotNull(ObjComTools.GetChildComponent(root, "Child/Leaf", "UILabel"));
+        Assert.Null(ObjComTools.GetChildComponent(root, "None", typeof(UILabel)));
+        Assert.Null(ObjComTools.GetComponent(root, "UIButton"));
+        Component button = ObjComTools.TryGetComponent(root, "UIButton");
+        Assert.Same(button, ObjComTools.TryGetComponent(root, typeof(UIButton)));
+        Assert.Same(button, ObjComTools.GetComponent(root, typeof(UIButton)));
+        Assert.IsType<UISprite>(ObjComTools.AddComponent(child, "UISprite"));
+        Assert.IsType<UITexture>(ObjComTools.AddComponent(child, typeof(UITexture)));
+        Assert.Equal(typeof(AutoTexture), ObjComTools.GetType("AutoTexture"));
+        Assert.Null(ObjComTools.GetType("Unknown"));
 
         int clicks = 0;
-        NNhhObjComTools.AddButtonClick(child, () => clicks += 100);
-        NNhhObjComTools.AddButtonClick(root, () => clicks++, true);
-        NNhhObjComTools.AddButtonClick((UIButton)button, () => clicks += 10);
+        ObjComTools.AddButtonClick(child, () => clicks += 100);
+        ObjComTools.AddButtonClick(root, () => clicks++, true);
+        ObjComTools.AddButtonClick((UIButton)button, () => clicks += 10);
         World.Click(root);
         World.Click(root);
         Assert.Equal(21, clicks);
         List<EventDelegate> list = ((UIButton)button).onClick;
-        NNhhObjComTools.SetEventDelegate(list, () => clicks = 0);
-        NNhhObjComTools.SetEventDelegate(list, null);
+        ObjComTools.SetEventDelegate(list, () => clicks = 0);
+        ObjComTools.SetEventDelegate(list, null);
         Assert.Empty(list);
 
         UIScrollView scroll = root.AddComponent<UIScrollView>();
         scroll.contentPivot = UIWidget.Pivot.TopLeft;
-        NNhhObjComTools.RevertPosition(scroll);
+        ObjComTools.RevertPosition(scroll);
         Assert.Equal(new Vector2(0, 1), scroll.dragAmount);
 
-        NNhhObjComTools.PrintType("T", 1, "b");
+        ObjComTools.PrintType("T", 1, "b");
         Assert.True(w.Logged("===T") && w.Logged("1:b"));
-        Assert.Equal(-4f, NNhhObjComTools.LongDivFloor(-7, 2));
-        Assert.Equal(-3L, NNhhObjComTools.LongMul(-0.5, 7));
+        Assert.Equal(-4f, ObjComTools.LongDivFloor(-7, 2));
+        Assert.Equal(-3L, ObjComTools.LongMul(-0.5, 7));
     }
 
     [Fact]
@@ -116,27 +116,27 @@ public class UITests
     {
         using World w = new World();
         GameObject go = new GameObject("Listened");
-        NNhhActiveEventListener listener = NNhhActiveEventListener.Get(go);
+        ActiveEventListener listener = ActiveEventListener.Get(go);
         List<string> events = new List<string>();
-        listener.onActiveSelf = b => events.Add(b + ":" + (NNhhActiveEventListener.current == listener));
+        listener.onActiveSelf = b => events.Add(b + ":" + (ActiveEventListener.current == listener));
         listener.onDestroy = () => events.Add("destroy");
         go.SetActive(false);
         go.SetActive(true);
-        NNhhUnityUtils.bQuitApp = true;
+        UnityUtils.bQuitApp = true;
         go.SetActive(false);
-        NNhhUnityUtils.bQuitApp = false;
+        UnityUtils.bQuitApp = false;
         Object.Destroy(go);
         Assert.Equal(new[] { "False:True", "True:True", "destroy" }, events);
 
         GameObject kept = new GameObject("Kept");
-        kept.AddComponent<NNhhLiveAndDontDestroy>();
+        kept.AddComponent<LiveAndDontDestroy>();
         GameObject gone = new GameObject("Gone");
         SceneManager.LoadScene("Next");
         Assert.True(kept);
         Assert.False(gone);
 
-        kept.AddComponent<NNhhStaticInfoShow>();
-        foreach (float ping in new[] { 9f, 0.1f, 0.2f, 0.3f, 0.4f, 0.5f }) NNhhObjComTools.UpdatePingValue(ping);
+        kept.AddComponent<StaticInfoShow>();
+        foreach (float ping in new[] { 9f, 0.1f, 0.2f, 0.3f, 0.4f, 0.5f }) ObjComTools.UpdatePingValue(ping);
         UpdateParmsData.version = "1.0.1";
         w.Frames(40);
         Assert.Equal(new[] { "rps:30", "lps:30", "ping:0.300", "resV:1.0.1", "down:0/0" }, GUI.labels);

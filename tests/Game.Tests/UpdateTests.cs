@@ -8,9 +8,9 @@ using Xunit;
 
 public class UpdateTests
 {
-    static string Local(string name) { return File.ReadAllText(NNhhResourcePath.GetDecompressFilePath(name)); }
+    static string Local(string name) { return File.ReadAllText(ResourcePath.GetDecompressFilePath(name)); }
 
-    static UpdateStateMVo State { get { return NNhhUpdateManager.Instance.updateStateMvo; } }
+    static UpdateStateMVo State { get { return UpdateManager.Instance.updateStateMvo; } }
 
     [Fact]
     public void FirstRunDownloadsTheChangedFilesAndASecondRunNothing()
@@ -23,9 +23,9 @@ public class UpdateTests
         Assert.Equal("1.0.1", UpdateParmsData.version);
         Assert.Equal(1, State.m_totalUpdateCount);
         Assert.Equal(1, State.m_currentUpdateCount);
-        Assert.Equal(0x09, NNhhUpdateManager.Instance.GetResLocation("luabytes/Main"));
-        Assert.Equal(0, NNhhUpdateManager.Instance.GetResLocation("shader/shaderobj"));
-        Assert.Equal(0, NNhhUpdateManager.Instance.GetResLocation("unknown"));
+        Assert.Equal(0x09, UpdateManager.Instance.GetResLocation("luabytes/Main"));
+        Assert.Equal(0, UpdateManager.Instance.GetResLocation("shader/shaderobj"));
+        Assert.Equal(0, UpdateManager.Instance.GetResLocation("unknown"));
 
         PlayerLoop.Reset();
         w.Logs.Clear();
@@ -65,18 +65,18 @@ public class UpdateTests
         World.Click(GameObject.Find("ObjAlert/BtnLeft"));
         Assert.Equal(UpdateState.DownAppUpdating, State.m_updateState);
         Assert.True(w.Frames(() => State.m_updateState == UpdateState.DownAppEnd));
-        string apk = NNhhResourcePath.GetDecompressFilePath("game1.1.0.apk");
+        string apk = ResourcePath.GetDecompressFilePath("game1.1.0.apk");
         Assert.Equal(apk, Application.openedURLs.Last());
         Assert.Equal(File.ReadAllBytes(Path.Combine(w.Cdn, "app/game.apk")), File.ReadAllBytes(apk));
-        Assert.Equal(1f, NhDownApk.Instance.GetProgress());
-        Assert.Equal(NhDownApk.Instance.GetTotalFileSize(), NhDownApk.Instance.GetCurFileSize());
+        Assert.Equal(1f, DownApk.Instance.GetProgress());
+        Assert.Equal(DownApk.Instance.GetTotalFileSize(), DownApk.Instance.GetCurFileSize());
     }
 
     [Fact]
     public void NoRoomForThePackagesLuaShowsTheQuitAlertAndStops()
     {
         using World w = new World();
-        var list = NNhhAssetListData.Read(File.ReadAllBytes(Path.Combine(w.Package, "Android/assetlist"))).Values.ToList();
+        var list = AssetListData.Read(File.ReadAllBytes(Path.Combine(w.Package, "Android/assetlist"))).Values.ToList();
         list.First(i => i.isLua).size = 1L << 60;
         w.Proto("assetlist", list);
         w.Boot();
@@ -84,7 +84,7 @@ public class UpdateTests
         Assert.Equal(UpdateState.NoFreeSpace, State.m_updateState);
         Assert.Equal(AppDefConfig.Instance.strTipsNoFreeSpace, GameObject.Find("ObjAlert/Txt").GetComponent<UILabel>().text);
         Assert.Null(GameObject.Find("ObjAlert/BtnLeft"));
-        Assert.False(File.Exists(NNhhResourcePath.GetDecompressFilePath("version.txt")));
+        Assert.False(File.Exists(ResourcePath.GetDecompressFilePath("version.txt")));
     }
 
     [Fact]
@@ -93,13 +93,13 @@ public class UpdateTests
         using World w = new World();
         w.Boot();
         Assert.True(w.Frames(() => State.m_updateState == UpdateState.End));
-        NNhhUpdateManager manager = NNhhUpdateManager.Instance;
+        UpdateManager manager = UpdateManager.Instance;
         bool? ok = null;
         UpdateFileInfo info = new UpdateFileInfo { name = "luabytes/Main", md5 = "0123", location = 0x08 };
         manager.StartCoroutine(manager.DownFile(info, b => ok = b));
         Assert.True(w.Frames(() => ok.HasValue));
         Assert.False(ok.Value);
-        Assert.True(w.Logged("down file md5 error:" + NNhhResourcePath.GetServerFilePath("luabytes/Main", "0123")));
+        Assert.True(w.Logged("down file md5 error:" + ResourcePath.GetServerFilePath("luabytes/Main", "0123")));
         Assert.NotEqual("0123", manager.assetListData.dicLocal["luabytes/Main"].md5);
 
         ok = null;
@@ -107,7 +107,7 @@ public class UpdateTests
         manager.StartCoroutine(manager.DownFile(info, b => ok = b));
         Assert.True(w.Frames(() => ok.HasValue));
         Assert.False(ok.Value);
-        Assert.True(w.Logged("load fail:" + NNhhResourcePath.GetServerFilePath("missing", "0123") + " 404"));
+        Assert.True(w.Logged("load fail:" + ResourcePath.GetServerFilePath("missing", "0123") + " 404"));
         Assert.False(manager.assetListData.dicLocal.ContainsKey("missing"));
     }
 
@@ -120,30 +120,30 @@ public class UpdateTests
         File.WriteAllText(Path.Combine(w.Cdn, "Android/background/b.txt"), "b");
         w.Boot();
         Assert.True(w.Frames(() => State.m_updateState == UpdateState.End));
-        Assert.False(File.Exists(NNhhResourcePath.GetDecompressFilePath("background/a.txt")));
+        Assert.False(File.Exists(ResourcePath.GetDecompressFilePath("background/a.txt")));
 
-        NNhhLuaToCsInterface.Instance.LoadFile(new[] { "background/a.txt" });
+        LuaToCsInterface.Instance.LoadFile(new[] { "background/a.txt" });
         Assert.True(w.Frames(() => SilentDownManager.Instance.intCurNum == 1), string.Join("\n", w.Logs));
         Assert.Equal(1, SilentDownManager.Instance.intTotalNum);
         Assert.Equal("a", Local("background/a.txt"));
-        Assert.Equal(0x21, NNhhUpdateManager.Instance.GetResLocation("background/a.txt"));
-        Assert.False(File.Exists(NNhhResourcePath.GetDecompressFilePath("background/b.txt")));
+        Assert.Equal(0x21, UpdateManager.Instance.GetResLocation("background/a.txt"));
+        Assert.False(File.Exists(ResourcePath.GetDecompressFilePath("background/b.txt")));
 
-        NNhhLuaToCsInterface.Instance.StartSilentDown();
-        Assert.True(w.Frames(() => File.Exists(NNhhResourcePath.GetDecompressFilePath("background/b.txt"))));
+        LuaToCsInterface.Instance.StartSilentDown();
+        Assert.True(w.Frames(() => File.Exists(ResourcePath.GetDecompressFilePath("background/b.txt"))));
         Assert.Equal(1, SilentDownManager.Instance.intTotalNum);
         Assert.Equal("b", Local("background/b.txt"));
 
         File.WriteAllText(Path.Combine(w.Cdn, "Android/background/a.txt"), "a2");
-        NNhhLuaToCsInterface.Instance.StartSilentDown();
-        NNhhLuaToCsInterface.Instance.StopSilentDown();
+        LuaToCsInterface.Instance.StartSilentDown();
+        LuaToCsInterface.Instance.StopSilentDown();
         w.Frames(60);
         Assert.Equal("a", Local("background/a.txt"));
 
         File.WriteAllText(Path.Combine(w.Cdn, "Android/background/b.txt"), "b2");
-        NNhhLuaToCsInterface.Instance.StartSilentDown();
-        NNhhLuaToCsInterface.Instance.StopSilentDown();
-        NNhhLuaToCsInterface.Instance.StartSilentDown();
+        LuaToCsInterface.Instance.StartSilentDown();
+        LuaToCsInterface.Instance.StopSilentDown();
+        LuaToCsInterface.Instance.StartSilentDown();
         Assert.True(w.Frames(() => Local("background/a.txt") == "a2" && Local("background/b.txt") == "b2"));
         w.Frames(60);
         Assert.Equal(2, SilentDownManager.Instance.intCurNum);

@@ -26,19 +26,19 @@ public sealed class World : IDisposable
     public World()
     {
         PlayerLoop.Reset();
-        Assembly game = typeof(NNhhUnityUtils).Assembly;
-        foreach (Type t in game.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(NNhhSingleton<>)))
+        Assembly game = typeof(UnityUtils).Assembly;
+        foreach (Type t in game.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>)))
         {
             t.BaseType.GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
-        foreach (Type t in new[] { typeof(NNhhLayerManager), typeof(NNhhUIModelManager) })
+        foreach (Type t in new[] { typeof(LayerManager), typeof(UIModelManager) })
         {
-            typeof(NNhhSingleton<>).MakeGenericType(t).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            typeof(Singleton<>).MakeGenericType(t).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
         typeof(ChoiceAppInfoView).GetField("m_intStep", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
-        NNhhUnityUtils.bQuitApp = false;
-        NNhhResourceManager.isDebug = NNhhResourceManager.isForceUnLoad = false;
-        NNhhResourcePath.strCdnListUrl = string.Empty;
+        UnityUtils.bQuitApp = false;
+        ResourceManager.isDebug = ResourceManager.isForceUnLoad = false;
+        ResourcePath.strCdnListUrl = string.Empty;
         ApplicationStart.isDebugApp = false;
         Application.platform = RuntimePlatform.Android;
         Copy(Path.Combine(Example, "Assets"), Path.Combine(Temp, "Assets"));

@@ -1,7 +1,7 @@
 namespace Soldevio.Core
 {
     /// <summary>
-    /// Model pool kinds; NNhhGameModelPool gives each its path format.
+    /// Model pool kinds; GameModelPool gives each its path format.
     /// </summary>
     public enum _enmPoolType
     {

@@ -40,14 +40,14 @@ namespace Soldevio.Resource
 				m_mono = null;
 				m_uiLoader = ab;
 				GameObject go = ab.LoadAllAssets<GameObject>()[0];
-				GameObject child = NGUITools.AddChild(NNhhSingleton<NNhhLayerManager>.Instance.UIRoot2D, go);
+				GameObject child = NGUITools.AddChild(Singleton<LayerManager>.Instance.UIRoot2D, go);
 				m_instance = child.AddComponent<ChoiceAppInfoView>();
 			}
 		}
 
 		private static IEnumerator LoadAb(string file, Action<AssetBundle> onEnd)
 		{
-			string path = NNhhResourcePath.GetStreamFilePath(file);
+			string path = ResourcePath.GetStreamFilePath(file);
 			AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(path);
 			yield return request;
 			if (null != onEnd)
@@ -83,17 +83,17 @@ namespace Soldevio.Resource
 			m_isUpdate = 1 == PlayerPrefs.GetInt("appInfo_update", 1);
 			m_isTest = 1 == PlayerPrefs.GetInt("appInfo_test", 0);
 
-			m_objWanFlag = NxUICommonTools.GetChild(gameObject, "wan/flag");
-			m_objSdkFlag = NxUICommonTools.GetChild(gameObject, "sdk/flag");
-			m_objUpdateFlag = NxUICommonTools.GetChild(gameObject, "update/flag");
-			m_objTestFlag = NxUICommonTools.GetChild(gameObject, "test/flag");
-			m_objTest = NxUICommonTools.GetChild(gameObject, "test");
+			m_objWanFlag = UICommonTools.GetChild(gameObject, "wan/flag");
+			m_objSdkFlag = UICommonTools.GetChild(gameObject, "sdk/flag");
+			m_objUpdateFlag = UICommonTools.GetChild(gameObject, "update/flag");
+			m_objTestFlag = UICommonTools.GetChild(gameObject, "test/flag");
+			m_objTest = UICommonTools.GetChild(gameObject, "test");
 
-			UIEventListener.Get(NxUICommonTools.GetChild(gameObject, "wan")).onClick = OnWanClick;
-			UIEventListener.Get(NxUICommonTools.GetChild(gameObject, "sdk")).onClick = OnSdkClick;
-			UIEventListener.Get(NxUICommonTools.GetChild(gameObject, "update")).onClick = OnUpdateClick;
-			UIEventListener.Get(NxUICommonTools.GetChild(gameObject, "test")).onClick = OnTestClick;
-			UIEventListener.Get(NxUICommonTools.GetChild(gameObject, "btn")).onClick = OnGoClick;
+			UIEventListener.Get(UICommonTools.GetChild(gameObject, "wan")).onClick = OnWanClick;
+			UIEventListener.Get(UICommonTools.GetChild(gameObject, "sdk")).onClick = OnSdkClick;
+			UIEventListener.Get(UICommonTools.GetChild(gameObject, "update")).onClick = OnUpdateClick;
+			UIEventListener.Get(UICommonTools.GetChild(gameObject, "test")).onClick = OnTestClick;
+			UIEventListener.Get(UICommonTools.GetChild(gameObject, "btn")).onClick = OnGoClick;
 			
 			SetView();
 		}

@@ -23,7 +23,7 @@ namespace Soldevio.Resource
         /// </summary>
         public string[] GetAllDependence(string strAssetName)
         {
-			strAssetName = NNhhUnityUtils.EncryptString (strAssetName);
+			strAssetName = UnityUtils.EncryptString (strAssetName);
 
             if (this.dicResDependece.ContainsKey(strAssetName))
             {
@@ -33,7 +33,7 @@ namespace Soldevio.Resource
 				string strTemp = string.Empty;
                 for (int i = 0, max = assets.Length; i < max; i++)
                 {
-					strTemp = NNhhUnityUtils.DecryptString( origAssets[i]);
+					strTemp = UnityUtils.DecryptString( origAssets[i]);
 
                     assets[i] =strTemp;
                 }

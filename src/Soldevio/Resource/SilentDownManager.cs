@@ -8,7 +8,7 @@ namespace Soldevio.Resource
     /// Downloads the changed background files (asset list bit 0x20), or named files, while the game
     /// runs.
     /// </summary>
-    public class SilentDownManager : NNhhSingleton<SilentDownManager>
+    public class SilentDownManager : Singleton<SilentDownManager>
     {
         public int intCurNum;
         public int intTotalNum;
@@ -20,7 +20,7 @@ namespace Soldevio.Resource
 
         public void StartSilentDown(bool isAlwayGetDownList)
         {
-            NNhhUpdateManager.Instance.StartCoroutine(Down(isAlwayGetDownList, null, ++m_intRun));
+            UpdateManager.Instance.StartCoroutine(Down(isAlwayGetDownList, null, ++m_intRun));
         }
 
         public void StopSilentDown()
@@ -30,12 +30,12 @@ namespace Soldevio.Resource
 
         public void DownFile(string[] files)
         {
-            NNhhUpdateManager.Instance.StartCoroutine(Down(false, files, ++m_intRun));
+            UpdateManager.Instance.StartCoroutine(Down(false, files, ++m_intRun));
         }
 
         private IEnumerator Down(bool isGetList, string[] files, int intRun)
         {
-            NNhhUpdateManager manager = NNhhUpdateManager.Instance;
+            UpdateManager manager = UpdateManager.Instance;
             bool isOk = true;
             if (isGetList || null == manager.assetListData.dicServer)
             {

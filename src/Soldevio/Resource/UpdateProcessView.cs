@@ -21,22 +21,22 @@ namespace Soldevio.Resource
         private float m_fltRate = 1024f * 1024f;
         private float m_fltAppRate = 1024f * 1024f;
         private UpdateStateMVo m_updateStateMvo;
-        private NNhhUpdateProcessAlert m_alertWidget;
+        private UpdateProcessAlert m_alertWidget;
 
         public static void Init(UpdateStateMVo mvo, Action call)
         {
             if (null == m_instance)
             {
-                NNhhSingleton<NNhhUIModelManager>.Instance.GetUIGameObject(
+                Singleton<UIModelManager>.Instance.GetUIGameObject(
                     "UIPb/Update/UIUpdateView",
                     (obj, parms) =>
                         {
                             UpdateProcessView view = obj.AddComponent<UpdateProcessView>();
                             view.updateStateMvo = mvo;
 
-                            UITexture Bg = NxUICommonTools.GetChild<UITexture>(obj, "Bg");
-                            NNhhSingleton<Soldevio.Core.NNhhIconModelPool>.Instance.GetIconTexture2D(
-                                NNhhResourcePath.GetStreamWwwPathB("icon_loading.jpg"),
+                            UITexture Bg = UICommonTools.GetChild<UITexture>(obj, "Bg");
+                            Singleton<Soldevio.Core.IconModelPool>.Instance.GetIconTexture2D(
+                                ResourcePath.GetStreamWwwPathB("icon_loading.jpg"),
                                 Bg,
                                 t =>
                                     {
@@ -77,14 +77,14 @@ namespace Soldevio.Resource
         {
             m_instance = this;
 
-            m_updateTipsLabel = NxUICommonTools.GetChild<UILabel>(gameObject, "BarLabel");
-            m_spProcess = NxUICommonTools.GetChild<UISprite>(gameObject, "Bar");
+            m_updateTipsLabel = UICommonTools.GetChild<UILabel>(gameObject, "BarLabel");
+            m_spProcess = UICommonTools.GetChild<UISprite>(gameObject, "Bar");
             m_spProcess.fillAmount = 0;
             m_spProcess.gameObject.SetActive(false);
 
-            m_alertWidget = new NNhhUpdateProcessAlert();
+            m_alertWidget = new UpdateProcessAlert();
             m_alertWidget.Load(
-                NxUICommonTools.GetChild(gameObject, "ObjAlert"),
+                UICommonTools.GetChild(gameObject, "ObjAlert"),
                 OnClickDown,
                 OnClickQuit);
         }
@@ -100,7 +100,7 @@ namespace Soldevio.Resource
             if (!m_hasUnload)
             {
                 m_hasUnload = true;
-                NNhhSingleton<NNhhUIModelManager>.Instance.UnLoad("UIPb/Update/UIUpdateView", false);
+                Singleton<UIModelManager>.Instance.UnLoad("UIPb/Update/UIUpdateView", false);
             }
 
             if (null != m_updateTipsLabel)
@@ -142,9 +142,9 @@ namespace Soldevio.Resource
                         break;
 
                     case UpdateState.DownAppUpdating:
-                        if (NhDownApk.Instance.IsDone)
+                        if (DownApk.Instance.IsDone)
                         {
-                            NhDownApk.Instance.OnDownloadEnd();
+                            DownApk.Instance.OnDownloadEnd();
                             m_updateStateMvo.m_updateState = UpdateState.DownAppEnd;
                         }
                         else
@@ -154,8 +154,8 @@ namespace Soldevio.Resource
                                 m_spProcess.gameObject.SetActive(true);
                             }
 
-                            m_updateTipsLabel.text = string.Format(AppDefConfig.Instance.strTipsDownApp, (NhDownApk.Instance.GetCurFileSize() / m_fltAppRate).ToString("f2"), (NhDownApk.Instance.GetTotalFileSize() / m_fltAppRate).ToString("f2"));
-                            m_spProcess.fillAmount = NhDownApk.Instance.GetProgress();
+                            m_updateTipsLabel.text = string.Format(AppDefConfig.Instance.strTipsDownApp, (DownApk.Instance.GetCurFileSize() / m_fltAppRate).ToString("f2"), (DownApk.Instance.GetTotalFileSize() / m_fltAppRate).ToString("f2"));
+                            m_spProcess.fillAmount = DownApk.Instance.GetProgress();
                         }
                         break;
 
@@ -214,7 +214,7 @@ namespace Soldevio.Resource
         public void OnDestroy()
         {
             m_instance = null;
-            NhDownApk.Instance.DestroyDown();
+            DownApk.Instance.DestroyDown();
             Resources.UnloadUnusedAssets();
             System.GC.Collect();
         }
@@ -225,18 +225,18 @@ namespace Soldevio.Resource
             {
                 m_updateStateMvo.m_updateState = UpdateState.DownAppUpdating;
 
-                string strUrl = NNhhResourcePath.GetLoadAppUrl();
+                string strUrl = ResourcePath.GetLoadAppUrl();
                 int lastIdx = strUrl.LastIndexOf("/");
                 string strFileName = strUrl.Substring(lastIdx + 1, strUrl.Length - lastIdx - 1);
                 strFileName = strFileName.Substring(0, strFileName.LastIndexOf(".apk"));
                 strFileName = strFileName + UpdateParmsData.strAppVersion + ".apk";
 
-                NhDownApk.Instance.Begin(strUrl, strFileName);
+                DownApk.Instance.Begin(strUrl, strFileName);
                 m_alertWidget.Close();
             }
             else
             {
-                Application.OpenURL(NNhhResourcePath.GetLoadAppUrl());
+                Application.OpenURL(ResourcePath.GetLoadAppUrl());
             }
         }
 

@@ -11,7 +11,7 @@ namespace Soldevio.Resource
 
         public WaitForUpdateView()
         {
-            UpdateProcessView.Init(NNhhUpdateManager.Instance.updateStateMvo, () => m_isDone = true);
+            UpdateProcessView.Init(UpdateManager.Instance.updateStateMvo, () => m_isDone = true);
         }
 
         public override bool keepWaiting

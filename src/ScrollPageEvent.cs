@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ScrollPageEvent
+{
+    public delegate void VoidDelegate(GameObject go);
+    public delegate void BoolDelegate(GameObject go, bool state);
+}
