@@ -179,7 +179,7 @@ namespace Soldevio.Core
             }
         }
 
-        public static void EffeeCheckUpdate()
+        public static void CheckUpdate()
         {
             int i = 1;
 
