@@ -28,7 +28,5 @@ public class LiveAndDontDestroy : MonoBehaviour
 
     public void AddMyInfo()
     {
-        int i = 2;
-        i++;
     }
 }

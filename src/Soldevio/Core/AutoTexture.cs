@@ -80,7 +80,6 @@ namespace Soldevio.Core
 
 		void OnEnd()
 		{
-			int dd = 2;
 		}
 		
 	}	

@@ -238,8 +238,6 @@ namespace Soldevio.Core
                 }
             }
             string sPath;
-            Dictionary<string, GameObject> dic = new Dictionary<string, GameObject>();
-            Dictionary<string, GameObject> dicOldData = new Dictionary<string, GameObject>();
             Dictionary<string, List<GameModelItem>> dicDestry = new Dictionary<string, List<GameModelItem>>();
             Dictionary<string, List<GameModelItem>> pooledObjects2 = new Dictionary<string, List<GameModelItem>>();
             for (int i = 0, iLength = dicTempLive.Count; i < iLength; ++i)
@@ -285,8 +283,6 @@ namespace Soldevio.Core
 
         private GameModelItem InstantiateGameObject(GameObject prefabObj, string modelUrl, int poolType)
         {
-            PoolTypeVo vo = GetPoolType(poolType);
-            
             // Instances are parented under the layer manager's ModelRoot.
             GameObject obj = NGUITools.AddChild(Singleton<LayerManager>.Instance.ModelRoot, prefabObj);//模型类
             GameModelItem modeItem = UnityUtils.CheckComponent<GameModelItem>(obj);

@@ -41,7 +41,6 @@ namespace Soldevio.Core
                     dicTempLive = this.mdicLiveAcross[intId];
                 }
             }
-            Dictionary<string, AudioClip> oldClips = new Dictionary<string, AudioClip>();
             for (int i = 0, iLength = dicTempLive.Count; i < iLength; ++i)
             {
                 ResourceManager.Instance.Cache(dicTempLive[i]);

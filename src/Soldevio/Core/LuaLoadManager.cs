@@ -56,8 +56,6 @@ namespace Soldevio.Core
         /// </summary>
         public override byte[] ReadFile(string fileName)
         {
-            byte[] content = null;
-
             // 去掉后缀
             if (fileName.EndsWith(".lua"))
             {
@@ -181,9 +179,6 @@ namespace Soldevio.Core
 
         public static void CheckUpdate()
         {
-            int i = 1;
-
-            bool b = true;
         }
 
         /// <summary>

@@ -30,12 +30,9 @@ namespace Soldevio.Resource
                 string[] origAssets = this.dicResDependece[strAssetName];
                 string[] assets = new string[origAssets.Length];
 
-				string strTemp = string.Empty;
                 for (int i = 0, max = assets.Length; i < max; i++)
                 {
-					strTemp = UnityUtils.DecryptString( origAssets[i]);
-
-                    assets[i] =strTemp;
+                    assets[i] = UnityUtils.DecryptString( origAssets[i]);
                 }
 
                 return assets;
