@@ -57,7 +57,7 @@ namespace Soldevio.Core
         /// </summary>
         public static float LongDiv(long a, long b)
         {
-            return (float)((double)a / (double)b);
+            return (float)((double)a / b);
         }
         /// <summary>
         /// Floors toward negative infinity: -7 / 2 gives -4, where integer division would give -3.
@@ -65,7 +65,7 @@ namespace Soldevio.Core
         /// </summary>
         public static float LongDivFloor(long a, long b)
         {
-            return (float)Math.Floor((double)a / (double)b);
+            return (float)Math.Floor((double)a / b);
         }
         /// <summary>
         /// Strict comparison: equal values give false. LongNoMax below is its exact negation.
@@ -88,7 +88,7 @@ namespace Soldevio.Core
         /// </summary>
         public static long LongMul(double flt, long lg)
         {
-            return (long)((double)lg * flt);
+            return (long)(lg * flt);
         }
 
         public static void OnIntoGame()
