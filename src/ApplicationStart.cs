@@ -43,8 +43,8 @@ public class ApplicationStart : MonoBehaviour
         }
         ResourceManager.isDebug = isDebugLoad;
 
-        // -1 is Unity's SleepTimeout.NeverSleep, keeping the screen on during downloads.
-        Screen.sleepTimeout = -1;
+        // Keeps the screen on during downloads.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         // In debug mode the update waits until the choice view calls OnStartUpdate back.
         if (isDebugApp)

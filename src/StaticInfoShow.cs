@@ -52,12 +52,12 @@ public class StaticInfoShow : MonoBehaviour {
         if (0.5f < value)
         {
             pingStyle.fontSize = 20;
-            pingStyle.normal.textColor = new Color(1.0f, 0.0f, 0.0f);
+            pingStyle.normal.textColor = Color.red;
         }
         else
         {
             pingStyle.fontSize = 20;
-            pingStyle.normal.textColor = new Color(0.0f, 1.0f, 0.0f);
+            pingStyle.normal.textColor = Color.green;
         }
     }
 
@@ -67,7 +67,7 @@ public class StaticInfoShow : MonoBehaviour {
     public void Start()
     {
         pingStyle.fontSize = 20;
-        pingStyle.normal.textColor = new Color(0.0f, 1.0f, 0.0f);
+        pingStyle.normal.textColor = Color.green;
 
         renderFpsStyle.fontSize = 20;
 
@@ -108,20 +108,20 @@ public class StaticInfoShow : MonoBehaviour {
     {
         if (renderfps > 10)
         {
-            renderFpsStyle.normal.textColor = new Color(0.0f, 1.0f, 0.0f);
+            renderFpsStyle.normal.textColor = Color.green;
         }
         else
         {
-            renderFpsStyle.normal.textColor = new Color(1.0f, 0.0f, 0.0f);
+            renderFpsStyle.normal.textColor = Color.red;
         }
 
         if (logicfps > 5)
         {
-            logicFpsStyle.normal.textColor = new Color(0.0f, 1.0f, 0.0f);
+            logicFpsStyle.normal.textColor = Color.green;
         }
         else
         {
-            logicFpsStyle.normal.textColor = new Color(1.0f, 0.0f, 0.0f);
+            logicFpsStyle.normal.textColor = Color.red;
         }
         
         GUI.Label(new Rect(175, Screen.height - 30, 100, Screen.height), "rps:" + renderfps.ToString("0"), renderFpsStyle);
