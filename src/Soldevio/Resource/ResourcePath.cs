@@ -286,16 +286,12 @@ namespace Soldevio.Resource
 		{
 			long lngRand = Convert.ToInt64((DateTime.UtcNow- new DateTime (1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
 			string strRand = lngRand.ToString ();
-			string strUrl = string.Format("{0}{1}{2}?{3}", serverPath, path, assetBundleSuffix, strRand);
-
-			return strUrl;
+			return string.Format("{0}{1}{2}?{3}", serverPath, path, assetBundleSuffix, strRand);
 		}
 
 		public static string GetServerFilePath(string path, string strCrc)
 		{
-			string strUrl = string.Format("{0}{1}{2}?{3}", serverPath, path, assetBundleSuffix, strCrc);
-			
-			return strUrl;
+			return string.Format("{0}{1}{2}?{3}", serverPath, path, assetBundleSuffix, strCrc);
 		}
 
 		public static bool ExitsLocalFile(string strFile)
