@@ -229,20 +229,20 @@ namespace Soldevio.Core
         //清理所有没有使用的
         public void DestroyAll(int intIconId = -1)
         {
-            List<string> dicTempLive = new List<string>();
+            List<string> listTempLive = new List<string>();
             if (this.dicLiveAcross.ContainsKey(intIconId))
             {
                 if (this.dicLiveAcross[intIconId] != null)
                 {
-                    dicTempLive = this.dicLiveAcross[intIconId];
+                    listTempLive = this.dicLiveAcross[intIconId];
                 }
             }
             string sPath;
             Dictionary<string, List<GameModelItem>> dicDestry = new Dictionary<string, List<GameModelItem>>();
             Dictionary<string, List<GameModelItem>> pooledObjects2 = new Dictionary<string, List<GameModelItem>>();
-            for (int i = 0, iLength = dicTempLive.Count; i < iLength; ++i)
+            for (int i = 0, iLength = listTempLive.Count; i < iLength; ++i)
             {
-                sPath = dicTempLive[i];
+                sPath = listTempLive[i];
                 // Cache runs for every live path, even one with no pool yet.
                 ResourceManager.Instance.Cache(sPath);
                 if (this.m_pooledObjects.ContainsKey(sPath))

@@ -33,17 +33,17 @@ namespace Soldevio.Core
             }
             this.m_pooledObjects.Clear();
 
-            List<string> dicTempLive = new List<string>();
+            List<string> listTempLive = new List<string>();
             if (this.mdicLiveAcross.ContainsKey(intId))
             {
                 if (this.mdicLiveAcross[intId] != null)
                 {
-                    dicTempLive = this.mdicLiveAcross[intId];
+                    listTempLive = this.mdicLiveAcross[intId];
                 }
             }
-            for (int i = 0, iLength = dicTempLive.Count; i < iLength; ++i)
+            for (int i = 0, iLength = listTempLive.Count; i < iLength; ++i)
             {
-                ResourceManager.Instance.Cache(dicTempLive[i]);
+                ResourceManager.Instance.Cache(listTempLive[i]);
             }
         }
         //释放池中的声音

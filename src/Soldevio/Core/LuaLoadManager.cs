@@ -117,7 +117,7 @@ namespace Soldevio.Core
         /// <summary>
         /// Null until New's callback has run, and again after Destroy.
         /// </summary>
-        private static LuaLoadManager m_intStance = null;
+        private static LuaLoadManager m_instance = null;
         /// <summary>
         /// Lua state
         /// </summary>
@@ -144,7 +144,7 @@ namespace Soldevio.Core
         {
             get
             {
-                return m_intStance;
+                return m_instance;
             }
         }
         
@@ -159,7 +159,7 @@ namespace Soldevio.Core
                 ()=>{
                     GameObject gobj = GameObject.Find("LuaManager");
                     gobj.AddComponent<LiveAndDontDestroy>();
-                    m_intStance = gobj.AddComponent<LuaLoadManager>();          
+                    m_instance = gobj.AddComponent<LuaLoadManager>();          
                 }, true);
         }
 
@@ -168,12 +168,12 @@ namespace Soldevio.Core
             // MainOnApplicationQuit runs while the Lua state is still alive; Close then calls
             // MainOnDetroy and disposes the state. Only the component is destroyed, not the
             // GameObject.
-            if (null != m_intStance)
+            if (null != m_instance)
             {
-                m_intStance.CallFunction("MainOnApplicationQuit", true);
-                m_intStance.Close();
-                UnityEngine.Object.Destroy(m_intStance);
-                m_intStance = null;
+                m_instance.CallFunction("MainOnApplicationQuit", true);
+                m_instance.Close();
+                UnityEngine.Object.Destroy(m_instance);
+                m_instance = null;
             }
         }
 
