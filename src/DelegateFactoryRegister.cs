@@ -35,7 +35,7 @@ public partial class DelegateFactory {
 		Expression body = Expression.Call(Expression.Constant(func), typeof(LuaFunction).GetMethod("LazyCall"),
 			Expression.NewArrayInit(typeof(object), args.Select(a => Expression.Convert(a, typeof(object)))));
 		if (invoke.ReturnType != typeof(void)) {
-			MethodInfo toReturn = typeof(DelegateFactory).GetMethod("ToReturn", BindingFlags.Static | BindingFlags.NonPublic);
+			MethodInfo toReturn = typeof(DelegateFactory).GetMethod(nameof(ToReturn), BindingFlags.Static | BindingFlags.NonPublic);
 			body = Expression.Convert(Expression.Call(toReturn, body, Expression.Constant(invoke.ReturnType)), invoke.ReturnType);
 		}
 		return Expression.Lambda(type, body, args).Compile();
